@@ -1,0 +1,94 @@
+using TTSDK.UNBridgeLib;
+using TTSDK.UNBridgeLib.LitJson;
+
+namespace TTSDK
+{
+    internal static class TTAccelerometerManager
+    {
+        private static readonly string sOnAccelerometerChangedEvent;
+
+        private const string TAG = "TTAccelerometerManager";
+
+        private static OnAccelerometerChanged sOnAccelerometerChangedCallback;
+
+        /// <summary>
+        /// The event handler is registered only when running inside the container.
+        /// </summary>
+        static TTAccelerometerManager()
+        {
+            sOnAccelerometerChangedEvent = "onAccelerometerChanged";
+            if (TTUtils.IsContainerRuntime())
+            {
+                UNBridge.RegisterAPI(sOnAccelerometerChangedEvent, new OnAccelerometerChangedHandler());
+            }
+        }
+
+        internal static void StartAccelerometer(OnAccelerometerChanged onAccelerometerChanged,
+            System.Action<bool, string> statusCallback = null)
+        {
+            // Only one callback is kept; a later Start call replaces the earlier listener.
+            sOnAccelerometerChangedCallback = onAccelerometerChanged;
+
+            UNBridge.Call("startAccelerometer", null,
+                new BridgeCallBack
+                {
+                    OnSuccess = (data) =>
+                    {
+                        statusCallback?.Invoke(true, "success");
+                    },
+                    OnFail = (errorInfo) =>
+                    {
+                        TTSDKLog.Error(TAG,
+                            $"StartAccelerometer failed, code: {errorInfo.ErrorCode}, msg: {errorInfo.ErrMsg}");
+                        statusCallback?.Invoke(false, errorInfo.ErrMsg);
+                    },
+                    OnTimeout = () =>
+                    {
+                        TTSDKLog.Error(TAG, "StartAccelerometer timeout");
+                        statusCallback?.Invoke(false, "call timeout");
+                    }
+                });
+        }
+
+        public static void StopAccelerometer(System.Action<bool, string> statusCallback)
+        {
+            UNBridge.Call("stopAccelerometer", null,
+                new BridgeCallBack
+                {
+                    OnSuccess = (data) => { statusCallback?.Invoke(true, "success"); },
+                    OnFail = (errorInfo) =>
+                    {
+                        TTSDKLog.Error(TAG,
+                            $"StopAccelerometer failed, code: {errorInfo.ErrorCode}, msg: {errorInfo.ErrMsg}");
+                        statusCallback?.Invoke(false, errorInfo.ErrMsg);
+                    },
+                    OnTimeout = () =>
+                    {
+                        TTSDKLog.Error(TAG, "StopAccelerometer timeout");
+                        statusCallback?.Invoke(false, "call timeout");
+                    }
+                });
+        }
+
+        private class OnAccelerometerChangedHandler : IBridgeAPI
+        {
+            public void OnCall(UNBridgeContext context, JsonData param)
+            {
+                // If a field is missing or not a double, the cast throws, and the callback
+                // receives zeros for that field and any later fields.
+                double x = 0, y = 0, z = 0;
+                try
+                {
+                    x = (double)param["x"];
+                    y = (double)param["y"];
+                    z = (double)param["z"];
+                }
+                catch (System.Exception)
+                {
+                }
+
+                sOnAccelerometerChangedCallback?.Invoke(x, y, z);
+            }
+        }
+    }
+}
