@@ -8,7 +8,6 @@
  * write a log line.
  */
 using System;
-using TTLitJson;
 
 namespace TTSDK{
 

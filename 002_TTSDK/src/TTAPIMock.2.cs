@@ -1115,7 +1115,7 @@ namespace TTSDK
 
         public override JsonData GetAppInfoSync()
         {
-            return new TTSDK.UNBridgeLib.LitJson.JsonData();
+            return new JsonData();
         }
         public override void GetSystemFont(Action<Font> callback)
         {

@@ -115,7 +115,7 @@ namespace TTSDK
             }
         }
 
-        public void OnCall(TTSDK.UNBridgeLib.UNBridgeContext context, TTSDK.UNBridgeLib.LitJson.JsonData data)
+        public void OnCall(TTSDK.UNBridgeLib.UNBridgeContext context, JsonData data)
         {
             // With no context there is nothing to answer; with a context but no data, the app
             // closes at once with no delay.
@@ -155,7 +155,7 @@ namespace TTSDK
 
         private void CloseApp(TTSDK.UNBridgeLib.UNBridgeContext context)
         {
-            var data = new TTSDK.UNBridgeLib.LitJson.JsonData();
+            var data = new JsonData();
             data["msg"] = "close game callback";
             context.CallBackResult(data);
         }

@@ -34,7 +34,7 @@ namespace TTSDK
 			{
 				port = port
 			};
-			return Network.TTUDPSocketHandler.StarkUDPSocketBind(_instanceId, TTSDK.UNBridgeLib.LitJson.JsonMapper.ToJson(param));
+			return Network.TTUDPSocketHandler.StarkUDPSocketBind(_instanceId, JsonMapper.ToJson(param));
 		}
 
 		[TTVersion(
@@ -91,7 +91,7 @@ namespace TTSDK
 				}
 				return;
 			}
-			Network.TTUDPSocketHandler.StarkUDPSocketConnect(_instanceId, TTSDK.UNBridgeLib.LitJson.JsonMapper.ToJson(option));
+			Network.TTUDPSocketHandler.StarkUDPSocketConnect(_instanceId, JsonMapper.ToJson(option));
 		}
 
 		// 监听事件
@@ -337,7 +337,7 @@ namespace TTSDK
 			var optionStr = option.message as string;
 			if (optionStr != null)
 			{
-				string param = TTSDK.UNBridgeLib.LitJson.JsonMapper.ToJson(new UDPSocketSendParam
+				string param = JsonMapper.ToJson(new UDPSocketSendParam
 				{
 					address = option.address,
 					port = option.port,

@@ -2285,7 +2285,7 @@ public class StarkWebGLRuntimeProfiler : MonoBehaviour
         /// </summary>
         private static string QuoteJsonString(string value)
         {
-            var json = TTSDK.UNBridgeLib.LitJson.JsonMapper.ToJson(new[] { value ?? string.Empty });
+            var json = JsonMapper.ToJson(new[] { value ?? string.Empty });
             if (json.Length < 2 || json[0] != '[' || json[json.Length - 1] != ']')
                 throw new InvalidDataException("[TTSDK] LitJson returned an invalid wrapped JSON string.");
             return json.Substring(1, json.Length - 2);
@@ -2707,7 +2707,7 @@ main();";
             }
 
             jsTemplateFilename = jsTemplateFilename.Replace("$GRAPHICS_DEVICE_TYPE",
-                TTSDK.UNBridgeLib.LitJson.JsonMapper.ToJson(graphicsDeviceTypeList));
+                JsonMapper.ToJson(graphicsDeviceTypeList));
             
             // 添加 SDK 版本号
             var sdkVersion = GetSdkVersion();

@@ -246,7 +246,7 @@ namespace TTSDK.Modules.Impl.Ad
         /// leaves Data null.
         /// </summary>
         [JField(Name = "data")]
-        private TTSDK.UNBridgeLib.LitJson.JsonData _data;
+        private JsonData _data;
         
         public JsInterstitialAdStateData Data { get; set; }
 

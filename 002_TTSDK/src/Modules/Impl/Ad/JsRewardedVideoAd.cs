@@ -224,7 +224,7 @@ namespace TTSDK.Modules.Impl.Ad
         public string InstanceId;
 
         [JField(Name = "data")]
-        private TTSDK.UNBridgeLib.LitJson.JsonData _data;
+        private JsonData _data;
 
         public JsRewardedVideoAdStateData Data { get; set; }
 

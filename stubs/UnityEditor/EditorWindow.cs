@@ -1,0 +1,1 @@
+namespace UnityEditor { public class EditorWindow : UnityEngine.Object {} }
