@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 #if TTSDK_WEBGL_ENABLED
-using TTWebGL;
 #endif
  
 namespace TTSDK

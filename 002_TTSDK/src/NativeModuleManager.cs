@@ -45,8 +45,7 @@ namespace TTSDK
         public void Register<T1, T2>() where T2 : INativeModule, T1, new()
         {
             // Assigning by key means a later registration for the same T1 replaces the earlier
-            // factory. RegisterGen runs on the first Get, so it overrides any registration of its
-            // types made before that point.
+            // factory.
             _creatorMap[typeof( T1 )] = () => Activator.CreateInstance<T2>();
         }
 
@@ -93,7 +92,9 @@ namespace TTSDK
                 return;
             }
 
+            var own = new Dictionary<Type, Func<INativeModule>>(_creatorMap);
             RegisterGen();
+            foreach (var p in own) _creatorMap[p.Key] = p.Value;
             _registered = true;
         }
 

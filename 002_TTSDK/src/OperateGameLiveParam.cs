@@ -17,7 +17,7 @@ namespace TTSDK
             {
                 switch (value)
                 {
-                    case OperateGameLiveTypeEnum.START:
+                    case OperateGameLiveTypeEnum.Start:
                     default:
                         _type = "start";
                         break;

@@ -52,7 +52,7 @@ namespace TTSDK
                 return;
             }
             var cb = new UNBridgeLib.BridgeCallBack();
-            cb.OnSuccess = delegate (UNBridgeLib.LitJson.JsonData jsonData)
+            cb.OnSuccess = delegate (JsonData jsonData)
             {
                 // Any exception thrown while reading the reply or in the success path is logged
                 // and reported as "invalid login response" instead of escaping into the bridge.
@@ -105,7 +105,7 @@ namespace TTSDK
 
             // Login sends an empty JsonData object as its payload, while CheckSession and the
             // plain GetUserInfo pass null.
-            var dict = new UNBridgeLib.LitJson.JsonData();
+            var dict = new JsonData();
 
             UNBridge.Call("starkLogin", dict, cb, TIME_OUT);
         }
@@ -121,7 +121,7 @@ namespace TTSDK
             }
 
             var cb = new UNBridgeLib.BridgeCallBack();
-            cb.OnSuccess = delegate (UNBridgeLib.LitJson.JsonData jsonData)
+            cb.OnSuccess = delegate (JsonData jsonData)
             {
                 TTSDKLog.Info(TAG, "CheckSession callback received");
 
@@ -166,7 +166,7 @@ namespace TTSDK
             }
 
             var cb = new UNBridgeLib.BridgeCallBack();
-            cb.OnSuccess = delegate (UNBridgeLib.LitJson.JsonData jsonData)
+            cb.OnSuccess = delegate (JsonData jsonData)
             {
                 TTSDKLog.Info(TAG, "GetUserInfo callback received");
 
@@ -221,7 +221,7 @@ namespace TTSDK
         public override void GetUserInfoAuth(TTAccount.OnGetUserInfoAuthSuccess onGetUserInfoAuth, TTAccount.OnGetUserInfoAuthFail onGetUserInfoAuthFail)
         {
             var cb = new UNBridgeLib.BridgeCallBack();
-            cb.OnSuccess = delegate (UNBridgeLib.LitJson.JsonData jsonData)
+            cb.OnSuccess = delegate (JsonData jsonData)
             {
                 TTSDKLog.Info(TAG, "GetUserInfoAuth callback received");
 
@@ -263,7 +263,7 @@ namespace TTSDK
         public override void OpenSettingsPanel(TTAccount.OnGetUserInfoAuthSuccess onGetUserInfoAuth, TTAccount.OnGetUserInfoAuthFail onGetUserInfoAuthFail)
         {
             var cb = new UNBridgeLib.BridgeCallBack();
-            cb.OnSuccess = delegate (UNBridgeLib.LitJson.JsonData jsonData)
+            cb.OnSuccess = delegate (JsonData jsonData)
             {
                 TTSDKLog.Info(TAG, "OpenUserInfoAuthSettings callback received");
                 String state = (String)jsonData["state"];
@@ -423,7 +423,7 @@ namespace TTSDK
             }
 
             var cb = new UNBridgeLib.BridgeCallBack();
-            cb.OnSuccess = delegate (UNBridgeLib.LitJson.JsonData jsonData)
+            cb.OnSuccess = delegate (JsonData jsonData)
             {
                 TTSDKLog.Info(TAG, "GetUserInfo callback received");
 
@@ -471,7 +471,7 @@ namespace TTSDK
                 failedCallback?.Invoke("GetUserInfo time out");
             };
 
-            var dict = new UNBridgeLib.LitJson.JsonData();
+            var dict = new JsonData();
             // Both flags travel in the request; the three-argument overload with withCredentials
             // true sends {"withCredentials": true, "withRealNameAuthenticationInfo": false}.
             dict["withCredentials"] = withCredentials;

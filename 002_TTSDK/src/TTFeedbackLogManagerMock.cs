@@ -4,7 +4,7 @@ namespace TTSDK {
     /// </summary>
     internal class TTFeedbackLogManagerMock : TTFeedbackLogManager, TTLogManagerService {
         public static TTFeedbackLogManagerMock Instance = new TTFeedbackLogManagerMock();
-        private const string TAG = nameof(TTLogManagerMock);
+        private const string TAG = nameof(TTFeedbackLogManagerMock);
 
         private TTFeedbackLogManagerMock() { }
 

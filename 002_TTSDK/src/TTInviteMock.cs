@@ -13,7 +13,7 @@ namespace TTSDK
         /// 分享邀请。
         /// <para>不支持（ 平台不支持 ）</para>
         /// </summary>
-        public override void CreateInvitePanel(string roomId, UNBridgeLib.LitJson.JsonData query = null, UNBridgeLib.LitJson.JsonData extra = null, System.Action<bool, string> callback = null)
+        public override void CreateInvitePanel(string roomId, JsonData query = null, JsonData extra = null, System.Action<bool, string> callback = null)
         {
             callback?.Invoke(false, "not support on mock mode");
         }

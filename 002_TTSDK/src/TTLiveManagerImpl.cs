@@ -8,6 +8,7 @@
  */
 using System;
 using TTSDK.UNBridgeLib.LitJson;
+using TTSDK.UNBridgeLib;
 
 namespace TTSDK
 {

@@ -9,11 +9,11 @@ namespace TTSDK
     /// </summary>
     internal class TTNativeMethod
     {
-        protected UNBridgeLib.LitJson.JsonData m_Data;
+        protected JsonData m_Data;
         protected string m_Method;
         protected string[] m_Param;
 
-        public UNBridgeLib.LitJson.JsonData Data
+        public JsonData Data
         {
             get => m_Data;
         }
@@ -47,7 +47,7 @@ namespace TTSDK
                 m_Param[i] = param[i];
             }
 
-            m_Data = new UNBridgeLib.LitJson.JsonData();
+            m_Data = new JsonData();
         }
 
         /// <summary>
@@ -87,7 +87,7 @@ namespace TTSDK
         public void ClearAllParams()
         {
             if (m_Data == null)
-                m_Data = new UNBridgeLib.LitJson.JsonData();
+                m_Data = new JsonData();
             else
                 m_Data.Clear();
         }
@@ -212,7 +212,7 @@ namespace TTSDK
             }
 
             sb.Append("]");
-            m_Data[paramName] = UNBridgeLib.LitJson.JsonMapper.ToObject(sb.ToString());
+            m_Data[paramName] = JsonMapper.ToObject(sb.ToString());
         }
 
         public void AppendParam<T>(int paramIndex, IList<T> lst)
@@ -223,7 +223,7 @@ namespace TTSDK
             AppendParam(m_Param[paramIndex], lst);
         }
 
-        public void AppendParam(string paramName, UNBridgeLib.LitJson.JsonData json)
+        public void AppendParam(string paramName, JsonData json)
         {
             if (IsParamNameNotValid(paramName))
                 return;
@@ -231,7 +231,7 @@ namespace TTSDK
             m_Data[paramName] = json;
         }
 
-        public void AppendParam(int paramIndex, UNBridgeLib.LitJson.JsonData json)
+        public void AppendParam(int paramIndex, JsonData json)
         {
             if (IsParamIndexNotValid(paramIndex))
                 return;
@@ -253,12 +253,12 @@ namespace TTSDK
                 return;
             }
 
-            var jsonObject = new UNBridgeLib.LitJson.JsonData();
+            var jsonObject = new JsonData();
             var isFloat = typeof(T) == typeof(float);
             foreach (var pair in map)
             {
                 jsonObject[pair.Key] =
-                    isFloat ? new UNBridgeLib.LitJson.JsonData(System.Convert.ToDouble(pair.Value)) : new UNBridgeLib.LitJson.JsonData(pair.Value);
+                    isFloat ? new JsonData(System.Convert.ToDouble(pair.Value)) : new JsonData(pair.Value);
             }
 
             m_Data[paramName] = jsonObject;

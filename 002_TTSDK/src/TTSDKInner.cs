@@ -899,11 +899,11 @@ namespace TTSDK
                     // defaulting to an empty string. Note that the game id uses the config key
                     // "appID", not "game_app_id".
                     s_ContainerEnv.m_NavigateGameHost = TryReadString(data, "navi_game_host")
-                        ?? TTUtils.GetConfigCenterValueByKey<string>(key: "navi_game_host", defValue: "");
+                        ?? TTUtils.GetConfigCenterValueByKey<string>(key: "navi_game_host", defaultValue: "");
                     s_ContainerEnv.m_DefaultNavigateItemStr = TryReadString(data, "navi_game_default")
-                        ?? TTUtils.GetConfigCenterValueByKey<string>(key: "navi_game_default", defValue: "");
+                        ?? TTUtils.GetConfigCenterValueByKey<string>(key: "navi_game_default", defaultValue: "");
                     s_ContainerEnv.GameAppId = TryReadString(data, "game_app_id")
-                        ?? TTUtils.GetConfigCenterValueByKey<string>(key: "appID", defValue: "");
+                        ?? TTUtils.GetConfigCenterValueByKey<string>(key: "appID", defaultValue: "");
 
                     // Without app_info in the payload, it is fetched synchronously before the
                     // schema is parsed; missing schema fields become empty strings.

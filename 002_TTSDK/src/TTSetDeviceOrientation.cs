@@ -9,17 +9,6 @@ using TTSDK.UNBridgeLib.LitJson;
 
 namespace TTSDK
 {
-    /// <summary>
-    /// 设备方向枚举
-    /// </summary>
-    public enum TTDeviceOrientation
-    {
-        Portrait,  /// < 竖屏
-        Landscape, /// < 横屏
-    }
-
-    public delegate void SetDeviceOrientationSuccessCallback(OnDeviceOrientationChangeResult result);
-
     [JObject]
     public class SetDeviceOrientationParam : IJsonObject
     {

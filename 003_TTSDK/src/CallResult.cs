@@ -8,7 +8,7 @@ namespace TTSDK
     /// </summary>
     internal struct CallResult
     {
-        public UNBridgeLib.LitJson.JsonData SuccessData;
+        public JsonData SuccessData;
         public ErrorInfo FailedData;
 
         public CallResultType Type { get; private set; }
@@ -34,7 +34,7 @@ namespace TTSDK
             return new CallResult { Type = CallResultType.NoCallback };
         }
 
-        public static CallResult CreateSuccess(UNBridgeLib.LitJson.JsonData data)
+        public static CallResult CreateSuccess(JsonData data)
         {
             return new CallResult { SuccessData = data, Type = CallResultType.Success };
         }

@@ -16,7 +16,7 @@ namespace TTSDK
         /// The errorType string is parsed here, so null or an unrecognised string becomes
         /// ErrorType.Unknown.
         /// </summary>
-        internal ErrorInfo(int errCode, string errMsg, string errorType)
+        internal ErrorInfo(int errCode, string errMsg, string errorType = null)
         {
             this.ErrorCode = errCode;
             this.ErrMsg = errMsg;

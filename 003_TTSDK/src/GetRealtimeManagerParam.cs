@@ -1,5 +1,4 @@
 using TTSDK.UNBridgeLib.LitJson;
-using TTSDK.Json;
 
 namespace TTSDK
 {

@@ -6,7 +6,7 @@ using TTSDK.UNBridgeLib.LitJson;
 namespace TTSDK
 {
     // ReSharper disable All
-    internal class INativePayServiceModuleImpl :INativePayServiceModule
+    internal class INativePayServiceModuleImpl :INativePayServiceModule, INativeModule
     {
         /// <summary>
         /// Set only by Init. Every bridge call in these modules uses it, so Init must run before
@@ -54,7 +54,7 @@ namespace TTSDK
     /// <summary>
     /// Device module: one orientation event plus the orientation setter.
     /// </summary>
-    internal class INativeDeviceManagerModuleImpl :INativeDeviceManagerModule
+    internal class INativeDeviceManagerModuleImpl :INativeDeviceManagerModule, INativeModule
     {
         ICallBridge _callBridge = null;
         
@@ -112,7 +112,7 @@ namespace TTSDK
     /// <summary>
     /// Log module exposing a single untyped call.
     /// </summary>
-    internal class INativeLogManagerModuleImpl :INativeLogManagerModule
+    internal class INativeLogManagerModuleImpl :INativeLogManagerModule, INativeModule
     {
         ICallBridge _callBridge = null;
         
@@ -138,7 +138,7 @@ namespace TTSDK
     /// <summary>
     /// Engine module exposing only the frame-rate setter.
     /// </summary>
-    internal class INativeEngineServiceModuleImpl :INativeEngineServiceModule
+    internal class INativeEngineServiceModuleImpl :INativeEngineServiceModule, INativeModule
     {
         ICallBridge _callBridge = null;
         
@@ -163,7 +163,7 @@ namespace TTSDK
     /// <summary>
     /// Navigation module exposing a single typed call.
     /// </summary>
-    internal class INativeNavigateManagerModuleImpl :INativeNavigateManagerModule
+    internal class INativeNavigateManagerModuleImpl :INativeNavigateManagerModule, INativeModule
     {
         ICallBridge _callBridge = null;
         
@@ -188,7 +188,7 @@ namespace TTSDK
     /// <summary>
     /// Feed module: one status event and two typed calls sharing the same serialization guard.
     /// </summary>
-    internal class INativeFeedManagerModuleImpl :INativeFeedManagerModule
+    internal class INativeFeedManagerModuleImpl :INativeFeedManagerModule, INativeModule
     {
         ICallBridge _callBridge = null;
         
@@ -248,7 +248,7 @@ namespace TTSDK
     /// Live module: two independent events, each with its own one-time registration flag, so
     /// subscribing to one never registers the other.
     /// </summary>
-    internal class INativeLiveManagerModuleImpl :INativeLiveManagerModule
+    internal class INativeLiveManagerModuleImpl :INativeLiveManagerModule, INativeModule
     {
         ICallBridge _callBridge = null;
         
@@ -332,7 +332,7 @@ namespace TTSDK
     /// Realtime-log module. All three calls take the same parameter type and differ only in the
     /// bridge API name.
     /// </summary>
-    internal class INativeRealtimeLogManagerModuleImpl :INativeRealtimeLogManagerModule
+    internal class INativeRealtimeLogManagerModuleImpl :INativeRealtimeLogManagerModule, INativeModule
     {
         ICallBridge _callBridge = null;
         
@@ -378,7 +378,7 @@ namespace TTSDK
     /// Vibration module. Neither call takes parameters, so there is no serialization step that
     /// could fail.
     /// </summary>
-    internal class INativeVibrateServiceModuleImpl :INativeVibrateServiceModule
+    internal class INativeVibrateServiceModuleImpl :INativeVibrateServiceModule, INativeModule
     {
         ICallBridge _callBridge = null;
         
@@ -402,7 +402,7 @@ namespace TTSDK
     /// <summary>
     /// Network module backing TTNetworkServiceImpl.
     /// </summary>
-    internal class INativeNetworkServiceModuleImpl :INativeNetworkServiceModule
+    internal class INativeNetworkServiceModuleImpl :INativeNetworkServiceModule, INativeModule
     {
         ICallBridge _callBridge = null;
         

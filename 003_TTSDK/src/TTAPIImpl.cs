@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 using UnityEngine.Networking;
 using System.Runtime.InteropServices;
 using TTSDK.UNBridgeLib;
+using System.Web;
 
 namespace TTSDK
 {

@@ -9,14 +9,14 @@ namespace TTSDK
     {
 
         /// <summary>
-        /// Cached after the first call to IsTuanjie; the Unknown value means it has not been
+        /// Cached after the first call to IsTuanjie; the None value means it has not been
         /// computed yet.
         /// </summary>
         private static EngineDistribution _engineDistribution;
 
         public static bool IsTuanjie()
         {
-            if (_engineDistribution == EngineDistribution.Unknown)
+            if (_engineDistribution == EngineDistribution.None)
             {
                 // The engine is treated as Tuanjie when the version string contains a "t"
                 // anywhere; otherwise it is Unity. The result is computed once and reused.

@@ -28,7 +28,7 @@ namespace TTSDK
         /// <param name="paramJson">数据</param>
         /// <param name="action">回调</param>
         [TTVersion(MinTTContainerAndroidVersion = "6.1.0",WebGLMethod = "setImRankDataV2")]
-        public abstract void SetImRankDataV2(UNBridgeLib.LitJson.JsonData paramJson, System.Action<bool, string> action = null);
+        public abstract void SetImRankDataV2(JsonData paramJson, System.Action<bool, string> action = null);
 
         /// <summary>
         /// 获取返回关系链榜单列表
@@ -36,7 +36,7 @@ namespace TTSDK
         /// <param name="paramJson">数据</param>
         /// <param name="action">回调</param>
         [TTVersion(MinTTContainerAndroidVersion = "6.1.0", WebGLMethod = "getImRankListV2")]
-        public abstract void GetImRankListV2(UNBridgeLib.LitJson.JsonData paramJson, System.Action<bool, string> action = null);
+        public abstract void GetImRankListV2(JsonData paramJson, System.Action<bool, string> action = null);
 
         /// <summary>
         /// 获取关系链数据
@@ -45,7 +45,7 @@ namespace TTSDK
         /// <param name="onGetRankDataSuccessCallback">成功回调</param>
         /// <param name="onGetRankDataFailCallback">失败回调</param>
         [TTVersion(MinTTContainerAndroidVersion = "6.1.0", WebGLMethod = "getImRankDataV2")]
-        public abstract void GetImRankDataV2(UNBridgeLib.LitJson.JsonData paramJson, OnGetRankDataSuccessCallback onGetRankDataSuccessCallback, OnGetRankDataFailCallback onGetRankDataFailCallback);
+        public abstract void GetImRankDataV2(JsonData paramJson, OnGetRankDataSuccessCallback onGetRankDataSuccessCallback, OnGetRankDataFailCallback onGetRankDataFailCallback);
 
         /// <summary>
         /// 榜单数据

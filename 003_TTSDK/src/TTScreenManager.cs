@@ -2,7 +2,6 @@ using System;
 using TTSDK.UNBridgeLib;
 using TTSDK.UNBridgeLib.LitJson;
 #if UNITY_WEBGL
-using TTWebGL;
 #endif
 
 namespace TTSDK

@@ -1,1 +1,147 @@
-namespace UnityEditor { public class EditorWindow : UnityEngine.Object {} }
+// Stands in for UnityEditor.EditorWindow: GetWindow opens a window (one per type) and enables it;
+// every frame's IMGUI pass of the host (UnityEngine.EngineLoop.EditorGUI) draws each open window
+// through its OnGUI, as the editor repaints it; Close (or the editor quitting) disables and
+// destroys it. An ExitGUIException ends a window's pass quietly, other exceptions are logged.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+namespace UnityEditor
+{
+    public partial class EditorWindow : ScriptableObject
+    {
+        private static readonly List<EditorWindow> OpenWindows = new List<EditorWindow>();
+        private static bool _hooked;
+
+        public GUIContent titleContent { get; set; } = new GUIContent("");
+        public Rect position { get; set; } = new Rect(0, 0, 640, 480);
+        public Vector2 minSize { get; set; }
+        public Vector2 maxSize { get; set; } = new Vector2(4000, 4000);
+        public bool wantsMouseMove { get; set; }
+
+        private bool _enabled;
+
+        public static IReadOnlyList<EditorWindow> openWindows { get { return OpenWindows.ToArray(); } }
+
+        public static T GetWindow<T>() where T : EditorWindow
+        {
+            return (T)GetWindow(typeof(T));
+        }
+
+        public static T GetWindow<T>(string title) where T : EditorWindow
+        {
+            var window = GetWindow<T>();
+            window.titleContent = new GUIContent(title);
+            return window;
+        }
+
+        public static T GetWindow<T>(bool utility, string title) where T : EditorWindow
+        {
+            return GetWindow<T>(title);
+        }
+
+        /// <summary>
+        /// The open window of that type, or a new one, shown and enabled.
+        /// </summary>
+        public static EditorWindow GetWindow(Type type)
+        {
+            var window = OpenWindows.FirstOrDefault(w => w.GetType() == type);
+            if (window != null) return window;
+            window = (EditorWindow)CreateInstance(type);
+            window.Show();
+            return window;
+        }
+
+        public void Show()
+        {
+            Hook();
+            if (!OpenWindows.Contains(this)) OpenWindows.Add(this);
+            if (!_enabled)
+            {
+                _enabled = true;
+                Call("OnEnable");
+            }
+        }
+
+        public void Focus() { }
+
+        public void Repaint() { }
+
+        public void Close()
+        {
+            if (!OpenWindows.Remove(this)) return;
+            if (_enabled)
+            {
+                _enabled = false;
+                Call("OnDisable");
+            }
+            Call("OnDestroy");
+            DestroyImmediate(this);
+        }
+
+        public void ShowNotification(GUIContent notification)
+        {
+            Debug.Log("[" + titleContent.text + "] " + notification.text);
+        }
+
+        public void RemoveNotification() { }
+
+        /// <summary>
+        /// Closes every open window, as the editor does when it quits.
+        /// </summary>
+        public static void CloseAll()
+        {
+            foreach (var window in OpenWindows.ToArray()) window.Close();
+        }
+
+        private static void Hook()
+        {
+            if (_hooked) return;
+            _hooked = true;
+            EngineLoop.EditorGUI += DrawAll;
+        }
+
+        private static void DrawAll()
+        {
+            foreach (var window in OpenWindows.ToArray())
+            {
+                if (!OpenWindows.Contains(window)) continue;
+                try
+                {
+                    window.Call("OnGUI");
+                }
+                catch (ExitGUIException)
+                {
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Calls the message method the most derived type declares, private ones too.
+        /// </summary>
+        private void Call(string message)
+        {
+            for (var type = GetType(); type != null && type != typeof(EditorWindow); type = type.BaseType)
+            {
+                var method = type.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly,
+                    null, Type.EmptyTypes, null);
+                if (method == null) continue;
+                try
+                {
+                    method.Invoke(this, null);
+                }
+                catch (TargetInvocationException e) when (e.InnerException != null)
+                {
+                    System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                }
+                return;
+            }
+        }
+    }
+}

@@ -103,8 +103,8 @@ namespace TTSDK.Tool
         }
         
         /// <summary>
-        /// Used as the Unity output subfolder, as the fallback project name, as the $GAME_NAME
-        /// value and as a folder PackWebGL keeps when it clears the package folder.
+        /// Used as the Unity output subfolder, as the fallback project name and as a folder
+        /// PackWebGL keeps when it clears the package folder.
         /// </summary>
         private const string DefaultProjectName = "webgl";
         
@@ -1041,7 +1041,7 @@ public class StarkWebGLRuntimeProfiler : MonoBehaviour
                     // Package and audio folders get transactions before any packaging writes, so a
                     // failed package leaves their previous contents recoverable.
                     audioOutputTransaction = ByteAudioOutputOwnershipContract.Prepare(
-                        Path.Combine(sourceOutputDir, AudiosDir),
+                        Path.Combine(sourceOutputDir, AudiosDir.TrimEnd('/')),
                         settings.useByteAudioAPI,
                         Application.dataPath,
                         SupportedAudioExtensions);
@@ -1266,7 +1266,7 @@ public class StarkWebGLRuntimeProfiler : MonoBehaviour
                     Path.Combine(validatedOutput, "tt-minigame"));
                 if (!isManually)
                     audioOutputTransaction = ByteAudioOutputOwnershipContract.Prepare(
-                        Path.Combine(validatedOutput, AudiosDir),
+                        Path.Combine(validatedOutput, AudiosDir.TrimEnd('/')),
                         settings.useByteAudioAPI,
                         Application.dataPath,
                         SupportedAudioExtensions);
@@ -2384,7 +2384,7 @@ const {
   launchEventType,
   scaleMode
 } = require('./plugin-config.js');
-require('./webgl.framework.js');
+require('./$GAME_NAME.framework.js');
 require('./plugin-config.js');
 
 const managerConfig = {
@@ -2529,7 +2529,7 @@ main();";
             // so game.js names exactly the copied files.
             jsTemplateFilename = jsTemplateFilename.Replace("$DATA_MD5", StarkWebGL.FileUtils.CalculateMD5(fileDataPath, true));
             jsTemplateFilename = jsTemplateFilename.Replace("$CODE_MD5", StarkWebGL.FileUtils.CalculateMD5(fileWasmPath, true));
-            jsTemplateFilename = jsTemplateFilename.Replace("$GAME_NAME", DefaultProjectName);
+            jsTemplateFilename = jsTemplateFilename.Replace("$GAME_NAME", projectName);
             jsTemplateFilename = jsTemplateFilename.Replace("$APP_ID", EscapeJsonStringContent(settings.appId));
             jsTemplateFilename = jsTemplateFilename.Replace("$DATA_FILE_SIZE", dataFileInfo.Length.ToString());
             jsTemplateFilename = jsTemplateFilename.Replace("$OPT_DATA_FILE_SIZE", dataFileInfo.Length.ToString());

@@ -33,7 +33,7 @@ namespace TTSDK.Tool
             var starkBuilderSettings = StarkBuilderSettings.Instance;
             // For the newer build format with a framework beyond Default, the tool is pointed at
             // the tt-minigame folder inside the build output instead of the Unity project root.
-            if (!starkBuilderSettings.isOldBuildFormat && starkBuilderSettings.framework > StarkBuilderSettings.FrameWorkType.Default) {
+            if (!starkBuilderSettings.isOldBuildFormat && starkBuilderSettings.framework > Framework.Default) {
                 projectPath = Path.Combine(starkBuilderSettings.OutputDir, "tt-minigame");
             }
             Debug.Log("OpenIDE project path:" + projectPath);

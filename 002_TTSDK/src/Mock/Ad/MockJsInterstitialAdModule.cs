@@ -11,7 +11,7 @@ namespace TTSDK.Mock.Ad
     using TTSDK.Modules.Impl.Ad;
     using System.Threading.Tasks;
 
-    class MockJsInterstitialAdModule : IJsNativeInterstitialAdModule
+    class MockJsInterstitialAdModule : IJsNativeInterstitialAdModule, INativeModule
     {
         public event Action<JsInterstitialAdStateChange> OnInterstitialAdStateChanged;
 

@@ -12,7 +12,7 @@ namespace TTSDK.Mock.Ad
     using TTSDK.Modules.Impl.Ad;
     using System.Threading.Tasks;
 
-    class MockJsRewardedVideoAdModule : IJsNativeRewardedVideoAdModule
+    class MockJsRewardedVideoAdModule : IJsNativeRewardedVideoAdModule, INativeModule
     {
         public event Action<JsRewardedVideoAdStateChange> OnRewardedVideoAdStateChanged;
 

@@ -1,0 +1,35 @@
+/*
+ * Editor mock of the clipboard: the data set here is kept in memory for this play session and
+ * read back by GetClipboardData. Checks and result texts follow TTClipboardImpl.
+ */
+using System;
+
+namespace TTSDK
+{
+    internal class TTClipboardMock : TTClipboard
+    {
+        private const string TAG = "TTClipboardMock";
+
+        public static readonly TTClipboardMock Instance = new TTClipboardMock();
+
+        private string m_Data = "";
+
+        public override void SetClipboardData(string data, Action<bool, string> action = null)
+        {
+            // As on the container, an empty value is only logged and the action is not invoked.
+            if (string.IsNullOrEmpty(data))
+            {
+                TTSDKLog.Error(TAG, "SetClipboard data is null or empty");
+                return;
+            }
+
+            m_Data = data;
+            action?.Invoke(true, "success");
+        }
+
+        public override void GetClipboardData(Action<bool, string> action)
+        {
+            action?.Invoke(true, m_Data);
+        }
+    }
+}

@@ -1,0 +1,134 @@
+/*
+ * Stand-in for the app container's JS side (see README): not the container itself.
+ * Exports the "__Internal" functions the SDK's plug-in externs name and hands each call, as its
+ * name and its arguments in text, to the managed handler that ContainerStub.AppContainer installs.
+ * A text the handler returns was allocated with malloc; a function that returns text hands it to
+ * the caller (the marshaller frees it), the others free it here.
+ */
+#include <stdio.h>
+#include <stdlib.h>
+
+typedef char *(*container_handler)(const char *fn, int argc, const char **argv);
+
+static container_handler g_handler;
+
+void ContainerSetHandler(container_handler handler) { g_handler = handler; }
+
+static char *dispatch(const char *fn, int argc, const char **argv)
+{
+    if (!g_handler) {
+        fprintf(stderr, "container stand-in: %s called before install\n", fn);
+        return NULL;
+    }
+    return g_handler(fn, argc, argv);
+}
+
+static void dispatch_void(const char *fn, int argc, const char **argv) { free(dispatch(fn, argc, argv)); }
+
+static int dispatch_int(const char *fn, int argc, const char **argv)
+{
+    char *r = dispatch(fn, argc, argv);
+    int v = r ? atoi(r) : 0;
+    free(r);
+    return v;
+}
+
+/* bridge (WebGlUtils) */
+void StarkBridgeInit(void) { dispatch_void("StarkBridgeInit", 0, NULL); }
+
+void StarkBridgeCallNative(int type, const char *target, const char *param, const char *callbackId)
+{
+    char t[16];
+    snprintf(t, sizeof t, "%d", type);
+    const char *a[] = {t, target, param, callbackId};
+    dispatch_void("StarkBridgeCallNative", 4, a);
+}
+
+char *StarkBridgeCallNativeSync(int type, const char *target, const char *param)
+{
+    char t[16];
+    snprintf(t, sizeof t, "%d", type);
+    const char *a[] = {t, target, param};
+    return dispatch("StarkBridgeCallNativeSync", 3, a);
+}
+
+char *StarkBridgeMixCall(const char *target, const char *param, const char *callbackId)
+{
+    const char *a[] = {target, param, callbackId};
+    return dispatch("StarkBridgeMixCall", 3, a);
+}
+
+int StarkBridgeHasAPI(const char *apiName)
+{
+    const char *a[] = {apiName};
+    return dispatch_int("StarkBridgeHasAPI", 1, a);
+}
+
+void StarkBridgeSendEvent(const char *target, const char *data)
+{
+    const char *a[] = {target, data};
+    dispatch_void("StarkBridgeSendEvent", 2, a);
+}
+
+/* UDP sockets (TTUDPSocketHandler) */
+void StarkUDPSocketSetMessageCallback(void *callback) { dispatch_void("StarkUDPSocketSetMessageCallback", 0, NULL); }
+char *StarkCreateUDPSocket(void) { return dispatch("StarkCreateUDPSocket", 0, NULL); }
+
+int StarkUDPSocketBind(const char *id, const char *param)
+{
+    const char *a[] = {id, param};
+    return dispatch_int("StarkUDPSocketBind", 2, a);
+}
+
+#define UDP_ID_AND_TEXT(name) \
+    void name(const char *id, const char *text) { const char *a[] = {id, text}; dispatch_void(#name, 2, a); }
+#define UDP_ID(name) \
+    void name(const char *id) { const char *a[] = {id}; dispatch_void(#name, 1, a); }
+
+UDP_ID_AND_TEXT(StarkUDPSocketConnect)
+UDP_ID(StarkUDPSocketClose)
+UDP_ID(StarkUDPSocketDestroy)
+UDP_ID(StarkUDPSocketOffMessage)
+UDP_ID(StarkUDPSocketOnClose)
+UDP_ID(StarkUDPSocketOffClose)
+UDP_ID(StarkUDPSocketOnError)
+UDP_ID(StarkUDPSocketOffError)
+UDP_ID(StarkUDPSocketOnListening)
+UDP_ID(StarkUDPSocketOffListening)
+
+void StarkUDPSocketSend(const char *id, const char *message, const char *param)
+{
+    const char *a[] = {id, param};
+    dispatch_void("StarkUDPSocketSend", 2, a);
+}
+
+void StarkUDPSocketSendBuffer(const char *id, const unsigned char *message, int length, const char *param)
+{
+    const char *a[] = {id, param};
+    dispatch_void("StarkUDPSocketSend", 2, a);
+}
+
+void StarkUDPSocketOnMessage(const char *id, int needInfo)
+{
+    const char *a[] = {id};
+    dispatch_void("StarkUDPSocketOnMessage", 1, a);
+}
+
+/* PC input (TTPCInputHandler) */
+#define PC_INPUT(name) \
+    void name(void *callback) { dispatch_void(#name, 0, NULL); }
+
+PC_INPUT(StarkPCInputSetOnKeyDown)
+PC_INPUT(StarkPCInputSetOnKeyUp)
+PC_INPUT(StarkPCInputSetOnMouseDown)
+PC_INPUT(StarkPCInputSetOnMouseUp)
+PC_INPUT(StarkPCInputSetOnMouseMove)
+PC_INPUT(StarkPCInputSetOnWheel)
+
+/* fonts (TTWebGLInterface): no font here, so the request is answered with no data */
+void StarkGetSystemFont(void (*callback)(void *buffer, int length))
+{
+    dispatch_void("StarkGetSystemFont", 0, NULL);
+    if (callback)
+        callback(NULL, 0);
+}

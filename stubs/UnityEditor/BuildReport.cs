@@ -1,0 +1,28 @@
+// Stands in for UnityEditor.Build.Reporting: the report BuildPipeline.BuildPlayer returns.
+using System;
+
+namespace UnityEditor.Build.Reporting
+{
+    public enum BuildResult
+    {
+        Unknown = 0,
+        Succeeded = 1,
+        Failed = 2,
+        Cancelled = 3,
+    }
+
+    public partial struct BuildSummary
+    {
+        public BuildResult result { get; internal set; }
+        public string outputPath { get; internal set; }
+        public BuildTarget platform { get; internal set; }
+        public ulong totalSize { get; internal set; }
+        public int totalErrors { get; internal set; }
+        public TimeSpan totalTime { get; internal set; }
+    }
+
+    public partial class BuildReport : UnityEngine.Object
+    {
+        public BuildSummary summary { get; internal set; }
+    }
+}

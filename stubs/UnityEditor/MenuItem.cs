@@ -1,0 +1,25 @@
+// Stands in for UnityEditor.MenuItem: marks a static method as an editor menu command; the host
+// (example/) invokes it by its menu path.
+using System;
+
+namespace UnityEditor
+{
+    [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
+    public partial class MenuItemAttribute : Attribute
+    {
+        public string menuItem;
+        public bool validate;
+        public int priority;
+
+        public MenuItemAttribute(string itemName) : this(itemName, false) { }
+
+        public MenuItemAttribute(string itemName, bool isValidateFunction) : this(itemName, isValidateFunction, 1000) { }
+
+        public MenuItemAttribute(string itemName, bool isValidateFunction, int priority)
+        {
+            menuItem = itemName;
+            validate = isValidateFunction;
+            this.priority = priority;
+        }
+    }
+}

@@ -1,0 +1,172 @@
+// Stands in for UnityEditor.AssetImporter / TextureImporter: an image asset's import settings,
+// kept in the "importer" object of the .meta file beside the image and written there as they are
+// set (the engine keeps them in the same place).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+
+namespace UnityEditor
+{
+    public partial class AssetImporter : UnityEngine.Object
+    {
+        private static readonly string[] ImageExtensions =
+            { ".png", ".jpg", ".jpeg", ".tga", ".bmp", ".psd", ".gif", ".tif", ".tiff", ".exr", ".hdr" };
+
+        protected string metaPath;
+
+        public string assetPath { get; private set; }
+
+        /// <summary>
+        /// The importer of the asset at path: a TextureImporter for images, null when there is no
+        /// such file.
+        /// </summary>
+        public static AssetImporter GetAtPath(string path)
+        {
+            var full = EditorPaths.ToFullPath(path);
+            if (!File.Exists(full)) return null;
+            AssetDatabase.GetOrCreateGuid(full);
+            AssetImporter importer = ImageExtensions.Contains(Path.GetExtension(full).ToLowerInvariant())
+                ? new TextureImporter()
+                : new AssetImporter();
+            importer.assetPath = path;
+            importer.metaPath = full + ".meta";
+            return importer;
+        }
+
+        protected JsonObject Settings()
+        {
+            var meta = AssetDatabase.ReadMeta(metaPath) ?? new JsonObject();
+            return meta["importer"] as JsonObject ?? new JsonObject();
+        }
+
+        protected T Get<T>(string key, T defaultValue)
+        {
+            var node = Settings()[key];
+            return node == null ? defaultValue : node.Deserialize<T>();
+        }
+
+        protected void Set<T>(string key, T value)
+        {
+            var meta = AssetDatabase.ReadMeta(metaPath) ?? new JsonObject();
+            var settings = meta["importer"] as JsonObject ?? new JsonObject();
+            settings[key] = JsonSerializer.SerializeToNode(value);
+            meta["importer"] = settings.DeepClone();
+            AssetDatabase.WriteMeta(metaPath, meta);
+        }
+
+        public void SaveAndReimport()
+        {
+            AssetDatabase.ImportAsset(assetPath);
+        }
+    }
+
+    public partial class TextureImporter : AssetImporter
+    {
+        public TextureImporterType textureType
+        {
+            get { return Get("textureType", TextureImporterType.Default); }
+            set { Set("textureType", value); }
+        }
+
+        public TextureImporterShape textureShape
+        {
+            get { return Get("textureShape", TextureImporterShape.Texture2D); }
+            set { Set("textureShape", value); }
+        }
+
+        public string spritePackingTag
+        {
+            get { return Get("spritePackingTag", ""); }
+            set { Set("spritePackingTag", value ?? ""); }
+        }
+
+        public bool mipmapEnabled
+        {
+            get { return Get("mipmapEnabled", true); }
+            set { Set("mipmapEnabled", value); }
+        }
+
+        public bool isReadable
+        {
+            get { return Get("isReadable", false); }
+            set { Set("isReadable", value); }
+        }
+
+        public SpriteMetaData[] spritesheet
+        {
+            get { return Get("spritesheet", new SpriteMetaData[0]); }
+            set { Set("spritesheet", value ?? new SpriteMetaData[0]); }
+        }
+
+        /// <summary>
+        /// The platform's override, or the default settings (format Automatic) when it has none.
+        /// </summary>
+        public TextureImporterPlatformSettings GetPlatformTextureSettings(string platform)
+        {
+            var all = Get("platformSettings", new Dictionary<string, TextureImporterPlatformSettings>());
+            return all.TryGetValue(platform, out var settings)
+                ? settings
+                : new TextureImporterPlatformSettings { name = platform };
+        }
+
+        public void SetPlatformTextureSettings(TextureImporterPlatformSettings platformSettings)
+        {
+            var all = Get("platformSettings", new Dictionary<string, TextureImporterPlatformSettings>());
+            all[platformSettings.name] = platformSettings;
+            Set("platformSettings", all);
+        }
+    }
+
+    public partial class TextureImporterPlatformSettings
+    {
+        public string name { get; set; } = "DefaultTexturePlatform";
+        public bool overridden { get; set; }
+        public int maxTextureSize { get; set; } = 2048;
+        public TextureImporterFormat format { get; set; } = TextureImporterFormat.Automatic;
+        public int compressionQuality { get; set; } = 50;
+    }
+
+    public partial struct SpriteMetaData
+    {
+        public string name { get; set; }
+    }
+
+    public enum TextureImporterType
+    {
+        Default = 0,
+        NormalMap = 1,
+        GUI = 2,
+        Sprite = 8,
+        Cursor = 7,
+        Cookie = 4,
+        Lightmap = 6,
+        SingleChannel = 10,
+    }
+
+    public enum TextureImporterShape
+    {
+        Texture2D = 1,
+        TextureCube = 2,
+        Texture2DArray = 4,
+        Texture3D = 8,
+    }
+
+    public enum TextureImporterFormat
+    {
+        Automatic = -1,
+        Alpha8 = 1,
+        ARGB16 = 2,
+        RGB24 = 3,
+        RGBA32 = 4,
+        ARGB32 = 5,
+        RGB16 = 7,
+        DXT1 = 10,
+        DXT5 = 12,
+        RGBA16 = 13,
+        DXT1Crunched = 28,
+        DXT5Crunched = 29,
+    }
+}

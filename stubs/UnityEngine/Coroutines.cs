@@ -1,0 +1,181 @@
+// Stands in for Unity's coroutine machinery: YieldInstruction, Coroutine, WaitForSeconds,
+// WaitForSecondsRealtime, WaitForEndOfFrame, WaitUntil/WaitWhile, CustomYieldInstruction; the
+// frame loop (EngineLoop) steps the running coroutines once per frame.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public partial class YieldInstruction { }
+
+    public sealed partial class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float m_Seconds;
+        public WaitForSeconds(float seconds) { m_Seconds = seconds; }
+    }
+
+    public sealed partial class WaitForEndOfFrame : YieldInstruction { }
+
+    public sealed partial class WaitForFixedUpdate : YieldInstruction { }
+
+    public abstract partial class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+        public object Current => null;
+        public bool MoveNext() => keepWaiting;
+        public virtual void Reset() { }
+    }
+
+    public partial class WaitForSecondsRealtime : CustomYieldInstruction
+    {
+        private float _until = -1f;
+        public float waitTime { get; set; }
+        public WaitForSecondsRealtime(float time) { waitTime = time; }
+        public override bool keepWaiting
+        {
+            get
+            {
+                if (_until < 0f) _until = Time.realtimeSinceStartup + waitTime;
+                if (Time.realtimeSinceStartup < _until) return true;
+                _until = -1f;
+                return false;
+            }
+        }
+        public override void Reset() { _until = -1f; }
+    }
+
+    public sealed partial class WaitUntil : CustomYieldInstruction
+    {
+        private readonly Func<bool> _predicate;
+        public WaitUntil(Func<bool> predicate) { _predicate = predicate; }
+        public override bool keepWaiting => !_predicate();
+    }
+
+    public sealed partial class WaitWhile : CustomYieldInstruction
+    {
+        private readonly Func<bool> _predicate;
+        public WaitWhile(Func<bool> predicate) { _predicate = predicate; }
+        public override bool keepWaiting => _predicate();
+    }
+
+    public sealed partial class Coroutine : YieldInstruction
+    {
+        internal readonly MonoBehaviour m_Owner;
+        internal readonly IEnumerator m_Routine;
+        internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
+        internal object m_Wait;
+        internal float m_WaitUntilTime;
+        internal bool m_Done;
+
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
+        {
+            m_Owner = owner;
+            m_Routine = routine;
+            m_Stack.Push(routine);
+        }
+    }
+
+    internal static class Coroutines
+    {
+        private static readonly List<Coroutine> s_Running = new List<Coroutine>();
+
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
+        {
+            var co = new Coroutine(owner, routine);
+            s_Running.Add(co);
+            Step(co, false);
+            return co;
+        }
+
+        internal static void Stop(Coroutine co) { co.m_Done = true; s_Running.Remove(co); }
+
+        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
+        {
+            foreach (var co in s_Running.ToArray())
+                if (co.m_Owner == (object)owner && co.m_Routine == routine) Stop(co);
+        }
+
+        internal static void StopByName(MonoBehaviour owner, string name)
+        {
+            foreach (var co in s_Running.ToArray())
+                if (co.m_Owner == (object)owner && co.m_Routine.GetType().Name.Contains("<" + name + ">")) Stop(co);
+        }
+
+        internal static void StopAll(MonoBehaviour owner)
+        {
+            foreach (var co in s_Running.ToArray())
+                if (co.m_Owner == (object)owner) Stop(co);
+        }
+
+        internal static void Clear()
+        {
+            foreach (var co in s_Running) co.m_Done = true;
+            s_Running.Clear();
+        }
+
+        /// <summary>Resumes the coroutines whose wait is over; endOfFrame: only those waiting for WaitForEndOfFrame.</summary>
+        internal static void Run(bool endOfFrame)
+        {
+            foreach (var co in s_Running.ToArray())
+            {
+                if (co.m_Done) continue;
+                if (!co.m_Owner || !co.m_Owner.gameObject.activeInHierarchy) { Stop(co); continue; }
+                if ((co.m_Wait is WaitForEndOfFrame) != endOfFrame) continue;
+                if (!Ready(co)) continue;
+                Step(co, true);
+            }
+        }
+
+        private static bool Ready(Coroutine co)
+        {
+            switch (co.m_Wait)
+            {
+                case null: return true;
+                case WaitForSeconds _: return Time.time >= co.m_WaitUntilTime;
+                case Coroutine other: return other.m_Done;
+                case AsyncOperation op: return op.isDone;
+                default: return true;
+            }
+        }
+
+        private static void Step(Coroutine co, bool resumed)
+        {
+            while (!co.m_Done)
+            {
+                var top = co.m_Stack.Peek();
+                bool more;
+                try { more = top.MoveNext(); }
+                catch (Exception e)
+                {
+                    Debug.LogException(e, co.m_Owner);
+                    Stop(co);
+                    return;
+                }
+                if (!more)
+                {
+                    co.m_Stack.Pop();
+                    if (co.m_Stack.Count == 0) { Stop(co); return; }
+                    continue;
+                }
+                object y = top.Current;
+                co.m_Wait = y;
+                if (y is IEnumerator nested && !(y is CustomYieldInstruction))
+                {
+                    co.m_Stack.Push(nested);
+                    continue;
+                }
+                if (y is CustomYieldInstruction custom)
+                {
+                    if (!custom.keepWaiting) continue;
+                    co.m_Stack.Push(custom);
+                    co.m_Wait = null;
+                    return;
+                }
+                if (y is WaitForSeconds ws) co.m_WaitUntilTime = Time.time + ws.m_Seconds;
+                if (y is AsyncOperation op && op.isDone) { co.m_Wait = null; return; }
+                return;
+            }
+        }
+    }
+}

@@ -1,0 +1,128 @@
+// Stands in for Unity's UnityEngine.Networking.DownloadHandler family (DownloadHandlerBuffer,
+// DownloadHandlerFile, DownloadHandlerAudioClip): what a UnityWebRequest does with the body it got.
+using System;
+using System.IO;
+using System.Text;
+
+namespace UnityEngine.Networking
+{
+    public partial class DownloadHandler : IDisposable
+    {
+        private byte[] _data;
+
+        public bool isDone { get; private set; }
+        public string error { get; private set; }
+
+        public byte[] data => GetData();
+        public string text => GetText();
+
+        protected virtual byte[] GetData() => _data;
+
+        protected virtual string GetText()
+        {
+            byte[] bytes = GetData();
+            return bytes == null ? null : Encoding.UTF8.GetString(bytes);
+        }
+
+        /// <summary>
+        /// Takes the whole body once the transfer ended; returns an error text when the handler
+        /// can't process it.
+        /// </summary>
+        internal string Complete(byte[] body, bool succeeded)
+        {
+            _data = body;
+            try
+            {
+                error = ReceiveContent(body, succeeded);
+            }
+            catch (Exception e)
+            {
+                error = e.Message;
+            }
+            isDone = true;
+            return error;
+        }
+
+        protected virtual string ReceiveContent(byte[] body, bool succeeded) => null;
+
+        public virtual void Dispose() { }
+
+        internal static T GetCheckedDownloader<T>(UnityWebRequest www) where T : DownloadHandler
+        {
+            if (www == null) throw new NullReferenceException("Cannot get content from a null UnityWebRequest object");
+            if (!www.isDone) throw new InvalidOperationException("Cannot get content from an unfinished UnityWebRequest object");
+            if (www.result == UnityWebRequest.Result.ProtocolError || www.result == UnityWebRequest.Result.ConnectionError)
+                throw new InvalidOperationException(www.error);
+            var handler = www.downloadHandler as T;
+            if (handler == null) throw new InvalidOperationException("The UnityWebRequest's download handler is not of the expected type");
+            return handler;
+        }
+    }
+
+    public partial class DownloadHandlerBuffer : DownloadHandler
+    {
+        public static string GetContent(UnityWebRequest www) => GetCheckedDownloader<DownloadHandlerBuffer>(www).text;
+    }
+
+    /// <summary>Writes the body to a file; its bytes are not kept in memory.</summary>
+    public partial class DownloadHandlerFile : DownloadHandler
+    {
+        private readonly string _path;
+        private readonly bool _append;
+
+        public bool removeFileOnAbort { get; set; }
+
+        public DownloadHandlerFile(string path) : this(path, false) { }
+
+        public DownloadHandlerFile(string path, bool append)
+        {
+            _path = path;
+            _append = append;
+        }
+
+        protected override byte[] GetData() => throw new NotSupportedException("Raw data access is not supported");
+
+        protected override string GetText() => throw new NotSupportedException("String access is not supported");
+
+        protected override string ReceiveContent(byte[] body, bool succeeded)
+        {
+            if (!succeeded && removeFileOnAbort) return null;
+            string dir = Path.GetDirectoryName(Path.GetFullPath(_path));
+            Directory.CreateDirectory(dir);
+            using (var stream = new FileStream(_path, _append ? FileMode.Append : FileMode.Create, FileAccess.Write))
+            {
+                stream.Write(body, 0, body.Length);
+            }
+            return null;
+        }
+    }
+
+    /// <summary>Decodes the body into an AudioClip of the given type (MPEG, WAV).</summary>
+    public partial class DownloadHandlerAudioClip : DownloadHandler
+    {
+        private readonly string _url;
+        private readonly AudioType _audioType;
+
+        public AudioClip audioClip { get; private set; }
+        public bool streamAudio { get; set; }
+        public bool compressed { get; set; }
+
+        public DownloadHandlerAudioClip(string url, AudioType audioType)
+        {
+            _url = url;
+            _audioType = audioType;
+        }
+
+        public DownloadHandlerAudioClip(Uri uri, AudioType audioType) : this(uri.AbsoluteUri, audioType) { }
+
+        protected override string ReceiveContent(byte[] body, bool succeeded)
+        {
+            if (!succeeded) return null;
+            string name = Path.GetFileNameWithoutExtension(new Uri(_url).LocalPath);
+            audioClip = AudioClip.Decode(name, body, _audioType);
+            return audioClip == null ? "Error: Cannot create FMOD::Sound instance for clip \"" + _url + "\"" : null;
+        }
+
+        public static AudioClip GetContent(UnityWebRequest www) => GetCheckedDownloader<DownloadHandlerAudioClip>(www).audioClip;
+    }
+}

@@ -1,0 +1,314 @@
+// Stands in for Unity's UnityEngine.Networking.UnityWebRequest: the request is handed on to
+// HttpClient (file:// urls are read from disk); its completion is observed on the thread that sent
+// it, through the SynchronizationContext current at SendWebRequest (the frame loop's in play mode).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace UnityEngine.Networking
+{
+    public partial class UnityWebRequest : IDisposable
+    {
+        public enum Result
+        {
+            InProgress,
+            Success,
+            ConnectionError,
+            ProtocolError,
+            DataProcessingError,
+        }
+
+        public const string kHttpVerbGET = "GET";
+        public const string kHttpVerbHEAD = "HEAD";
+        public const string kHttpVerbPOST = "POST";
+        public const string kHttpVerbPUT = "PUT";
+        public const string kHttpVerbCREATE = "CREATE";
+        public const string kHttpVerbDELETE = "DELETE";
+
+        private static readonly HttpClient s_Client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = true })
+        {
+            Timeout = System.Threading.Timeout.InfiniteTimeSpan,
+        };
+
+        private readonly Dictionary<string, string> _requestHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        private Dictionary<string, string> _responseHeaders;
+        private CancellationTokenSource _cts;
+        private UnityWebRequestAsyncOperation _operation;
+        private bool _aborted;
+        private bool _disposed;
+
+        public string url { get; set; }
+        public string method { get; set; } = kHttpVerbGET;
+        public int timeout { get; set; }
+        public DownloadHandler downloadHandler { get; set; }
+        public UploadHandler uploadHandler { get; set; }
+        public bool disposeDownloadHandlerOnDispose { get; set; } = true;
+        public bool disposeUploadHandlerOnDispose { get; set; } = true;
+        public long responseCode { get; private set; }
+        public Result result { get; private set; } = Result.InProgress;
+        public string error { get; private set; }
+        public bool isDone { get; private set; }
+        public float uploadProgress { get; private set; }
+        public float downloadProgress { get; private set; }
+        public ulong downloadedBytes { get; private set; }
+
+        public bool isNetworkError => result == Result.ConnectionError;
+        public bool isHttpError => result == Result.ProtocolError;
+
+        public Uri uri
+        {
+            get => new Uri(url);
+            set => url = value.AbsoluteUri;
+        }
+
+        public UnityWebRequest() { }
+
+        public UnityWebRequest(string url) { this.url = url; }
+
+        public UnityWebRequest(Uri uri) { this.url = uri.AbsoluteUri; }
+
+        public UnityWebRequest(string url, string method)
+        {
+            this.url = url;
+            this.method = method;
+        }
+
+        public UnityWebRequest(string url, string method, DownloadHandler downloadHandler, UploadHandler uploadHandler)
+        {
+            this.url = url;
+            this.method = method;
+            this.downloadHandler = downloadHandler;
+            this.uploadHandler = uploadHandler;
+        }
+
+        public static UnityWebRequest Get(string uri) =>
+            new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
+
+        public static UnityWebRequest Head(string uri) => new UnityWebRequest(uri, kHttpVerbHEAD);
+
+        public static UnityWebRequest Delete(string uri) => new UnityWebRequest(uri, kHttpVerbDELETE);
+
+        public static UnityWebRequest Put(string uri, byte[] bodyData) =>
+            new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData));
+
+        public static UnityWebRequest Put(string uri, string bodyData) =>
+            Put(uri, System.Text.Encoding.UTF8.GetBytes(bodyData ?? string.Empty));
+
+        /// <summary>The string is form-url-encoded and sent as application/x-www-form-urlencoded.</summary>
+        public static UnityWebRequest PostWwwForm(string uri, string form)
+        {
+            var request = new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), null);
+            if (!string.IsNullOrEmpty(form))
+            {
+                byte[] payload = System.Text.Encoding.UTF8.GetBytes(EscapeURL(form));
+                request.uploadHandler = new UploadHandlerRaw(payload) { contentType = "application/x-www-form-urlencoded" };
+            }
+            return request;
+        }
+
+        public static UnityWebRequest Post(string uri, string postData) => PostWwwForm(uri, postData);
+
+        public static UnityWebRequest Post(string uri, string postData, string contentType)
+        {
+            var request = new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), null);
+            if (!string.IsNullOrEmpty(postData))
+            {
+                request.uploadHandler = new UploadHandlerRaw(System.Text.Encoding.UTF8.GetBytes(postData)) { contentType = contentType };
+            }
+            return request;
+        }
+
+        public static UnityWebRequest Post(string uri, WWWForm formData)
+        {
+            var request = new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), null);
+            if (formData != null)
+            {
+                byte[] body = formData.data;
+                if (body.Length > 0)
+                {
+                    request.uploadHandler = new UploadHandlerRaw(body);
+                }
+                foreach (var header in formData.headers)
+                {
+                    request.SetRequestHeader(header.Key, header.Value);
+                }
+            }
+            return request;
+        }
+
+        public static string EscapeURL(string s) => string.IsNullOrEmpty(s) ? s : WebUtility.UrlEncode(s);
+
+        public static string UnEscapeURL(string s) => string.IsNullOrEmpty(s) ? s : WebUtility.UrlDecode(s);
+
+        public void SetRequestHeader(string name, string value)
+        {
+            if (string.IsNullOrEmpty(name)) throw new ArgumentException("Cannot set a request header with a null or empty name");
+            if (value == null) throw new ArgumentException("Cannot set a request header with a null value");
+            _requestHeaders[name] = value;
+        }
+
+        public string GetRequestHeader(string name)
+        {
+            string value;
+            return _requestHeaders.TryGetValue(name, out value) ? value : null;
+        }
+
+        public string GetResponseHeader(string name)
+        {
+            string value;
+            return _responseHeaders != null && _responseHeaders.TryGetValue(name, out value) ? value : null;
+        }
+
+        public Dictionary<string, string> GetResponseHeaders() =>
+            _responseHeaders == null ? null : new Dictionary<string, string>(_responseHeaders, StringComparer.OrdinalIgnoreCase);
+
+        public UnityWebRequestAsyncOperation SendWebRequest()
+        {
+            if (_disposed) throw new ObjectDisposedException(nameof(UnityWebRequest));
+            if (_operation != null) throw new InvalidOperationException("UnityWebRequest has already been sent; cannot begin sending the request again");
+            _operation = new UnityWebRequestAsyncOperation(this);
+            _cts = new CancellationTokenSource();
+            if (timeout > 0)
+            {
+                _cts.CancelAfter(TimeSpan.FromSeconds(timeout));
+            }
+            SynchronizationContext context = SynchronizationContext.Current;
+            Task.Run(() => RunAsync(_cts.Token)).ContinueWith(t =>
+            {
+                var outcome = t.Result;
+                if (context != null)
+                {
+                    context.Post(_ => Finish(outcome), null);
+                }
+                else
+                {
+                    Finish(outcome);
+                }
+            }, TaskScheduler.Default);
+            return _operation;
+        }
+
+        public void Abort()
+        {
+            if (isDone || _cts == null) return;
+            _aborted = true;
+            _cts.Cancel();
+        }
+
+        public void Dispose()
+        {
+            if (_disposed) return;
+            _disposed = true;
+            if (!isDone) _cts?.Cancel();
+            if (disposeDownloadHandlerOnDispose) downloadHandler?.Dispose();
+            if (disposeUploadHandlerOnDispose) uploadHandler?.Dispose();
+        }
+
+        /// <summary>What the transfer thread found; applied on the sender's thread by Finish.</summary>
+        private sealed class Outcome
+        {
+            public long code;
+            public byte[] body;
+            public Dictionary<string, string> headers;
+            public Result result = Result.Success;
+            public string error;
+        }
+
+        private async Task<Outcome> RunAsync(CancellationToken token)
+        {
+            var outcome = new Outcome();
+            try
+            {
+                var target = new Uri(url);
+                if (target.IsFile)
+                {
+                    outcome.body = await File.ReadAllBytesAsync(target.LocalPath, token);
+                    outcome.code = 0;
+                    outcome.headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+                    uploadProgress = 1f;
+                    return outcome;
+                }
+
+                using (var message = new HttpRequestMessage(new HttpMethod(method), target))
+                {
+                    byte[] payload = uploadHandler?.data;
+                    if (payload != null)
+                    {
+                        message.Content = new ByteArrayContent(payload);
+                        message.Content.Headers.TryAddWithoutValidation("Content-Type",
+                            uploadHandler.contentType ?? "application/octet-stream");
+                    }
+                    foreach (var header in _requestHeaders)
+                    {
+                        if (header.Key.StartsWith("Content-", StringComparison.OrdinalIgnoreCase))
+                        {
+                            if (message.Content == null) message.Content = new ByteArrayContent(Array.Empty<byte>());
+                            message.Content.Headers.Remove(header.Key);
+                            message.Content.Headers.TryAddWithoutValidation(header.Key, header.Value);
+                        }
+                        else
+                        {
+                            message.Headers.TryAddWithoutValidation(header.Key, header.Value);
+                        }
+                    }
+
+                    using (var response = await s_Client.SendAsync(message, HttpCompletionOption.ResponseHeadersRead, token))
+                    {
+                        uploadProgress = 1f;
+                        outcome.code = (long)response.StatusCode;
+                        outcome.headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+                        foreach (var header in response.Headers)
+                            outcome.headers[header.Key] = string.Join(", ", header.Value);
+                        foreach (var header in response.Content.Headers)
+                            outcome.headers[header.Key] = string.Join(", ", header.Value);
+                        outcome.body = await response.Content.ReadAsByteArrayAsync(token);
+                        if (outcome.code >= 400)
+                        {
+                            outcome.result = Result.ProtocolError;
+                            outcome.error = string.Format("HTTP/{0} {1} {2}", response.Version, outcome.code, response.ReasonPhrase);
+                        }
+                    }
+                }
+            }
+            catch (OperationCanceledException)
+            {
+                outcome.result = Result.ConnectionError;
+                outcome.error = _aborted ? "Request aborted" : "Request timeout";
+            }
+            catch (Exception e) when (e is HttpRequestException || e is IOException || e is UriFormatException || e is UnauthorizedAccessException)
+            {
+                outcome.result = Result.ConnectionError;
+                outcome.error = e is UriFormatException ? "Malformed URL" : "Cannot connect to destination host";
+            }
+            return outcome;
+        }
+
+        private void Finish(Outcome outcome)
+        {
+            responseCode = outcome.code;
+            _responseHeaders = outcome.headers;
+            result = outcome.result;
+            error = outcome.error;
+            if (outcome.body != null && !_disposed)
+            {
+                downloadedBytes = (ulong)outcome.body.Length;
+                if (downloadHandler != null)
+                {
+                    string processingError = downloadHandler.Complete(outcome.body, outcome.result == Result.Success);
+                    if (processingError != null && result == Result.Success)
+                    {
+                        result = Result.DataProcessingError;
+                        error = processingError;
+                    }
+                }
+            }
+            downloadProgress = 1f;
+            isDone = true;
+            _operation.Finish();
+        }
+    }
+}

@@ -1,0 +1,128 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Example;
+using TTSDK;
+
+namespace TTSDK.Tests
+{
+    /// <summary>
+    /// R17 rewarded video ad, R18 interstitial ad: TT.Create*Ad → AdManagerNew → the mock ad
+    /// modules' menus and MockAdView, clicked through the host.
+    /// </summary>
+    public class AdTests : IDisposable
+    {
+        private readonly Host _host;
+        private readonly List<string> _events = new List<string>();
+
+        public AdTests()
+        {
+            _host = new Host(Path.Combine(Path.GetTempPath(), "ads-" + Guid.NewGuid().ToString("N")));
+            _host.Play();
+            var inited = false;
+            TT.InitSDK((code, env) => inited = true);
+            for (var i = 0; i < 100 && !inited; i++) _host.Frame();
+            Assert.True(inited);
+        }
+
+        public void Dispose()
+        {
+            MockSetting.CloseAllMockModule();
+            _host.Quit();
+        }
+
+        private void Click(string label)
+        {
+            _host.Frame(2);
+            Assert.Contains(label, _host.Screen());
+            _host.Click(label);
+            _host.Frame(3);
+        }
+
+        private TTRewardedVideoAd Rewarded(string unit)
+        {
+            var ad = TT.CreateRewardedVideoAd(new CreateRewardedVideoAdParam { AdUnitId = unit });
+            ad.OnLoad += () => _events.Add("load");
+            ad.OnError += (code, msg) => _events.Add($"error {code} {msg}");
+            ad.OnClose += ended => _events.Add($"close {ended}");
+            return ad;
+        }
+
+        private TTInterstitialAd Interstitial(string unit)
+        {
+            var ad = TT.CreateInterstitialAd(new CreateInterstitialAdParam { InterstitialAdId = unit });
+            ad.OnLoad += () => _events.Add("load");
+            ad.OnError += (code, msg) => _events.Add($"error {code} {msg}");
+            ad.OnClose += () => _events.Add("close");
+            return ad;
+        }
+
+        [Fact]
+        public void R17_RewardedAd_LoadsShowsAndClosesWatched()
+        {
+            MockSetting.SwithMockModule(MockModule.Ad, true);
+            var ad = Rewarded("r17-watched");
+            ad.Load();
+            Click("Load Success");
+            Assert.Equal(new[] { "load" }, _events);
+            Assert.True(ad.IsLoaded());
+
+            ad.Show();
+            Click("观看完成");
+            Assert.Contains("这是激励广告", _host.Screen());
+            Click("x");
+            Assert.Equal(new[] { "load", "close True" }, _events);
+            Assert.False(ad.IsLoaded());
+            Assert.DoesNotContain("这是激励广告", _host.Screen());
+        }
+
+        [Fact]
+        public void R17_RewardedAd_ClosedMidwayThenPlayFailure()
+        {
+            MockSetting.SwithMockModule(MockModule.Ad, true);
+            var ad = Rewarded("r17-midway");
+            ad.Show();
+            Click("中途关闭");
+            Click("x");
+            ad.Show();
+            Click("播放失败");
+            Assert.Equal(new[] { "close False", "error -1 Mock show failed." }, _events);
+        }
+
+        [Fact]
+        public void R17_RewardedAd_LoadFailedWithSwitchOff()
+        {
+            var ad = Rewarded("r17-fail");
+            ad.Load();
+            Click("Load Failed");
+            Assert.Equal(new[] { "error -1 Mock load failed." }, _events);
+            Assert.False(ad.IsLoaded());
+        }
+
+        [Fact]
+        public void R18_InterstitialAd_LoadsShowsAndCloses()
+        {
+            MockSetting.SwithMockModule(MockModule.Ad, true);
+            var ad = Interstitial("r18-shown");
+            ad.Load();
+            Click("Load Success");
+            Assert.True(ad.IsLoaded());
+            ad.Show();
+            Click("Show Success");
+            Assert.Contains("这是插屏广告", _host.Screen());
+            Click("x");
+            Assert.Equal(new[] { "load", "close" }, _events);
+        }
+
+        [Fact]
+        public void R18_InterstitialAd_LoadAndShowFailures()
+        {
+            var ad = Interstitial("r18-fail");
+            ad.Load();
+            Click("Load Failed");
+            ad.Show();
+            Click("Show Failed");
+            Assert.Equal(new[] { "error -1 Mock load failed.", "error -1 Show failed." }, _events);
+        }
+    }
+}

@@ -1,0 +1,115 @@
+using System;
+using System.IO;
+using ContainerStub;
+using Example;
+using TTSDK;
+using UnityEngine;
+
+namespace TTSDK.Tests
+{
+    /// <summary>
+    /// R2 system info, R15 feed, R22 vibrate, R25 toast: TT / TTUIManager → UNBridge →
+    /// WebGLCallBridge → WebGlUtils → the container stand-in, answers back through
+    /// UNBridge.HandleMsgFromNative.
+    /// </summary>
+    public class BridgeTests : IDisposable
+    {
+        private readonly Host _host;
+        private readonly StringWriter _out = new StringWriter();
+        private readonly TextWriter _console = Console.Out;
+
+        public BridgeTests()
+        {
+            _host = new Host(Path.Combine(Path.GetTempPath(), "bridge-" + Guid.NewGuid().ToString("N")));
+            _host.Play();
+            var inited = false;
+            TT.InitSDK((code, env) => inited = true);
+            Until(() => inited);
+            Console.SetOut(_out);
+        }
+
+        public void Dispose()
+        {
+            Console.SetOut(_console);
+            _host.Quit();
+        }
+
+        private void Until(Func<bool> done)
+        {
+            for (var i = 0; i < 100 && !done(); i++) _host.Frame();
+            Assert.True(done());
+        }
+
+        [Fact]
+        public void SystemInfoComesFromTheContainer()
+        {
+            var info = TT.GetSystemInfo();
+            Assert.True(Screen.width > 0);
+            Assert.Equal(Screen.width, info.screenWidth);
+            Assert.Equal(Screen.height, info.screenHeight);
+            Assert.Equal(SystemInfo.operatingSystemFamily.ToString().ToLowerInvariant(), info.platform);
+        }
+
+        [Fact]
+        public void VibrateShortAndLongSucceed()
+        {
+            string shortMsg = null, longMsg = null;
+            TT.VibrateShort(new VibrateShortParam { Success = r => shortMsg = r.ErrMsg });
+            TT.VibrateLong(new VibrateLongParam { Success = r => longMsg = r.ErrMsg });
+            Until(() => shortMsg != null && longMsg != null);
+            Assert.Equal("vibrateShort:ok", shortMsg);
+            Assert.Contains("vibrate short", _out.ToString());
+            Assert.Contains("vibrate long", _out.ToString());
+        }
+
+        [Fact]
+        public void ToastIsShown()
+        {
+            TTUIManager.ShowToast("saved");
+            TTUIManager.ShowToastLong("level up");
+            _host.Frame();
+            Assert.Contains("[Toast] saved", _out.ToString());
+            Assert.Contains("[Toast] level up", _out.ToString());
+        }
+
+        [Fact]
+        public void FeedDataIsStoredAndReadBack()
+        {
+            var feed = TT.GetFeedManager();
+            var stored = false;
+            feed.StoreFeedData(new StoreFeedDataParam { Scene = 1, ContentID = "c1", Status = 2, Extra = "gold", Success = r => stored = true });
+            Until(() => stored);
+            GetFeedDataSuccessResult got = null;
+            feed.GetFeedData(new GetFeedDataParam { Scene = 1, ContentID = "c1", Success = r => got = r });
+            Until(() => got != null);
+            Assert.Equal(2, got.Status);
+            Assert.Equal("gold", got.Extra);
+        }
+
+        [Fact]
+        public void CallTheContainerFailsReachesFail()
+        {
+            ErrorInfo error = null;
+            TT.GetFeedManager().GetFeedData(new GetFeedDataParam { Scene = 1, ContentID = "none", Fail = e => error = e });
+            Until(() => error != null);
+            Assert.Equal(-1, error.ErrorCode);
+            Assert.StartsWith("getFeedData:fail", error.ErrMsg);
+        }
+
+        [Fact]
+        public void FeedStatusReachesListenerUntilRemoved()
+        {
+            var seen = 0;
+            FeedStatusEnum last = FeedStatusEnum.FeedEnter;
+            OnFeedStatusChangeCallback listener = r => { seen++; last = r.Type; };
+            TT.OnFeedStatusChange(listener);
+            AppContainer.SendFeedStatus("feedExit");
+            Until(() => seen == 1);
+            Assert.Equal(FeedStatusEnum.FeedExit, last);
+            TT.OffFeedStatusChange(listener);
+            AppContainer.SendFeedStatus("feedEnter");
+            _host.Frame(3);
+            Assert.Equal(1, seen);
+        }
+    }
+}
