@@ -15,15 +15,13 @@ namespace TTSDK
 
         private Func<bool> _onBeforeExitApp;
 
-        private TTAppLifeCycleMock()
-        {
-            Application.quitting += OnQuitting;
-        }
-
         public override void SetOnBeforeExitAppListener(Func<bool> onBeforeExitApp)
         {
-            // A later call replaces the earlier listener; null removes it.
+            // A later call replaces the earlier listener; null removes it. Hooking again on each
+            // call keeps the hook when play mode is entered anew.
             _onBeforeExitApp = onBeforeExitApp;
+            Application.quitting -= OnQuitting;
+            Application.quitting += OnQuitting;
         }
 
         private void OnQuitting()

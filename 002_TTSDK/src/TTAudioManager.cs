@@ -837,7 +837,7 @@ namespace TTSDK
                     // empty, so one successful lookup serves every later context.
                     if (string.IsNullOrEmpty(TTAudioManager._resourceCdnUrl))
                     {
-                        TTAudioManager._resourceCdnUrl = TTUtils.GetConfigCenterValueByKey<string>("resourceCdnUrl");
+                        TTAudioManager._resourceCdnUrl = TTUtils.GetConfigCenterValueByKey<string>("resourceCdnUrl", "");
                     }
                     
                     string fixedSrc = ConcatUrlIfNeed(TTAudioManager._resourceCdnUrl, _src);

@@ -51,7 +51,7 @@ namespace TTSDK
             // Only the first entry decides. {500, 200} is short because 500 < 1000, while {1500}
             // is long, and later entries are never read.
             bool isShortVibrate = pattern[0] < 1000;
-            var jsonData = new UNBridgeLib.LitJson.JsonData()
+            var jsonData = new JsonData()
                            { ["isShortVibrate"] = isShortVibrate };
             // No timeout is passed here and the handlers only log, so the caller of Vibrate never
             // learns the outcome.

@@ -6,7 +6,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Threading;
 using LitJson;
 using UnityEngine;
 
@@ -282,15 +281,7 @@ namespace ContainerStub
         private static void Post(JsonData message)
         {
             var text = message.ToJson();
-            var context = SynchronizationContext.Current;
-            if (context != null)
-            {
-                context.Post(_ => Deliver(text), null);
-            }
-            else
-            {
-                Deliver(text);
-            }
+            EngineLoop.Post(() => Deliver(text));
         }
 
         private static void Deliver(string message)

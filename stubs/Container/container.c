@@ -5,8 +5,10 @@
  * A text the handler returns was allocated with malloc; a function that returns text hands it to
  * the caller (the marshaller frees it), the others free it here.
  */
-#include <stdio.h>
-#include <stdlib.h>
+/* No headers and no libc at link time (-nostdlib): a machine with only the compiler builds it;
+ * free and atoi come from the C library the process has already loaded. */
+void free(void *p);
+int atoi(const char *s);
 
 typedef char *(*container_handler)(const char *fn, int argc, const char **argv);
 
@@ -16,11 +18,7 @@ void ContainerSetHandler(container_handler handler) { g_handler = handler; }
 
 static char *dispatch(const char *fn, int argc, const char **argv)
 {
-    if (!g_handler) {
-        fprintf(stderr, "container stand-in: %s called before install\n", fn);
-        return NULL;
-    }
-    return g_handler(fn, argc, argv);
+    return g_handler ? g_handler(fn, argc, argv) : 0;
 }
 
 static void dispatch_void(const char *fn, int argc, const char **argv) { free(dispatch(fn, argc, argv)); }
@@ -33,13 +31,24 @@ static int dispatch_int(const char *fn, int argc, const char **argv)
     return v;
 }
 
+static void text_of(int v, char *out)
+{
+    char tmp[16];
+    int n = 0, neg = v < 0;
+    unsigned u = neg ? 0u - (unsigned)v : (unsigned)v;
+    do { tmp[n++] = (char)('0' + u % 10); u /= 10; } while (u);
+    if (neg) *out++ = '-';
+    while (n) *out++ = tmp[--n];
+    *out = 0;
+}
+
 /* bridge (WebGlUtils) */
-void StarkBridgeInit(void) { dispatch_void("StarkBridgeInit", 0, NULL); }
+void StarkBridgeInit(void) { dispatch_void("StarkBridgeInit", 0, 0); }
 
 void StarkBridgeCallNative(int type, const char *target, const char *param, const char *callbackId)
 {
     char t[16];
-    snprintf(t, sizeof t, "%d", type);
+    text_of(type, t);
     const char *a[] = {t, target, param, callbackId};
     dispatch_void("StarkBridgeCallNative", 4, a);
 }
@@ -47,7 +56,7 @@ void StarkBridgeCallNative(int type, const char *target, const char *param, cons
 char *StarkBridgeCallNativeSync(int type, const char *target, const char *param)
 {
     char t[16];
-    snprintf(t, sizeof t, "%d", type);
+    text_of(type, t);
     const char *a[] = {t, target, param};
     return dispatch("StarkBridgeCallNativeSync", 3, a);
 }
@@ -71,8 +80,8 @@ void StarkBridgeSendEvent(const char *target, const char *data)
 }
 
 /* UDP sockets (TTUDPSocketHandler) */
-void StarkUDPSocketSetMessageCallback(void *callback) { dispatch_void("StarkUDPSocketSetMessageCallback", 0, NULL); }
-char *StarkCreateUDPSocket(void) { return dispatch("StarkCreateUDPSocket", 0, NULL); }
+void StarkUDPSocketSetMessageCallback(void *callback) { dispatch_void("StarkUDPSocketSetMessageCallback", 0, 0); }
+char *StarkCreateUDPSocket(void) { return dispatch("StarkCreateUDPSocket", 0, 0); }
 
 int StarkUDPSocketBind(const char *id, const char *param)
 {
@@ -116,7 +125,7 @@ void StarkUDPSocketOnMessage(const char *id, int needInfo)
 
 /* PC input (TTPCInputHandler) */
 #define PC_INPUT(name) \
-    void name(void *callback) { dispatch_void(#name, 0, NULL); }
+    void name(void *callback) { dispatch_void(#name, 0, 0); }
 
 PC_INPUT(StarkPCInputSetOnKeyDown)
 PC_INPUT(StarkPCInputSetOnKeyUp)
@@ -128,7 +137,7 @@ PC_INPUT(StarkPCInputSetOnWheel)
 /* fonts (TTWebGLInterface): no font here, so the request is answered with no data */
 void StarkGetSystemFont(void (*callback)(void *buffer, int length))
 {
-    dispatch_void("StarkGetSystemFont", 0, NULL);
+    dispatch_void("StarkGetSystemFont", 0, 0);
     if (callback)
-        callback(NULL, 0);
+        callback(0, 0);
 }

@@ -27,15 +27,27 @@ namespace UnityEditor
 
         private static string Key(string assetPath)
         {
-            // Loaded objects belong to one project; opening another drops them.
+            // Loaded objects belong to one project; opening another unloads them.
             if (_loadedProject != EditorPaths.ProjectPath)
             {
+                Unload();
                 _loadedProject = EditorPaths.ProjectPath;
-                Loaded.Clear();
-                Paths.Clear();
-                Dirty.Clear();
             }
             return EditorPaths.ToFullPath(assetPath);
+        }
+
+        /// <summary>
+        /// Unloads every loaded asset, so references still held compare equal to null and the next
+        /// load reads the file again, as after the editor restarts.
+        /// </summary>
+        internal static void Unload()
+        {
+            foreach (var asset in Loaded.Values.ToArray())
+                if (asset != null) Object.DestroyImmediate(asset, true);
+            Loaded.Clear();
+            Paths.Clear();
+            Dirty.Clear();
+            _loadedProject = null;
         }
 
         public static void CreateAsset(Object asset, string path)

@@ -4,7 +4,8 @@
 //   Build/<name>.data (a UnityWebData1.0 archive of boot.config and the scenes, one "level<i>" each),
 //   StreamingAssets/ (a copy of the project's Assets/StreamingAssets),
 // where <name> is the output folder's name, as the engine names them. The .wasm is a small valid
-// module (one function per scene). A build with no scenes, for a target other than WebGL, or
+// module (one function per scene); its function names go to the symbols file the engine leaves in
+// the project's Library (Library/Bee/artifacts/WebGL/build/release_WebGL_wasm/build.js.symbols). A build with no scenes, for a target other than WebGL, or
 // cancelled at its progress bar (the host's click on "Cancel") writes nothing and reports so.
 using System;
 using System.Collections.Generic;
@@ -97,6 +98,10 @@ namespace UnityEditor
 
             File.WriteAllBytes(Path.Combine(buildDir, name + ".data"), DataArchive(levels, development));
             File.WriteAllBytes(Path.Combine(buildDir, name + ".wasm"), WasmModule(levels.Length));
+            var symbolsDir = EditorPaths.ToFullPath("Library/Bee/artifacts/WebGL/build/" + (development ? "debug" : "release") + "_WebGL_wasm");
+            Directory.CreateDirectory(symbolsDir);
+            File.WriteAllLines(Path.Combine(symbolsDir, "build.js.symbols"),
+                new[] { "0:_JS_Log" }.Concat(levels.Select((level, i) => (i + 1) + ":level" + i)));
             File.WriteAllText(Path.Combine(buildDir, name + ".framework.js"), FrameworkJs(development));
             File.WriteAllText(Path.Combine(buildDir, name + ".loader.js"), LoaderJs);
             File.WriteAllText(Path.Combine(outDir, "index.html"), IndexHtml(name));

@@ -1,8 +1,8 @@
 // Stands in for UnityEditor.EditorGUILayout / EditorGUI / EditorGUIUtility / EditorStyles: the
-// editor's IMGUI controls, drawn through the IMGUI recording of stubs/UnityEngine (GUILayout), so
-// the host sees them on its screen and answers them like any field: a field takes the value the host
-// typed for the label drawn before it. Popups and enum fields are text fields holding the option's
-// name; a help box is a label that starts with its message type.
+// editor's IMGUI controls, drawn through the IMGUI recording of stubs/UnityEngine (GUILayout and
+// IMGUIRecorder), so the host sees them on its screen and answers them like any field: a field takes
+// the value the host typed for the label drawn before it. Enum fields are popups of the enum's names
+// (flags: the names joined by commas, typed); a help box is a line that starts with its message type.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -32,7 +32,7 @@ namespace UnityEditor
 
         public static void HelpBox(string message, MessageType type)
         {
-            GUILayout.Label(type == MessageType.None ? message : type + ": " + message, EditorStyles.helpBox);
+            IMGUIRecorder.Line("HelpBox", type == MessageType.None ? message : type + ": " + message);
         }
 
         public static string TextField(string text, params GUILayoutOption[] options)
@@ -60,8 +60,7 @@ namespace UnityEditor
         /// </summary>
         public static int IntField(int value, params GUILayoutOption[] options)
         {
-            var text = GUILayout.TextField(value.ToString(), options);
-            return int.TryParse(text, out var result) ? result : value;
+            return IMGUIRecorder.IntField(null, value);
         }
 
         public static bool Toggle(bool value, params GUILayoutOption[] options)
@@ -75,12 +74,13 @@ namespace UnityEditor
         }
 
         /// <summary>
-        /// The option's name; an unknown name keeps the selection.
+        /// A popup of the enum's names.
         /// </summary>
         public static Enum EnumPopup(Enum selected, params GUILayoutOption[] options)
         {
-            var text = GUILayout.TextField(selected.ToString(), options);
-            return Enum.TryParse(selected.GetType(), text, true, out var value) ? (Enum)value : selected;
+            var names = Enum.GetNames(selected.GetType());
+            var index = IMGUIRecorder.Popup(null, Array.IndexOf(names, selected.ToString()), names);
+            return index >= 0 ? (Enum)Enum.Parse(selected.GetType(), names[index]) : selected;
         }
 
         /// <summary>
@@ -95,10 +95,7 @@ namespace UnityEditor
 
         public static int Popup(int selectedIndex, string[] displayedOptions, params GUILayoutOption[] options)
         {
-            var current = selectedIndex >= 0 && selectedIndex < displayedOptions.Length ? displayedOptions[selectedIndex] : "";
-            var text = GUILayout.TextField(current, options);
-            var index = Array.IndexOf(displayedOptions, text);
-            return index >= 0 ? index : selectedIndex;
+            return IMGUIRecorder.Popup(null, selectedIndex, displayedOptions);
         }
 
         public partial class HorizontalScope : IDisposable

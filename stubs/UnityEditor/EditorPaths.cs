@@ -1,5 +1,5 @@
-// Part of the Unity editor stand-in: where the open project is (the folder above Application.dataPath,
-// which is the editor's working directory) and how its asset paths ("Assets/...") map to files.
+// Part of the Unity editor stand-in: where the open project is (UnityEngine.EngineLoop.ProjectPath,
+// the folder holding Assets/) and how its asset paths ("Assets/...") map to files.
 using System.IO;
 using UnityEngine;
 
@@ -9,7 +9,7 @@ namespace UnityEditor
     {
         internal static string ProjectPath
         {
-            get { return Path.GetFullPath(Path.Combine(Application.dataPath, "..")); }
+            get { return Path.GetFullPath(EngineLoop.ProjectPath); }
         }
 
         internal static string ToFullPath(string assetPath)

@@ -1,7 +1,8 @@
-// Stands in for UnityEditor.EditorWindow: GetWindow opens a window (one per type) and enables it;
-// every frame's IMGUI pass of the host (UnityEngine.EngineLoop.EditorGUI) draws each open window
-// through its OnGUI, as the editor repaints it; Close (or the editor quitting) disables and
-// destroys it. An ExitGUIException ends a window's pass quietly, other exceptions are logged.
+// Stands in for UnityEditor.EditorWindow: GetWindow opens a window (one per type; creating it
+// enables it); every frame's IMGUI pass of the host (UnityEngine.EngineLoop.EditorGUI) draws each
+// open window through its OnGUI, as the editor repaints it; Close (or the editor quitting, CloseAll)
+// disables and destroys it. An ExitGUIException ends a window's pass quietly, other exceptions are
+// logged.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,15 +14,12 @@ namespace UnityEditor
     public partial class EditorWindow : ScriptableObject
     {
         private static readonly List<EditorWindow> OpenWindows = new List<EditorWindow>();
-        private static bool _hooked;
 
         public GUIContent titleContent { get; set; } = new GUIContent("");
         public Rect position { get; set; } = new Rect(0, 0, 640, 480);
         public Vector2 minSize { get; set; }
         public Vector2 maxSize { get; set; } = new Vector2(4000, 4000);
         public bool wantsMouseMove { get; set; }
-
-        private bool _enabled;
 
         public static IReadOnlyList<EditorWindow> openWindows { get { return OpenWindows.ToArray(); } }
 
@@ -56,13 +54,9 @@ namespace UnityEditor
 
         public void Show()
         {
-            Hook();
+            EngineLoop.EditorGUI -= DrawAll;
+            EngineLoop.EditorGUI += DrawAll;
             if (!OpenWindows.Contains(this)) OpenWindows.Add(this);
-            if (!_enabled)
-            {
-                _enabled = true;
-                Call("OnEnable");
-            }
         }
 
         public void Focus() { }
@@ -72,12 +66,6 @@ namespace UnityEditor
         public void Close()
         {
             if (!OpenWindows.Remove(this)) return;
-            if (_enabled)
-            {
-                _enabled = false;
-                Call("OnDisable");
-            }
-            Call("OnDestroy");
             DestroyImmediate(this);
         }
 
@@ -94,13 +82,6 @@ namespace UnityEditor
         public static void CloseAll()
         {
             foreach (var window in OpenWindows.ToArray()) window.Close();
-        }
-
-        private static void Hook()
-        {
-            if (_hooked) return;
-            _hooked = true;
-            EngineLoop.EditorGUI += DrawAll;
         }
 
         private static void DrawAll()

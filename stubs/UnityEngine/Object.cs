@@ -231,7 +231,24 @@ namespace UnityEngine
         public Component AddComponent(Type componentType)
         {
             if (m_Destroyed) throw new MissingReferenceException("The object of type 'GameObject' has been destroyed but you are still trying to access it.");
-            if (componentType == typeof(Transform)) return transform;
+            if (typeof(Transform).IsAssignableFrom(componentType))
+            {
+                if (componentType.IsInstanceOfType(transform)) return transform;
+                if (componentType != typeof(RectTransform)) return null;
+                // A plain Transform becomes a RectTransform, keeping its place in the hierarchy.
+                var old = transform;
+                var rt = new RectTransform { m_GameObject = this, position = old.position, localScale = old.localScale, rotation = old.rotation };
+                var parent = old.parent;
+                int index = old.GetSiblingIndex();
+                if (parent != null) { parent.m_Children[index] = rt; }
+                rt.SetParentDirect(parent);
+                foreach (var child in old.m_Children.ToArray()) child.SetParentDirect(rt);
+                rt.m_Children.AddRange(old.m_Children);
+                old.m_Children.Clear();
+                old.m_Destroyed = true;
+                m_Components[0] = rt;
+                return rt;
+            }
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (var rt in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
                     if (rt != null && GetComponent(rt) == null) AddComponent(rt);
@@ -481,6 +498,8 @@ namespace UnityEngine
             bool now = gameObject.activeInHierarchy;
             if (was != now) OnHierarchyActiveChanged(now);
         }
+
+        internal void SetParentDirect(Transform p) => _parent = p;
 
         internal void SetParentInternal(Transform p)
         {

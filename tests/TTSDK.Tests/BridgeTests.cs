@@ -34,6 +34,13 @@ namespace TTSDK.Tests
             _host.Quit();
         }
 
+        /// <summary>Runs game code inside a frame, as a game script's code runs.</summary>
+        private void InFrame(Action script)
+        {
+            EngineLoop.Post(script);
+            _host.Frame();
+        }
+
         private void Until(Func<bool> done)
         {
             for (var i = 0; i < 100 && !done(); i++) _host.Frame();
@@ -54,8 +61,11 @@ namespace TTSDK.Tests
         public void VibrateShortAndLongSucceed()
         {
             string shortMsg = null, longMsg = null;
-            TT.VibrateShort(new VibrateShortParam { Success = r => shortMsg = r.ErrMsg });
-            TT.VibrateLong(new VibrateLongParam { Success = r => longMsg = r.ErrMsg });
+            InFrame(() =>
+            {
+                TT.VibrateShort(new VibrateShortParam { Success = r => shortMsg = r.ErrMsg });
+                TT.VibrateLong(new VibrateLongParam { Success = r => longMsg = r.ErrMsg });
+            });
             Until(() => shortMsg != null && longMsg != null);
             Assert.Equal("vibrateShort:ok", shortMsg);
             Assert.Contains("vibrate short", _out.ToString());
@@ -77,10 +87,10 @@ namespace TTSDK.Tests
         {
             var feed = TT.GetFeedManager();
             var stored = false;
-            feed.StoreFeedData(new StoreFeedDataParam { Scene = 1, ContentID = "c1", Status = 2, Extra = "gold", Success = r => stored = true });
+            InFrame(() => feed.StoreFeedData(new StoreFeedDataParam { Scene = 1, ContentID = "c1", Status = 2, Extra = "gold", Success = r => stored = true }));
             Until(() => stored);
             GetFeedDataSuccessResult got = null;
-            feed.GetFeedData(new GetFeedDataParam { Scene = 1, ContentID = "c1", Success = r => got = r });
+            InFrame(() => feed.GetFeedData(new GetFeedDataParam { Scene = 1, ContentID = "c1", Success = r => got = r }));
             Until(() => got != null);
             Assert.Equal(2, got.Status);
             Assert.Equal("gold", got.Extra);
@@ -90,7 +100,7 @@ namespace TTSDK.Tests
         public void CallTheContainerFailsReachesFail()
         {
             ErrorInfo error = null;
-            TT.GetFeedManager().GetFeedData(new GetFeedDataParam { Scene = 1, ContentID = "none", Fail = e => error = e });
+            InFrame(() => TT.GetFeedManager().GetFeedData(new GetFeedDataParam { Scene = 1, ContentID = "none", Fail = e => error = e }));
             Until(() => error != null);
             Assert.Equal(-1, error.ErrorCode);
             Assert.StartsWith("getFeedData:fail", error.ErrMsg);

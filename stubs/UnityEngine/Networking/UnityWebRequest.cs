@@ -1,6 +1,7 @@
 // Stands in for Unity's UnityEngine.Networking.UnityWebRequest: the request is handed on to
 // HttpClient (file:// urls are read from disk); its completion is observed on the thread that sent
-// it, through the SynchronizationContext current at SendWebRequest (the frame loop's in play mode).
+// it, through the SynchronizationContext current at SendWebRequest, else in play mode on the frame
+// loop, else (edit mode, no context) at once on the transfer thread.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -183,6 +184,10 @@ namespace UnityEngine.Networking
                 if (context != null)
                 {
                     context.Post(_ => Finish(outcome), null);
+                }
+                else if (EngineLoop.IsPlaying)
+                {
+                    EngineLoop.Post(() => Finish(outcome));
                 }
                 else
                 {

@@ -5,6 +5,6 @@ namespace TTSDK.Tool
 {
     internal static class StarkTools
     {
-        public const string Version = "1.0.0";
+        public const string Version = "6.3.9";
     }
 }

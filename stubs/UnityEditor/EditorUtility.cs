@@ -1,0 +1,105 @@
+// Stands in for UnityEditor.EditorUtility: modal dialogs and progress bars of the editor. A dialog
+// prints its title and message and is answered by the host's queued click on one of its button
+// labels (ok when its label is queued, else cancel when that one is, else ok); a progress bar prints its title, text and progress, and
+// a cancelable one reports cancelled when the host queued a click on "Cancel"; a folder or file panel
+// answers with the value the host typed for its title (empty, as when cancelled, without one).
+using System;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+namespace UnityEditor
+{
+    public static partial class EditorUtility
+    {
+        private static string _progress;
+
+        public static bool DisplayDialog(string title, string message, string ok)
+        {
+            return DisplayDialog(title, message, ok, "");
+        }
+
+        public static bool DisplayDialog(string title, string message, string ok, string cancel)
+        {
+            Console.WriteLine("[Dialog] " + title + ": " + message + " [" + ok + (string.IsNullOrEmpty(cancel) ? "" : "] [" + cancel) + "]");
+            if (!IMGUIRecorder.TakeClick(ok) && !string.IsNullOrEmpty(cancel) && IMGUIRecorder.TakeClick(cancel))
+            {
+                Console.WriteLine("[Dialog] -> " + cancel);
+                return false;
+            }
+            Console.WriteLine("[Dialog] -> " + ok);
+            return true;
+        }
+
+        /// <summary>
+        /// 0 for ok, 1 for cancel, 2 for alt, as the engine answers.
+        /// </summary>
+        public static int DisplayDialogComplex(string title, string message, string ok, string cancel, string alt)
+        {
+            Console.WriteLine("[Dialog] " + title + ": " + message + " [" + ok + "] [" + cancel + "] [" + alt + "]");
+            if (IMGUIRecorder.TakeClick(ok)) return 0;
+            if (IMGUIRecorder.TakeClick(cancel)) return 1;
+            if (IMGUIRecorder.TakeClick(alt)) return 2;
+            return 0;
+        }
+
+        public static void DisplayProgressBar(string title, string info, float progress)
+        {
+            var line = "[Progress] " + title + ": " + info + " (" + progress.ToString("0.##") + ")";
+            if (line == _progress) return;
+            _progress = line;
+            Console.WriteLine(line);
+        }
+
+        public static bool DisplayCancelableProgressBar(string title, string info, float progress)
+        {
+            DisplayProgressBar(title, info, progress);
+            return IMGUIRecorder.TakeClick("Cancel");
+        }
+
+        public static void ClearProgressBar()
+        {
+            _progress = null;
+        }
+
+        public static string SaveFolderPanel(string title, string folder, string defaultName)
+        {
+            return Panel(title);
+        }
+
+        public static string OpenFolderPanel(string title, string folder, string defaultName)
+        {
+            return Panel(title);
+        }
+
+        public static string OpenFilePanel(string title, string directory, string extension)
+        {
+            return Panel(title);
+        }
+
+        public static string SaveFilePanel(string title, string directory, string defaultName, string extension)
+        {
+            return Panel(title);
+        }
+
+        private static string Panel(string title)
+        {
+            IMGUIRecorder.TakeTyped(title, out var answer);
+            answer = answer ?? "";
+            Console.WriteLine("[Panel] " + title + " -> " + (answer.Length == 0 ? "(cancelled)" : answer));
+            return answer;
+        }
+
+        /// <summary>
+        /// Marks an asset changed, so AssetDatabase.SaveAssets writes it.
+        /// </summary>
+        public static void SetDirty(Object target)
+        {
+            if (target != null) AssetDatabase.Dirty.Add(target);
+        }
+
+        public static void RevealInFinder(string path)
+        {
+            Console.WriteLine("[Reveal] " + path);
+        }
+    }
+}

@@ -1,0 +1,106 @@
+// Stands in for Unity's UnityEngine.Application (the editor on Linux): paths derive from
+// EngineLoop.ProjectPath, isPlaying follows play mode, Quit ends play mode, OpenURL prints the URL.
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+    public enum RuntimePlatform
+    {
+        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11,
+        LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17, GLESEmulation = 1000
+    }
+
+    public enum SystemLanguage { Chinese = 6, English = 10, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
+
+    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
+
+    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+
+    public enum ApplicationInstallMode { Unknown = 0, Store = 1, DeveloperBuild = 2, Adhoc = 3, Enterprise = 4, Editor = 5 }
+
+    public static partial class Application
+    {
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+        public static event LogCallback logMessageReceived;
+        public static event LogCallback logMessageReceivedThreaded;
+        public static event Action quitting;
+        public static event Func<bool> wantsToQuit;
+        public static event Action<bool> focusChanged;
+
+        public static bool isEditor => true;
+        public static bool isPlaying => EngineLoop.IsPlaying;
+        public static bool isBatchMode => false;
+        public static bool isFocused => true;
+        public static bool isMobilePlatform => false;
+        public static bool isConsolePlatform => false;
+        public static bool runInBackground { get; set; } = true;
+        public static RuntimePlatform platform => RuntimePlatform.LinuxEditor;
+        public static SystemLanguage systemLanguage => SystemLanguage.English;
+        public static ApplicationInstallMode installMode => ApplicationInstallMode.Editor;
+        public static NetworkReachability internetReachability =>
+            System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable() ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
+        public static int targetFrameRate { get; set; } = -1;
+        public static string unityVersion => "2022.3.62f1";
+        public static string version => "1.0";
+        public static string productName => new DirectoryInfo(EngineLoop.ProjectPath).Name;
+        public static string companyName => "DefaultCompany";
+        public static string identifier => "com." + companyName + "." + productName;
+        public static string buildGUID => "";
+        public static string absoluteURL => "";
+        public static string dataPath => Path.Combine(EngineLoop.ProjectPath, "Assets").Replace('\\', '/');
+        public static string streamingAssetsPath => dataPath + "/StreamingAssets";
+        public static string persistentDataPath
+        {
+            get
+            {
+                var p = Path.Combine(EngineLoop.ProjectPath, "Library", "PersistentData").Replace('\\', '/');
+                Directory.CreateDirectory(p);
+                return p;
+            }
+        }
+        public static string temporaryCachePath
+        {
+            get
+            {
+                var p = Path.Combine(EngineLoop.ProjectPath, "Library", "TemporaryCache").Replace('\\', '/');
+                Directory.CreateDirectory(p);
+                return p;
+            }
+        }
+        public static string consoleLogPath => Path.Combine(EngineLoop.ProjectPath, "Library", "Editor.log");
+
+        public static void OpenURL(string url) => Console.WriteLine("OpenURL: " + url);
+
+        public static void Quit() => Quit(0);
+
+        public static void Quit(int exitCode)
+        {
+            if (wantsToQuit != null)
+                foreach (Func<bool> f in wantsToQuit.GetInvocationList())
+                    if (!f()) return;
+            EngineLoop.RequestQuit();
+        }
+
+        public static bool CanStreamedLevelBeLoaded(string levelName) => false;
+
+        internal static void RaiseQuitting() => quitting?.Invoke();
+
+        internal static void RaiseLog(string condition, string stackTrace, LogType type)
+        {
+            logMessageReceivedThreaded?.Invoke(condition, stackTrace, type);
+            logMessageReceived?.Invoke(condition, stackTrace, type);
+        }
+
+        internal static void ResetState()
+        {
+            logMessageReceived = null;
+            logMessageReceivedThreaded = null;
+            quitting = null;
+            wantsToQuit = null;
+            focusChanged = null;
+            targetFrameRate = -1;
+        }
+    }
+}

@@ -1,0 +1,370 @@
+// Stands in for Unity's Screen, SystemInfo, Input (no input device: no touches, mouse up),
+// Resources (files under Assets/**/Resources), TextAsset, SceneManagement, Rendering and
+// Assertions, as the editor on this machine would report them.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+
+namespace UnityEngine
+{
+    public partial struct Resolution
+    {
+        public int width { get; set; }
+        public int height { get; set; }
+        public int refreshRate { get; set; }
+        public override string ToString() => $"{width} x {height} @ {refreshRate}Hz";
+    }
+
+    public static partial class Screen
+    {
+        private static int s_Width = 1080, s_Height = 1920;
+
+        public static int width => s_Width;
+        public static int height => s_Height;
+        public static float dpi => 96f;
+        public static Rect safeArea => new Rect(0, 0, s_Width, s_Height);
+        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
+        public static bool fullScreen { get; set; }
+        public static int sleepTimeout { get; set; } = -1;
+        public static bool autorotateToPortrait { get; set; } = true;
+        public static bool autorotateToPortraitUpsideDown { get; set; }
+        public static bool autorotateToLandscapeLeft { get; set; }
+        public static bool autorotateToLandscapeRight { get; set; }
+        public static Resolution currentResolution => new Resolution { width = s_Width, height = s_Height, refreshRate = 60 };
+        public static Resolution[] resolutions => new[] { currentResolution };
+
+        public static void SetResolution(int width, int height, bool fullscreen)
+        {
+            s_Width = width;
+            s_Height = height;
+            fullScreen = fullscreen;
+        }
+    }
+
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+        public const int SystemSetting = -2;
+    }
+
+    public enum DeviceType { Unknown, Handheld, Console, Desktop }
+
+    public enum OperatingSystemFamily { Other, MacOSX, Windows, Linux }
+
+    public enum BatteryStatus { Unknown, Charging, Discharging, NotCharging, Full }
+
+    public static partial class SystemInfo
+    {
+        public const string unsupportedIdentifier = "n/a";
+
+        public static string operatingSystem => RuntimeInformation.OSDescription;
+        public static OperatingSystemFamily operatingSystemFamily =>
+            OperatingSystem.IsLinux() ? OperatingSystemFamily.Linux : OperatingSystem.IsWindows() ? OperatingSystemFamily.Windows : OperatingSystem.IsMacOS() ? OperatingSystemFamily.MacOSX : OperatingSystemFamily.Other;
+        public static string deviceModel => ReadFirstLine("/sys/devices/virtual/dmi/id/product_name") ?? RuntimeInformation.OSArchitecture + " PC";
+        public static string deviceName => Environment.MachineName;
+        public static DeviceType deviceType => DeviceType.Desktop;
+        public static string deviceUniqueIdentifier
+        {
+            get
+            {
+                var id = ReadFirstLine("/etc/machine-id") ?? ReadFirstLine("/var/lib/dbus/machine-id");
+                if (string.IsNullOrEmpty(id))
+                    id = Convert.ToHexString(System.Security.Cryptography.SHA1.HashData(System.Text.Encoding.UTF8.GetBytes(Environment.MachineName))).ToLowerInvariant();
+                return id;
+            }
+        }
+        public static int processorCount => Environment.ProcessorCount;
+        public static string processorType => (ReadCpuInfo("model name") ?? RuntimeInformation.ProcessArchitecture.ToString());
+        public static int processorFrequency => (int)(double.TryParse(ReadCpuInfo("cpu MHz"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var mhz) ? mhz : 0);
+        public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024));
+        public static int graphicsMemorySize => 0;
+        public static string graphicsDeviceName => "Null Device";
+        public static string graphicsDeviceVendor => "";
+        public static string graphicsDeviceVersion => "NULL 1.0 [1.0]";
+        public static Rendering.GraphicsDeviceType graphicsDeviceType => Rendering.GraphicsDeviceType.Null;
+        public static int graphicsShaderLevel => 0;
+        public static bool supportsGyroscope => false;
+        public static bool supportsAccelerometer => false;
+        public static bool supportsVibration => false;
+        public static bool supportsLocationService => false;
+        public static float batteryLevel => -1f;
+        public static BatteryStatus batteryStatus => BatteryStatus.Unknown;
+
+        private static string ReadFirstLine(string path)
+        {
+            try { return File.Exists(path) ? File.ReadLines(path).FirstOrDefault()?.Trim() : null; }
+            catch (Exception) { return null; }
+        }
+
+        private static string ReadCpuInfo(string key)
+        {
+            try
+            {
+                if (!File.Exists("/proc/cpuinfo")) return null;
+                var line = File.ReadLines("/proc/cpuinfo").FirstOrDefault(l => l.StartsWith(key));
+                return line?.Substring(line.IndexOf(':') + 1).Trim();
+            }
+            catch (Exception) { return null; }
+        }
+    }
+
+    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+    public enum TouchType { Direct, Indirect, Stylus }
+
+    public partial struct Touch
+    {
+        public int fingerId { get; set; }
+        public Vector2 position { get; set; }
+        public Vector2 rawPosition { get; set; }
+        public Vector2 deltaPosition { get; set; }
+        public float deltaTime { get; set; }
+        public int tapCount { get; set; }
+        public TouchPhase phase { get; set; }
+        public float pressure { get; set; }
+        public TouchType type { get; set; }
+        public float maximumPossiblePressure { get; set; }
+        public float radius { get; set; }
+        public float radiusVariance { get; set; }
+        public float altitudeAngle { get; set; }
+        public float azimuthAngle { get; set; }
+    }
+
+    /// <summary>Unity's AssetBundle: the stand-in engine has no bundle reader, so loading one fails
+    /// as Unity does for data it cannot read (an error logged, null returned).</summary>
+    public partial class AssetBundle : Object
+    {
+        private AssetBundle() { }
+
+        public static AssetBundle LoadFromMemory(byte[] binary)
+        {
+            Debug.LogError("Failed to read data for the AssetBundle 'Memory'.");
+            return null;
+        }
+
+        public static AssetBundle LoadFromFile(string path)
+        {
+            Debug.LogError("Unable to open archive file: " + path);
+            return null;
+        }
+
+        public string[] GetAllAssetNames() => Array.Empty<string>();
+        public T LoadAsset<T>(string name) where T : Object => null;
+        public void Unload(bool unloadAllLoadedObjects) => DestroyImmediate(this);
+    }
+
+    public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Mouse0 = 323, Mouse1 = 324, Mouse2 = 325 }
+
+    /// <summary>The editor has no touch screen and the host moves no mouse: no touches, no buttons down.</summary>
+    public static partial class Input
+    {
+        public static int touchCount => 0;
+        public static Touch[] touches => Array.Empty<Touch>();
+        public static bool touchSupported => false;
+        public static bool multiTouchEnabled { get; set; } = true;
+        public static bool mousePresent => false;
+        public static Vector3 mousePosition => Vector3.zero;
+        public static Vector2 mouseScrollDelta => Vector2.zero;
+        public static bool anyKey => false;
+        public static bool anyKeyDown => false;
+        public static string inputString => "";
+        public static Vector3 acceleration => Vector3.zero;
+        public static DeviceOrientation deviceOrientation => DeviceOrientation.Unknown;
+        public static string compositionString => "";
+        public static bool imeIsSelected => false;
+
+        public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
+        public static bool GetMouseButton(int button) => false;
+        public static bool GetMouseButtonDown(int button) => false;
+        public static bool GetMouseButtonUp(int button) => false;
+        public static bool GetKey(KeyCode key) => false;
+        public static bool GetKeyDown(KeyCode key) => false;
+        public static bool GetKeyUp(KeyCode key) => false;
+        public static bool GetKey(string name) => false;
+        public static bool GetKeyDown(string name) => false;
+        public static bool GetButton(string name) => false;
+        public static bool GetButtonDown(string name) => false;
+        public static float GetAxis(string name) => 0f;
+    }
+
+    public partial class TextAsset : Object
+    {
+        private readonly byte[] _bytes;
+        public TextAsset() : this("") { }
+        public TextAsset(string text) { _bytes = System.Text.Encoding.UTF8.GetBytes(text ?? ""); }
+        internal TextAsset(byte[] bytes, string name) { _bytes = bytes; this.name = name; }
+        public string text => System.Text.Encoding.UTF8.GetString(_bytes);
+        public byte[] bytes => _bytes;
+        public long dataSize => _bytes.Length;
+        public override string ToString() => text;
+    }
+
+    /// <summary>Resources: the files under any Assets/**/Resources folder of the project.</summary>
+    public static partial class Resources
+    {
+        private static readonly string[] TextExtensions = { ".txt", ".json", ".bytes", ".xml", ".csv", ".yaml", ".html", ".htm", ".fnt" };
+        private static readonly string[] ImageExtensions = { ".png", ".jpg", ".jpeg" };
+
+        public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
+
+        public static Object Load(string path) => Load(path, typeof(Object));
+
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            foreach (var file in Candidates(path))
+            {
+                var ext = Path.GetExtension(file).ToLowerInvariant();
+                var name = Path.GetFileNameWithoutExtension(file);
+                if (TextExtensions.Contains(ext) && systemTypeInstance.IsAssignableFrom(typeof(TextAsset)))
+                    return new TextAsset(File.ReadAllBytes(file), name);
+                if (ImageExtensions.Contains(ext))
+                {
+                    if (systemTypeInstance.IsAssignableFrom(typeof(Texture2D)))
+                    {
+                        var tex = new Texture2D(2, 2) { name = name };
+                        return tex.LoadImage(File.ReadAllBytes(file)) ? tex : null;
+                    }
+                    if (systemTypeInstance.IsAssignableFrom(typeof(Sprite)))
+                    {
+                        var tex = new Texture2D(2, 2) { name = name };
+                        if (!tex.LoadImage(File.ReadAllBytes(file))) return null;
+                        var sp = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
+                        sp.name = name;
+                        return sp;
+                    }
+                }
+            }
+            return null;
+        }
+
+        public static T[] LoadAll<T>(string path) where T : Object =>
+            Candidates(path, true).Select(f => Load(RelativeResourcePath(f), typeof(T)) as T).Where(x => x != null).ToArray();
+
+        public static T GetBuiltinResource<T>(string path) where T : Object => GetBuiltinResource(typeof(T), path) as T;
+
+        public static Object GetBuiltinResource(Type type, string path)
+        {
+            if (typeof(Font).IsAssignableFrom(type)) return new Font(Path.GetFileNameWithoutExtension(path));
+            return null;
+        }
+
+        public static void UnloadAsset(Object assetToUnload) { }
+
+        public static AsyncOperation UnloadUnusedAssets()
+        {
+            var op = new AsyncOperation();
+            op.SetDone();
+            return op;
+        }
+
+        private static string RelativeResourcePath(string file)
+        {
+            var norm = file.Replace('\\', '/');
+            int i = norm.LastIndexOf("/Resources/", StringComparison.Ordinal);
+            var rel = norm.Substring(i + "/Resources/".Length);
+            return Path.ChangeExtension(rel, null);
+        }
+
+        private static IEnumerable<string> Candidates(string path, bool all = false)
+        {
+            var assets = Application.dataPath;
+            if (!Directory.Exists(assets) || path == null) yield break;
+            foreach (var dir in Directory.EnumerateDirectories(assets, "Resources", SearchOption.AllDirectories))
+            {
+                if (all)
+                {
+                    var folder = Path.Combine(dir, path);
+                    if (!Directory.Exists(folder)) continue;
+                    foreach (var f in Directory.EnumerateFiles(folder).Where(f => !f.EndsWith(".meta"))) yield return f;
+                    continue;
+                }
+                var full = Path.Combine(dir, path);
+                var parent = Path.GetDirectoryName(full);
+                if (!Directory.Exists(parent)) continue;
+                var name = Path.GetFileName(full);
+                foreach (var f in Directory.EnumerateFiles(parent, name + ".*").Where(f => !f.EndsWith(".meta")))
+                    yield return f;
+            }
+        }
+    }
+}
+
+namespace UnityEngine.SceneManagement
+{
+    public partial struct Scene
+    {
+        internal int m_Handle;
+        public string name => "SampleScene";
+        public string path => "Assets/Scenes/SampleScene.unity";
+        public int buildIndex => 0;
+        public bool isLoaded => true;
+        public bool IsValid() => true;
+        public int rootCount => GetRootGameObjects().Length;
+        public int handle => m_Handle;
+
+        public GameObject[] GetRootGameObjects() =>
+            UnityEngine.Scene.All.ToArray().Where(g => g && g.transform.parent == null && !g.m_DontDestroyOnLoad).ToArray();
+    }
+
+    public enum LoadSceneMode { Single, Additive }
+
+    public static partial class SceneManager
+    {
+        public static int sceneCount => 1;
+        public static int sceneCountInBuildSettings => 1;
+        public static Scene GetActiveScene() => new Scene { m_Handle = 1 };
+        public static Scene GetSceneAt(int index) => GetActiveScene();
+        public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
+        public static event UnityEngine.Events.UnityAction<Scene> sceneUnloaded;
+        public static event UnityEngine.Events.UnityAction<Scene, Scene> activeSceneChanged;
+    }
+}
+
+namespace UnityEngine.Rendering
+{
+    public enum GraphicsDeviceType
+    {
+        Direct3D11 = 2, Null = 4, OpenGLES2 = 8, OpenGLES3 = 11, Metal = 16, OpenGLCore = 17, Direct3D12 = 18, Vulkan = 21, WebGPU = 25
+    }
+}
+
+namespace UnityEngine.Assertions
+{
+    public partial class AssertionException : Exception
+    {
+        public AssertionException(string message, string userMessage) : base(userMessage == null ? message : message + "\n" + userMessage) { }
+    }
+
+    /// <summary>Unity's Assert: in the editor a failed assertion is logged as an assertion (raiseExceptions false).</summary>
+    public static partial class Assert
+    {
+        public static bool raiseExceptions = false;
+
+        private static void Fail(string message, string userMessage)
+        {
+            if (raiseExceptions) throw new AssertionException(message, userMessage);
+            Debug.LogAssertion(userMessage == null ? message : message + "\n" + userMessage);
+        }
+
+        public static void IsTrue(bool condition) => IsTrue(condition, null);
+        public static void IsTrue(bool condition, string message) { if (!condition) Fail("Value was False", message); }
+        public static void IsFalse(bool condition) => IsFalse(condition, null);
+        public static void IsFalse(bool condition, string message) { if (condition) Fail("Value was True", message); }
+        public static void IsNull(object value) => IsNull(value, null);
+        public static void IsNull(object value, string message) { if (!(value == null || value is Object o && !o)) Fail("Value was not Null", message); }
+        public static void IsNotNull(object value) => IsNotNull(value, null);
+        public static void IsNotNull(object value, string message) { if (value == null || value is Object o && !o) Fail("Value was Null", message); }
+        public static void AreEqual<T>(T expected, T actual) => AreEqual(expected, actual, null);
+        public static void AreEqual<T>(T expected, T actual, string message) { if (!EqualityComparer<T>.Default.Equals(actual, expected)) Fail($"Values are not equal.\nExpected: {expected} == {actual}", message); }
+        public static void AreNotEqual<T>(T expected, T actual) => AreNotEqual(expected, actual, null);
+        public static void AreNotEqual<T>(T expected, T actual, string message) { if (EqualityComparer<T>.Default.Equals(actual, expected)) Fail($"Values are equal.\nExpected: {expected} != {actual}", message); }
+    }
+}
+
+namespace UnityEngine.iOS
+{
+    // Unity's iOS device class; the SDK only names the namespace (no iOS device in the editor).
+    public static partial class Device { }
+}

@@ -1,0 +1,624 @@
+// Stands in for Unity's immediate-mode GUI (GUI, GUILayout, GUIStyle, GUIContent, GUISkin,
+// GUILayoutOption, GUIUtility, GUILayoutUtility, Event): nothing is rendered; each pass records
+// what it drew (IMGUIRecorder) so the host can print the screen, and buttons/fields answer with
+// the clicks and values the host queued.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+
+namespace UnityEngine
+{
+    /// <summary>The recording of the IMGUI pass (stand-in only; the UnityEditor stand-in records here too).</summary>
+    public static partial class IMGUIRecorder
+    {
+        private static List<string> s_Current = new List<string>();
+        private static List<string> s_Last = new List<string>();
+        private static readonly List<string> s_QueuedClicks = new List<string>();
+        private static readonly List<string> s_PassClicks = new List<string>();
+        private static readonly Dictionary<string, string> s_Typed = new Dictionary<string, string>();
+        private static string s_LastLabel;
+        private static bool s_InPass;
+
+        public static IReadOnlyList<string> LastScreen => s_InPass ? s_Last : s_Last;
+
+        /// <summary>Lines drawn so far in the running pass.</summary>
+        public static IReadOnlyList<string> CurrentScreen => s_Current;
+
+        public static void QueueClick(string label) { lock (s_QueuedClicks) s_QueuedClicks.Add(label ?? ""); }
+
+        public static void TypeValue(string label, string value) { lock (s_Typed) s_Typed[label ?? ""] = value ?? ""; }
+
+        internal static void Reset()
+        {
+            s_Current = new List<string>();
+            s_Last = new List<string>();
+            lock (s_QueuedClicks) s_QueuedClicks.Clear();
+            s_PassClicks.Clear();
+            lock (s_Typed) s_Typed.Clear();
+            s_LastLabel = null;
+            s_InPass = false;
+        }
+
+        internal static void BeginPass()
+        {
+            s_Current = new List<string>();
+            s_LastLabel = null;
+            s_PassClicks.Clear();
+            lock (s_QueuedClicks) { s_PassClicks.AddRange(s_QueuedClicks); s_QueuedClicks.Clear(); }
+            s_InPass = true;
+            Event.current = new Event { type = EventType.Layout };
+        }
+
+        internal static void EndPass()
+        {
+            s_InPass = false;
+            s_Last = s_Current;
+            s_PassClicks.Clear();
+        }
+
+        /// <summary>Records a line as drawn, e.g. Line("Window", title).</summary>
+        public static void Line(string kind, string text)
+        {
+            s_Current.Add("[" + kind + "] " + (text ?? ""));
+        }
+
+        /// <summary>Records a label; it names the field drawn after it.</summary>
+        public static void Label(string text)
+        {
+            if (string.IsNullOrEmpty(text)) return;
+            Line("Label", text);
+            s_LastLabel = text;
+        }
+
+        public static void Box(string text)
+        {
+            if (string.IsNullOrEmpty(text)) return;
+            Line("Box", text);
+            s_LastLabel = text;
+        }
+
+        /// <summary>Records a button; true when the host clicked this label for this pass.</summary>
+        public static bool Button(string label)
+        {
+            Line("Button", label);
+            return TakeClick(label);
+        }
+
+        /// <summary>Consumes a queued click on the label (this pass's clicks, then clicks not yet passed on).</summary>
+        public static bool TakeClick(string label)
+        {
+            label = label ?? "";
+            int i = s_PassClicks.FindIndex(c => Matches(c, label));
+            if (i >= 0) { s_PassClicks.RemoveAt(i); return true; }
+            lock (s_QueuedClicks)
+            {
+                i = s_QueuedClicks.FindIndex(c => Matches(c, label));
+                if (i >= 0 && !s_InPass) { s_QueuedClicks.RemoveAt(i); return true; }
+            }
+            return false;
+        }
+
+        private static bool Matches(string queued, string label) => string.Equals(queued.Trim(), label.Trim(), StringComparison.Ordinal);
+
+        /// <summary>Consumes a typed value for the label (or the label drawn just before), if the host typed one.</summary>
+        public static bool TakeTyped(string label, out string value)
+        {
+            lock (s_Typed)
+            {
+                foreach (var key in new[] { label, s_LastLabel })
+                {
+                    if (string.IsNullOrEmpty(key)) continue;
+                    var k = s_Typed.Keys.FirstOrDefault(x => Matches(x, key));
+                    if (k == null) continue;
+                    value = s_Typed[k];
+                    s_Typed.Remove(k);
+                    return true;
+                }
+            }
+            value = null;
+            return false;
+        }
+
+        private static string Name(string label) => string.IsNullOrEmpty(label) ? s_LastLabel ?? "" : label;
+
+        /// <summary>A text field: returns the host's typed value for its label, else the value passed in.</summary>
+        public static string Field(string label, string value)
+        {
+            string name = Name(label);
+            if (TakeTyped(label, out var typed)) value = typed;
+            Line("Field", name + " = " + value);
+            if (!string.IsNullOrEmpty(label)) s_LastLabel = label;
+            return value;
+        }
+
+        public static int IntField(string label, int value)
+        {
+            var s = Field(label, value.ToString(CultureInfo.InvariantCulture));
+            return int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out var v) ? v : value;
+        }
+
+        public static long LongField(string label, long value)
+        {
+            var s = Field(label, value.ToString(CultureInfo.InvariantCulture));
+            return long.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out var v) ? v : value;
+        }
+
+        public static float FloatField(string label, float value)
+        {
+            var s = Field(label, value.ToString(CultureInfo.InvariantCulture));
+            return float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out var v) ? v : value;
+        }
+
+        /// <summary>A toggle: a click on its label flips it; a typed true/false/on/off/1/0 sets it.</summary>
+        public static bool Toggle(string label, bool value)
+        {
+            string name = Name(label);
+            if (TakeTyped(label, out var typed))
+            {
+                var t = typed.Trim().ToLowerInvariant();
+                value = t == "true" || t == "on" || t == "1" || t == "yes";
+            }
+            if (TakeClick(name)) value = !value;
+            Line("Toggle", name + " = " + (value ? "on" : "off"));
+            if (!string.IsNullOrEmpty(label)) s_LastLabel = label;
+            return value;
+        }
+
+        /// <summary>A choice among options: the host types the option's text (or its index), or clicks it.</summary>
+        public static int Popup(string label, int selected, string[] options)
+        {
+            string name = Name(label);
+            options = options ?? Array.Empty<string>();
+            if (TakeTyped(label, out var typed))
+            {
+                int idx = Array.FindIndex(options, o => Matches(o, typed));
+                if (idx >= 0) selected = idx;
+                else if (int.TryParse(typed, out var n) && n >= 0 && n < options.Length) selected = n;
+            }
+            string shown = selected >= 0 && selected < options.Length ? options[selected] : "";
+            Line("Popup", name + " = " + shown + " {" + string.Join(", ", options) + "}");
+            if (!string.IsNullOrEmpty(label)) s_LastLabel = label;
+            return selected;
+        }
+    }
+
+    public enum EventType
+    {
+        MouseDown = 0, MouseUp = 1, MouseMove = 2, MouseDrag = 3, KeyDown = 4, KeyUp = 5, ScrollWheel = 6,
+        Repaint = 7, Layout = 8, DragUpdated = 9, DragPerform = 10, Ignore = 11, Used = 12, ContextClick = 16
+    }
+
+    public enum EventModifiers { None = 0, Shift = 1, Control = 2, Alt = 4, Command = 8 }
+
+    public sealed partial class Event
+    {
+        public static Event current { get; set; } = new Event { type = EventType.Layout };
+        public EventType type { get; set; }
+        public EventType rawType => type;
+        public Vector2 mousePosition { get; set; }
+        public Vector2 delta { get; set; }
+        public int button { get; set; }
+        public int clickCount { get; set; }
+        public KeyCode keyCode { get; set; }
+        public char character { get; set; }
+        public EventModifiers modifiers { get; set; }
+        public bool shift => (modifiers & EventModifiers.Shift) != 0;
+        public bool control => (modifiers & EventModifiers.Control) != 0;
+        public bool alt => (modifiers & EventModifiers.Alt) != 0;
+        public bool isMouse => type == EventType.MouseDown || type == EventType.MouseUp || type == EventType.MouseMove || type == EventType.MouseDrag;
+        public bool isKey => type == EventType.KeyDown || type == EventType.KeyUp;
+        public string commandName { get; set; } = "";
+        public void Use() { type = EventType.Used; }
+    }
+
+    public partial class GUIContent
+    {
+        public static GUIContent none => new GUIContent("");
+        public string text { get; set; }
+        public Texture image { get; set; }
+        public string tooltip { get; set; }
+
+        public GUIContent() : this("") { }
+        public GUIContent(string text) : this(text, null, "") { }
+        public GUIContent(Texture image) : this("", image, "") { }
+        public GUIContent(string text, Texture image) : this(text, image, "") { }
+        public GUIContent(string text, string tooltip) : this(text, null, tooltip) { }
+        public GUIContent(Texture image, string tooltip) : this("", image, tooltip) { }
+        public GUIContent(string text, Texture image, string tooltip) { this.text = text ?? ""; this.image = image; this.tooltip = tooltip ?? ""; }
+        public GUIContent(GUIContent src) : this(src?.text, src?.image, src?.tooltip) { }
+
+        /// <summary>What the recording shows for this content: its text, else its tooltip, else its image's name.</summary>
+        internal string Shown => !string.IsNullOrEmpty(text) ? text.Trim() : !string.IsNullOrEmpty(tooltip) ? tooltip : image != null ? "<" + image.name + ">" : "";
+    }
+
+    public partial class GUIStyleState
+    {
+        public Texture2D background { get; set; }
+        public Texture2D[] scaledBackgrounds { get; set; }
+        public Color textColor { get; set; } = Color.black;
+    }
+
+    public partial class GUIStyle
+    {
+        public static GUIStyle none => new GUIStyle();
+
+        public string name { get; set; } = "";
+        public GUIStyleState normal { get; set; } = new GUIStyleState();
+        public GUIStyleState hover { get; set; } = new GUIStyleState();
+        public GUIStyleState active { get; set; } = new GUIStyleState();
+        public GUIStyleState focused { get; set; } = new GUIStyleState();
+        public GUIStyleState onNormal { get; set; } = new GUIStyleState();
+        public GUIStyleState onHover { get; set; } = new GUIStyleState();
+        public GUIStyleState onActive { get; set; } = new GUIStyleState();
+        public GUIStyleState onFocused { get; set; } = new GUIStyleState();
+        public RectOffset border { get; set; } = new RectOffset();
+        public RectOffset margin { get; set; } = new RectOffset();
+        public RectOffset padding { get; set; } = new RectOffset();
+        public RectOffset overflow { get; set; } = new RectOffset();
+        public Font font { get; set; }
+        public int fontSize { get; set; }
+        public FontStyle fontStyle { get; set; }
+        public TextAnchor alignment { get; set; }
+        public bool wordWrap { get; set; }
+        public bool richText { get; set; }
+        public TextClipping clipping { get; set; }
+        public ImagePosition imagePosition { get; set; }
+        public Vector2 contentOffset { get; set; }
+        public float fixedWidth { get; set; }
+        public float fixedHeight { get; set; }
+        public bool stretchWidth { get; set; }
+        public bool stretchHeight { get; set; }
+        public float lineHeight => fontSize > 0 ? fontSize * 1.2f : 16f;
+
+        public GUIStyle() { }
+
+        public GUIStyle(GUIStyle other)
+        {
+            if (other == null) return;
+            name = other.name;
+            normal = Copy(other.normal); hover = Copy(other.hover); active = Copy(other.active); focused = Copy(other.focused);
+            onNormal = Copy(other.onNormal); onHover = Copy(other.onHover); onActive = Copy(other.onActive); onFocused = Copy(other.onFocused);
+            border = Copy(other.border); margin = Copy(other.margin); padding = Copy(other.padding); overflow = Copy(other.overflow);
+            font = other.font; fontSize = other.fontSize; fontStyle = other.fontStyle; alignment = other.alignment;
+            wordWrap = other.wordWrap; richText = other.richText; clipping = other.clipping; imagePosition = other.imagePosition;
+            contentOffset = other.contentOffset; fixedWidth = other.fixedWidth; fixedHeight = other.fixedHeight;
+            stretchWidth = other.stretchWidth; stretchHeight = other.stretchHeight;
+        }
+
+        private static GUIStyleState Copy(GUIStyleState s) => s == null ? new GUIStyleState() : new GUIStyleState { background = s.background, textColor = s.textColor, scaledBackgrounds = s.scaledBackgrounds };
+
+        private static RectOffset Copy(RectOffset r) => r == null ? new RectOffset() : new RectOffset(r.left, r.right, r.top, r.bottom);
+
+        public static implicit operator GUIStyle(string str) => GUI.skin.FindStyle(str) ?? new GUIStyle { name = str };
+
+        public Vector2 CalcSize(GUIContent content)
+        {
+            string t = content?.text ?? "";
+            float w = t.Length * (fontSize > 0 ? fontSize : 12) * 0.6f + padding.horizontal;
+            return new Vector2(fixedWidth > 0 ? fixedWidth : w, fixedHeight > 0 ? fixedHeight : lineHeight + padding.vertical);
+        }
+
+        public float CalcHeight(GUIContent content, float width) => CalcSize(content).y;
+
+        public void CalcMinMaxWidth(GUIContent content, out float minWidth, out float maxWidth) { minWidth = maxWidth = CalcSize(content).x; }
+
+        public override string ToString() => name;
+    }
+
+    public sealed partial class GUISettings
+    {
+        public bool doubleClickSelectsWord { get; set; } = true;
+        public Color cursorColor { get; set; } = Color.white;
+    }
+
+    public sealed partial class GUISkin : ScriptableObject
+    {
+        public Font font { get; set; }
+        public GUIStyle box { get; set; } = new GUIStyle { name = "box" };
+        public GUIStyle label { get; set; } = new GUIStyle { name = "label" };
+        public GUIStyle textField { get; set; } = new GUIStyle { name = "textfield" };
+        public GUIStyle textArea { get; set; } = new GUIStyle { name = "textarea" };
+        public GUIStyle button { get; set; } = new GUIStyle { name = "button" };
+        public GUIStyle toggle { get; set; } = new GUIStyle { name = "toggle" };
+        public GUIStyle window { get; set; } = new GUIStyle { name = "window" };
+        public GUIStyle horizontalSlider { get; set; } = new GUIStyle { name = "horizontalslider" };
+        public GUIStyle horizontalSliderThumb { get; set; } = new GUIStyle { name = "horizontalsliderthumb" };
+        public GUIStyle verticalSlider { get; set; } = new GUIStyle { name = "verticalslider" };
+        public GUIStyle verticalSliderThumb { get; set; } = new GUIStyle { name = "verticalsliderthumb" };
+        public GUIStyle horizontalScrollbar { get; set; } = new GUIStyle { name = "horizontalscrollbar" };
+        public GUIStyle horizontalScrollbarThumb { get; set; } = new GUIStyle { name = "horizontalscrollbarthumb" };
+        public GUIStyle verticalScrollbar { get; set; } = new GUIStyle { name = "verticalscrollbar" };
+        public GUIStyle verticalScrollbarThumb { get; set; } = new GUIStyle { name = "verticalscrollbarthumb" };
+        public GUIStyle scrollView { get; set; } = new GUIStyle { name = "scrollview" };
+        public GUIStyle[] customStyles { get; set; } = Array.Empty<GUIStyle>();
+        public GUISettings settings { get; } = new GUISettings();
+
+        private IEnumerable<GUIStyle> All() => new[] { box, label, textField, textArea, button, toggle, window, horizontalSlider, horizontalSliderThumb, verticalSlider, verticalSliderThumb, horizontalScrollbar, horizontalScrollbarThumb, verticalScrollbar, verticalScrollbarThumb, scrollView }.Concat(customStyles ?? Array.Empty<GUIStyle>());
+
+        public GUIStyle FindStyle(string styleName) => All().FirstOrDefault(s => s != null && string.Equals(s.name, styleName, StringComparison.OrdinalIgnoreCase));
+
+        public GUIStyle GetStyle(string styleName) => FindStyle(styleName) ?? new GUIStyle { name = styleName };
+    }
+
+    public sealed partial class GUILayoutOption
+    {
+        internal readonly string m_Type;
+        internal readonly object m_Value;
+        internal GUILayoutOption(string type, object value) { m_Type = type; m_Value = value; }
+    }
+
+    public partial class ExitGUIException : Exception
+    {
+        public ExitGUIException() { }
+        internal ExitGUIException(string message) : base(message) { }
+    }
+
+    public enum FocusType { Passive = 2, Keyboard = 1, Native = 0 }
+
+    public partial class GUIUtility
+    {
+        public static int hotControl { get; set; }
+        public static int keyboardControl { get; set; }
+        public static string systemCopyBuffer { get; set; } = "";
+        public static float pixelsPerPoint => 1f;
+
+        /// <summary>Ends the running GUI pass at once, as Unity does.</summary>
+        public static void ExitGUI() => throw new ExitGUIException();
+
+        public static int GetControlID(FocusType focus) => 0;
+        public static int GetControlID(int hint, FocusType focus) => 0;
+        public static Vector2 GUIToScreenPoint(Vector2 guiPoint) => guiPoint;
+        public static Vector2 ScreenToGUIPoint(Vector2 screenPoint) => screenPoint;
+        public static void RotateAroundPivot(float angle, Vector2 pivotPoint) { }
+        public static void ScaleAroundPivot(Vector2 scale, Vector2 pivotPoint) { }
+    }
+
+    public partial class GUILayoutUtility
+    {
+        private static Rect s_Last;
+
+        public static Rect GetRect(float width, float height) => s_Last = new Rect(0, 0, width, height);
+        public static Rect GetRect(float width, float height, params GUILayoutOption[] options) => s_Last = new Rect(0, 0, width, height);
+        public static Rect GetRect(float width, float height, GUIStyle style, params GUILayoutOption[] options) => s_Last = new Rect(0, 0, width, height);
+        public static Rect GetRect(GUIContent content, GUIStyle style) => GetRect(content, style, null);
+        public static Rect GetRect(GUIContent content, GUIStyle style, params GUILayoutOption[] options)
+        {
+            var size = (style ?? new GUIStyle()).CalcSize(content);
+            return s_Last = new Rect(0, 0, size.x, size.y);
+        }
+        public static Rect GetLastRect() => s_Last;
+    }
+
+    public partial class GUI
+    {
+        private static GUISkin s_Skin;
+
+        public static GUISkin skin { get => s_Skin ?? (s_Skin = ScriptableObject.CreateInstance<GUISkin>()); set => s_Skin = value; }
+        public static Color color { get; set; } = Color.white;
+        public static Color backgroundColor { get; set; } = Color.white;
+        public static Color contentColor { get; set; } = Color.white;
+        public static bool enabled { get; set; } = true;
+        public static bool changed { get; set; }
+        public static int depth { get; set; }
+        public static string tooltip { get; set; } = "";
+        public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
+
+        internal static void ResetState()
+        {
+            color = backgroundColor = contentColor = Color.white;
+            enabled = true;
+            changed = false;
+            depth = 0;
+            matrix = Matrix4x4.identity;
+        }
+
+        internal static bool Clicked(string label)
+        {
+            bool clicked = IMGUIRecorder.Button(label);
+            if (!enabled) return false;
+            if (clicked) changed = true;
+            return clicked;
+        }
+
+        public static void Label(Rect position, string text) => IMGUIRecorder.Label(text);
+        public static void Label(Rect position, string text, GUIStyle style) => IMGUIRecorder.Label(text);
+        public static void Label(Rect position, GUIContent content) => IMGUIRecorder.Label(content?.Shown);
+        public static void Label(Rect position, GUIContent content, GUIStyle style) => IMGUIRecorder.Label(content?.Shown);
+        public static void Label(Rect position, Texture image) { }
+        public static void Box(Rect position, string text) => IMGUIRecorder.Box(text);
+        public static void Box(Rect position, string text, GUIStyle style) => IMGUIRecorder.Box(text);
+        public static void Box(Rect position, GUIContent content) => IMGUIRecorder.Box(content?.Shown);
+        public static void Box(Rect position, GUIContent content, GUIStyle style) => IMGUIRecorder.Box(content?.Shown);
+        public static void Box(Rect position, Texture image) { }
+        public static void DrawTexture(Rect position, Texture image) { }
+        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { }
+        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend) { }
+        public static bool Button(Rect position, string text) => Clicked(text);
+        public static bool Button(Rect position, string text, GUIStyle style) => Clicked(text);
+        public static bool Button(Rect position, GUIContent content) => Clicked(content?.Shown);
+        public static bool Button(Rect position, GUIContent content, GUIStyle style) => Clicked(content?.Shown);
+        public static bool Button(Rect position, Texture image) => Clicked(image != null ? "<" + image.name + ">" : "");
+        public static bool RepeatButton(Rect position, string text) => Clicked(text);
+        public static bool RepeatButton(Rect position, string text, GUIStyle style) => Clicked(text);
+        public static string TextField(Rect position, string text) => Field(null, text);
+        public static string TextField(Rect position, string text, GUIStyle style) => Field(null, text);
+        public static string TextField(Rect position, string text, int maxLength) => Field(null, text);
+        public static string TextField(Rect position, string text, int maxLength, GUIStyle style) => Field(null, text);
+        public static string PasswordField(Rect position, string password, char maskChar) => Field(null, password);
+        public static string TextArea(Rect position, string text) => Field(null, text);
+        public static string TextArea(Rect position, string text, GUIStyle style) => Field(null, text);
+        public static bool Toggle(Rect position, bool value, string text) => ToggleField(text, value);
+        public static bool Toggle(Rect position, bool value, string text, GUIStyle style) => ToggleField(text, value);
+        public static bool Toggle(Rect position, bool value, GUIContent content) => ToggleField(content?.Shown, value);
+        public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style) => ToggleField(content?.Shown, value);
+        public static int Toolbar(Rect position, int selected, string[] texts) => Choice(selected, texts);
+        public static int Toolbar(Rect position, int selected, string[] texts, GUIStyle style) => Choice(selected, texts);
+        public static int SelectionGrid(Rect position, int selected, string[] texts, int xCount) => Choice(selected, texts);
+        public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) => IMGUIRecorder.FloatField(null, value);
+        public static float VerticalSlider(Rect position, float value, float topValue, float bottomValue) => IMGUIRecorder.FloatField(null, value);
+        public static void DrawRect(Rect position, Color color) { }
+        public static void FocusControl(string name) { }
+        public static void SetNextControlName(string name) { }
+        public static string GetNameOfFocusedControl() => "";
+        public static void DragWindow() { }
+        public static void DragWindow(Rect position) { }
+        public static void BringWindowToFront(int windowID) { }
+        public static void FocusWindow(int windowID) { }
+        public static void UnfocusWindow() { }
+
+        public delegate void WindowFunction(int id);
+
+        public static Rect Window(int id, Rect clientRect, WindowFunction func, string text) => DoWindow(id, clientRect, func, text);
+        public static Rect Window(int id, Rect clientRect, WindowFunction func, string text, GUIStyle style) => DoWindow(id, clientRect, func, text);
+        public static Rect Window(int id, Rect clientRect, WindowFunction func, GUIContent content) => DoWindow(id, clientRect, func, content?.Shown);
+        public static Rect ModalWindow(int id, Rect clientRect, WindowFunction func, string text) => DoWindow(id, clientRect, func, text);
+
+        internal static Rect DoWindow(int id, Rect clientRect, WindowFunction func, string text)
+        {
+            IMGUIRecorder.Line("Window", text);
+            func?.Invoke(id);
+            return clientRect;
+        }
+
+        public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) => scrollPosition;
+        public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, bool alwaysShowHorizontal, bool alwaysShowVertical) => scrollPosition;
+        public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, GUIStyle horizontalScrollbar, GUIStyle verticalScrollbar) => scrollPosition;
+        public static void EndScrollView() { }
+        public static void EndScrollView(bool handleScrollWheel) { }
+        public static void BeginGroup(Rect position) { }
+        public static void BeginGroup(Rect position, string text) { IMGUIRecorder.Box(text); }
+        public static void BeginGroup(Rect position, GUIStyle style) { }
+        public static void EndGroup() { }
+        public static void BeginClip(Rect position) { }
+        public static void EndClip() { }
+
+        internal static string Field(string label, string text)
+        {
+            var v = IMGUIRecorder.Field(label, text);
+            if (!enabled) return text;
+            if (v != text) changed = true;
+            return v;
+        }
+
+        internal static bool ToggleField(string label, bool value)
+        {
+            var v = IMGUIRecorder.Toggle(label, value);
+            if (!enabled) return value;
+            if (v != value) changed = true;
+            return v;
+        }
+
+        internal static int Choice(int selected, string[] texts)
+        {
+            int result = selected;
+            foreach (var (t, i) in (texts ?? Array.Empty<string>()).Select((t, i) => (t, i)))
+                if (IMGUIRecorder.Button(t) && enabled) result = i;
+            if (result != selected) changed = true;
+            return result;
+        }
+    }
+
+    public partial class GUILayout
+    {
+        public static GUILayoutOption Width(float width) => new GUILayoutOption("Width", width);
+        public static GUILayoutOption Height(float height) => new GUILayoutOption("Height", height);
+        public static GUILayoutOption MinWidth(float minWidth) => new GUILayoutOption("MinWidth", minWidth);
+        public static GUILayoutOption MaxWidth(float maxWidth) => new GUILayoutOption("MaxWidth", maxWidth);
+        public static GUILayoutOption MinHeight(float minHeight) => new GUILayoutOption("MinHeight", minHeight);
+        public static GUILayoutOption MaxHeight(float maxHeight) => new GUILayoutOption("MaxHeight", maxHeight);
+        public static GUILayoutOption ExpandWidth(bool expand) => new GUILayoutOption("ExpandWidth", expand);
+        public static GUILayoutOption ExpandHeight(bool expand) => new GUILayoutOption("ExpandHeight", expand);
+
+        public static void Label(string text, params GUILayoutOption[] options) => IMGUIRecorder.Label(text);
+        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) => IMGUIRecorder.Label(text);
+        public static void Label(GUIContent content, params GUILayoutOption[] options) => IMGUIRecorder.Label(content?.Shown);
+        public static void Label(GUIContent content, GUIStyle style, params GUILayoutOption[] options) => IMGUIRecorder.Label(content?.Shown);
+        public static void Label(Texture image, params GUILayoutOption[] options) { }
+        public static void Box(string text, params GUILayoutOption[] options) => IMGUIRecorder.Box(text);
+        public static void Box(string text, GUIStyle style, params GUILayoutOption[] options) => IMGUIRecorder.Box(text);
+        public static void Box(GUIContent content, params GUILayoutOption[] options) => IMGUIRecorder.Box(content?.Shown);
+        public static void Box(GUIContent content, GUIStyle style, params GUILayoutOption[] options) => IMGUIRecorder.Box(content?.Shown);
+        public static void Box(Texture image, params GUILayoutOption[] options) { }
+        public static bool Button(string text, params GUILayoutOption[] options) => GUI.Clicked(text);
+        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) => GUI.Clicked(text);
+        public static bool Button(GUIContent content, params GUILayoutOption[] options) => GUI.Clicked(content?.Shown);
+        public static bool Button(GUIContent content, GUIStyle style, params GUILayoutOption[] options) => GUI.Clicked(content?.Shown);
+        public static bool Button(Texture image, params GUILayoutOption[] options) => GUI.Clicked(image != null ? "<" + image.name + ">" : "");
+        public static bool RepeatButton(string text, params GUILayoutOption[] options) => GUI.Clicked(text);
+        public static string TextField(string text, params GUILayoutOption[] options) => GUI.Field(null, text);
+        public static string TextField(string text, int maxLength, params GUILayoutOption[] options) => GUI.Field(null, text);
+        public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options) => GUI.Field(null, text);
+        public static string TextField(string text, int maxLength, GUIStyle style, params GUILayoutOption[] options) => GUI.Field(null, text);
+        public static string PasswordField(string password, char maskChar, params GUILayoutOption[] options) => GUI.Field(null, password);
+        public static string TextArea(string text, params GUILayoutOption[] options) => GUI.Field(null, text);
+        public static string TextArea(string text, GUIStyle style, params GUILayoutOption[] options) => GUI.Field(null, text);
+        public static bool Toggle(bool value, string text, params GUILayoutOption[] options) => GUI.ToggleField(text, value);
+        public static bool Toggle(bool value, string text, GUIStyle style, params GUILayoutOption[] options) => GUI.ToggleField(text, value);
+        public static bool Toggle(bool value, GUIContent content, params GUILayoutOption[] options) => GUI.ToggleField(content?.Shown, value);
+        public static bool Toggle(bool value, GUIContent content, GUIStyle style, params GUILayoutOption[] options) => GUI.ToggleField(content?.Shown, value);
+        public static int Toolbar(int selected, string[] texts, params GUILayoutOption[] options) => GUI.Choice(selected, texts);
+        public static int Toolbar(int selected, string[] texts, GUIStyle style, params GUILayoutOption[] options) => GUI.Choice(selected, texts);
+        public static int SelectionGrid(int selected, string[] texts, int xCount, params GUILayoutOption[] options) => GUI.Choice(selected, texts);
+        public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options) => IMGUIRecorder.FloatField(null, value);
+        public static void Space(float pixels) { }
+        public static void FlexibleSpace() { }
+        public static void BeginHorizontal(params GUILayoutOption[] options) { }
+        public static void BeginHorizontal(GUIStyle style, params GUILayoutOption[] options) { }
+        public static void BeginHorizontal(string text, GUIStyle style, params GUILayoutOption[] options) => IMGUIRecorder.Box(text);
+        public static void EndHorizontal() { }
+        public static void BeginVertical(params GUILayoutOption[] options) { }
+        public static void BeginVertical(GUIStyle style, params GUILayoutOption[] options) { }
+        public static void BeginVertical(string text, GUIStyle style, params GUILayoutOption[] options) => IMGUIRecorder.Box(text);
+        public static void EndVertical() { }
+        public static void BeginArea(Rect screenRect) { }
+        public static void BeginArea(Rect screenRect, string text) => IMGUIRecorder.Box(text);
+        public static void BeginArea(Rect screenRect, GUIStyle style) { }
+        public static void BeginArea(Rect screenRect, string text, GUIStyle style) => IMGUIRecorder.Box(text);
+        public static void EndArea() { }
+        public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) => scrollPosition;
+        public static Vector2 BeginScrollView(Vector2 scrollPosition, GUIStyle style, params GUILayoutOption[] options) => scrollPosition;
+        public static Vector2 BeginScrollView(Vector2 scrollPosition, bool alwaysShowHorizontal, bool alwaysShowVertical, params GUILayoutOption[] options) => scrollPosition;
+        public static Vector2 BeginScrollView(Vector2 scrollPosition, GUIStyle horizontalScrollbar, GUIStyle verticalScrollbar, params GUILayoutOption[] options) => scrollPosition;
+        public static Vector2 BeginScrollView(Vector2 scrollPosition, bool alwaysShowHorizontal, bool alwaysShowVertical, GUIStyle horizontalScrollbar, GUIStyle verticalScrollbar, GUIStyle background, params GUILayoutOption[] options) => scrollPosition;
+        public static void EndScrollView() { }
+        public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, string text, params GUILayoutOption[] options) => GUI.DoWindow(id, screenRect, func, text);
+        public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, string text, GUIStyle style, params GUILayoutOption[] options) => GUI.DoWindow(id, screenRect, func, text);
+        public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, GUIContent content, params GUILayoutOption[] options) => GUI.DoWindow(id, screenRect, func, content?.Shown);
+
+        public partial class HorizontalScope : IDisposable
+        {
+            public HorizontalScope(params GUILayoutOption[] options) { }
+            public HorizontalScope(GUIStyle style, params GUILayoutOption[] options) { }
+            public void Dispose() { }
+        }
+
+        public partial class VerticalScope : IDisposable
+        {
+            public VerticalScope(params GUILayoutOption[] options) { }
+            public VerticalScope(GUIStyle style, params GUILayoutOption[] options) { }
+            public void Dispose() { }
+        }
+
+        public partial class ScrollViewScope : IDisposable
+        {
+            public Vector2 scrollPosition { get; }
+            public ScrollViewScope(Vector2 scrollPosition, params GUILayoutOption[] options) { this.scrollPosition = scrollPosition; }
+            public void Dispose() { }
+        }
+
+        public partial class AreaScope : IDisposable
+        {
+            public AreaScope(Rect screenRect) { }
+            public void Dispose() { }
+        }
+    }
+
+    [Serializable]
+    public partial struct Matrix4x4
+    {
+        public float m00, m11, m22, m33;
+        public static Matrix4x4 identity => new Matrix4x4 { m00 = 1, m11 = 1, m22 = 1, m33 = 1 };
+        public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s) => new Matrix4x4 { m00 = s.x, m11 = s.y, m22 = s.z, m33 = 1 };
+    }
+}

@@ -1,0 +1,74 @@
+// Stands in for Unity's UnityEngine.Time: the frame clock that EngineLoop advances. A frame lasts
+// 1/targetFrameRate s (60 when unset), or longer when its work took longer (up to
+// maximumDeltaTime); the loop waits out the rest of the frame so frames follow real time.
+using System;
+using System.Diagnostics;
+using System.Threading;
+
+namespace UnityEngine
+{
+    public static partial class Time
+    {
+        private static readonly Stopwatch s_Real = Stopwatch.StartNew();
+        private static double s_FrameStartReal;
+        private static float s_Time, s_UnscaledTime, s_Delta, s_UnscaledDelta;
+        private static int s_FrameCount;
+
+        public static float time => s_Time;
+        public static double timeAsDouble => s_Time;
+        public static float unscaledTime => s_UnscaledTime;
+        public static float deltaTime => s_Delta;
+        public static float unscaledDeltaTime => s_UnscaledDelta;
+        public static float smoothDeltaTime => s_Delta;
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedTime => s_Time;
+        public static float maximumDeltaTime { get; set; } = 1f / 3f;
+        public static float timeScale { get; set; } = 1f;
+        public static int frameCount => s_FrameCount;
+        public static float realtimeSinceStartup => (float)s_Real.Elapsed.TotalSeconds;
+        public static double realtimeSinceStartupAsDouble => s_Real.Elapsed.TotalSeconds;
+        public static float timeSinceLevelLoad => s_Time;
+        public static bool inFixedTimeStep => false;
+
+        private static double FrameLength => 1.0 / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 60);
+
+        internal static void Reset()
+        {
+            s_Time = s_UnscaledTime = s_Delta = s_UnscaledDelta = 0f;
+            s_FrameCount = 0;
+            timeScale = 1f;
+            s_Real.Restart();
+        }
+
+        internal static void StartPlay()
+        {
+            s_Time = s_UnscaledTime = 0f;
+            s_Delta = s_UnscaledDelta = 0f;
+        }
+
+        internal static void StopPlay()
+        {
+            s_Delta = s_UnscaledDelta = 0f;
+        }
+
+        internal static void BeginFrame(bool playing)
+        {
+            s_FrameStartReal = s_Real.Elapsed.TotalSeconds;
+            s_FrameCount++;
+            if (!playing) return;
+            s_Time += s_Delta;
+            s_UnscaledTime += s_UnscaledDelta;
+            if (s_UnscaledDelta == 0f) { s_UnscaledDelta = (float)FrameLength; s_Delta = s_UnscaledDelta * timeScale; }
+        }
+
+        internal static void EndFrame()
+        {
+            double worked = s_Real.Elapsed.TotalSeconds - s_FrameStartReal;
+            double length = FrameLength;
+            if (worked < length) Thread.Sleep(TimeSpan.FromSeconds(length - worked));
+            else length = Math.Min(worked, maximumDeltaTime);
+            s_UnscaledDelta = (float)length;
+            s_Delta = s_UnscaledDelta * timeScale;
+        }
+    }
+}

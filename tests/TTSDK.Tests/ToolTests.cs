@@ -1,0 +1,315 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Security.Cryptography;
+using System.Threading.Tasks;
+using Example;
+using StarkWebGL;
+using TTSDK.Tool;
+using UnityEngine;
+
+namespace TTSDK.Tests
+{
+    /// <summary>
+    /// E1–E8, the editor tool: its menu and build window through the host, and its public calls.
+    /// </summary>
+    public class ToolTests : IDisposable
+    {
+        private const string AppId = "tt0123456789abcdef";
+        private readonly string _root = Path.Combine(Path.GetTempPath(), "tool-" + Guid.NewGuid().ToString("N"));
+        private readonly List<Host> _hosts = new List<Host>();
+
+        private string Project => Path.Combine(_root, "Game");
+        private string Output => Path.Combine(_root, "out");
+
+        public void Dispose()
+        {
+            foreach (var host in _hosts) host.Quit();
+            try { Directory.Delete(_root, true); } catch (IOException) { }
+        }
+
+        private Host Start()
+        {
+            var host = new Host(Project);
+            _hosts.Add(host);
+            return host;
+        }
+
+        /// <summary>
+        /// The menu opens the build window; one frame draws it.
+        /// </summary>
+        private Host OpenWindow()
+        {
+            var host = Start();
+            host.Menu("JallaTecGame/Build Minigame");
+            host.Frame();
+            return host;
+        }
+
+        /// <summary>
+        /// A project with a scene, StreamingAssets and the SDK package installed under Assets/Plugins.
+        /// </summary>
+        private void MakeGameProject()
+        {
+            Directory.CreateDirectory(Path.Combine(Project, "Assets/Scenes"));
+            File.WriteAllText(Path.Combine(Project, "Assets/Scenes/Main.unity"), "%YAML 1.1\n--- !u!1 &1\nGameObject:\n  m_Name: Main\n");
+            Directory.CreateDirectory(Path.Combine(Project, "Assets/StreamingAssets/levels"));
+            File.WriteAllText(Path.Combine(Project, "Assets/StreamingAssets/levels/1.json"), "{\"level\":1}");
+            var package = Path.Combine(Project, "Assets/Plugins/com.jallatec.minigame");
+            Directory.CreateDirectory(package);
+            File.Copy(Path.Combine(Path.GetDirectoryName(typeof(Builder).Assembly.Location), "package.json"),
+                Path.Combine(package, "package.json"));
+        }
+
+        private static string Md5(string path) => Convert.ToHexString(MD5.HashData(File.ReadAllBytes(path))).ToLowerInvariant();
+
+        private static byte[] Unbrotli(string path)
+        {
+            var psi = new ProcessStartInfo("brotli", "-d -c \"" + path + "\"") { RedirectStandardOutput = true };
+            using (var p = Process.Start(psi))
+            using (var ms = new MemoryStream())
+            {
+                p.StandardOutput.BaseStream.CopyTo(ms);
+                p.WaitForExit();
+                Assert.Equal(0, p.ExitCode);
+                return ms.ToArray();
+            }
+        }
+
+        [Fact]
+        public void E1_MenuOpensBuildWindowAndWritesIdeFiles()
+        {
+            var screen = string.Join("\n", OpenWindow().Screen());
+
+            Assert.Contains("JallaTec Minigame Unity Tools", screen);
+            Assert.Contains("Basic Settings", screen);
+            Assert.Contains("Build Settings", screen);
+            Assert.Contains("WebGL Configuration", screen);
+            Assert.Contains("Build (Release)", screen);
+            Assert.Contains("AppId can't be empty!", screen);
+            var config = File.ReadAllText(Path.Combine(Project, "project.config.json"));
+            Assert.Contains("\"projectname\":\"Game\"", config);
+            Assert.Contains("\"deviceOrientation\":\"portrait\"", File.ReadAllText(Path.Combine(Project, "game.json")));
+        }
+
+        [Fact]
+        public void E2_TypedSettingsAreSavedAndShownAfterRestart()
+        {
+            var host = OpenWindow();
+            host.Type("Game AppId:", "not-an-id");
+            host.Frame();
+            Assert.Contains("AppId is invalid!", string.Join("\n", host.Screen()));
+            host.Type("Game AppId:", AppId);
+            host.Type("WebGL Output:", Output);
+            host.Frame();
+            host.Quit();
+
+            var screen = string.Join("\n", OpenWindow().Screen());
+
+            Assert.Contains("Game AppId: = " + AppId, screen);
+            Assert.Contains("WebGL Output: = " + Output, screen);
+            Assert.DoesNotContain("AppId is invalid!", screen);
+            Assert.Contains(AppId, File.ReadAllText(Path.Combine(Project, "Assets/Editor/StarkBuilderSetting.asset")));
+        }
+
+        [Fact]
+        public void E3_HelpButtonOpensTheDocument()
+        {
+            var host = OpenWindow();
+            var console = Console.Out;
+            var written = new StringWriter();
+            Console.SetOut(written);
+            try
+            {
+                host.Click("Instruction Manual");
+                host.Frame();
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+
+            Assert.Contains("OpenURL: https://docs.example/wiki/minigame-build-tool", written.ToString());
+        }
+
+        [Fact]
+        public void E4_ReleaseBuildPackagesMiniGameAndFailedBuildKeepsOutput()
+        {
+            MakeGameProject();
+            var host = OpenWindow();
+            var memorySize = UnityEditor.PlayerSettings.WebGL.memorySize;
+            var defines = UnityEditor.PlayerSettings.GetScriptingDefineSymbolsForGroup(UnityEditor.BuildTargetGroup.WebGL);
+            host.Type("Game AppId:", AppId);
+            host.Type("WebGL Output:", Output);
+            host.Frame();
+            host.Click("Build (Release)");
+            host.Frame();
+
+            var mini = Path.Combine(Output, "tt-minigame");
+            var wasm = Path.Combine(Output, "webgl/Build/webgl.wasm");
+            Assert.True(File.Exists(Path.Combine(Output, "webgl/index.html")));
+            var gameJs = File.ReadAllText(Path.Combine(mini, "game.js"));
+            Assert.Contains("CODE_FILE_MD5: \"" + Md5(wasm) + "\"", gameJs);
+            Assert.Contains("APPID: \"" + AppId + "\"", gameJs);
+            Assert.Contains("\"sdkVersion\":\"6.3.9\"", File.ReadAllText(Path.Combine(mini, "game.json")));
+            Assert.Contains(AppId, File.ReadAllText(Path.Combine(mini, "project.config.json")));
+            Assert.Contains("var FS=Module.StarkFS=", File.ReadAllText(Path.Combine(mini, "webgl.framework.js")));
+            Assert.True(File.Exists(Path.Combine(mini, "StreamingAssets/levels/1.json")));
+            var code = Path.Combine(mini, "wasmcode", Md5(wasm) + ".webgl.wasm.code.unityweb.wasm.br");
+            Assert.Equal(File.ReadAllBytes(wasm), Unbrotli(code));
+            Assert.Single(Directory.GetFiles(Path.Combine(mini, "data-package"), "*.br"));
+            Assert.Equal(memorySize, UnityEditor.PlayerSettings.WebGL.memorySize);
+            Assert.Equal(defines, UnityEditor.PlayerSettings.GetScriptingDefineSymbolsForGroup(UnityEditor.BuildTargetGroup.WebGL));
+
+            // Without a scene the player build fails; the earlier package stays as it was.
+            File.Delete(Path.Combine(Project, "Assets/Scenes/Main.unity"));
+            host.Click("Build (Debug)");
+            host.Frame();
+
+            Assert.Equal(gameJs, File.ReadAllText(Path.Combine(mini, "game.js")));
+            Assert.True(File.Exists(code));
+            Assert.Empty(Directory.GetDirectories(Output, ".ttsdk-*"));
+        }
+
+        [Fact]
+        public void E5_RepackagesAWebGLBuildTheUserMade()
+        {
+            MakeGameProject();
+            Start();
+            var build = Path.Combine(Output, "webgl/Build");
+            Directory.CreateDirectory(build);
+            File.WriteAllText(Path.Combine(Output, "webgl/index.html"), "<html></html>");
+            File.WriteAllText(Path.Combine(build, "webgl.framework.js"), "var GL = {};\nvar FS = {};\n");
+            File.WriteAllBytes(Path.Combine(build, "webgl.wasm"), new byte[] { 0, 0x61, 0x73, 0x6d, 1, 0, 0, 0 });
+            File.WriteAllText(Path.Combine(build, "webgl.data"), "UnityWebData1.0");
+            var settings = StarkBuilderSettings.Instance;
+            settings.appId = AppId;
+
+            Builder.PackageWebGLPackage(settings, Output);
+
+            var mini = Path.Combine(Output, "tt-minigame");
+            Assert.Contains("var GL=Module.StarkGL=", File.ReadAllText(Path.Combine(mini, "webgl.framework.js")));
+            Assert.Contains("CODE_FILE_MD5: \"" + Md5(Path.Combine(build, "webgl.wasm")) + "\"", File.ReadAllText(Path.Combine(mini, "game.js")));
+            Assert.Equal("UnityWebData1.0", System.Text.Encoding.ASCII.GetString(
+                Unbrotli(Directory.GetFiles(Path.Combine(mini, "data-package"), "*.br").Single())));
+            Assert.Equal(mini, settings.webglPackagePath);
+        }
+
+        [Fact]
+        public void E6_BrotliCompressWritesMarkedStreamThatBrotliRestores()
+        {
+            Start();
+            Directory.CreateDirectory(_root);
+            var input = Path.Combine(_root, "code.wasm");
+            File.WriteAllText(input, string.Concat(Enumerable.Repeat("brotli stand-in test ", 500)));
+            var output = Path.Combine(_root, "br/code.wasm.br");
+
+            Assert.True(Builder.BrotliCompress(input, output));
+
+            Assert.Equal(File.ReadAllBytes(input), Unbrotli(output));
+            Assert.True(MiscUtils.HasBrotliUnityMarker(output));
+            // A file that already carries the marker is copied as it is.
+            var copy = Path.Combine(_root, "copy.br");
+            Assert.True(Builder.BrotliCompress(output, copy));
+            Assert.Equal(File.ReadAllBytes(output), File.ReadAllBytes(copy));
+        }
+
+        [Fact]
+        public void E7_TexturesAreCompressedToAstcAndRestored()
+        {
+            Start();
+            var dir = Path.Combine(Project, "Assets/Textures");
+            Directory.CreateDirectory(dir);
+            var originals = new Dictionary<string, byte[]>();
+            foreach (var name in new[] { "a.png", "b.png" })
+            {
+                var texture = new Texture2D(8, 8);
+                texture.SetPixels(Enumerable.Range(0, 64).Select(i => new Color(i / 64f, name == "a.png" ? 1 : 0, 0.5f, 1)).ToArray());
+                texture.Apply();
+                originals[name] = texture.EncodeToPNG();
+                File.WriteAllBytes(Path.Combine(dir, name), originals[name]);
+            }
+
+            TextureConverter.ConvertTexture();
+
+            foreach (var name in new[] { "a", "b" })
+            {
+                var astc = File.ReadAllBytes(Path.Combine(Project, "Build/textures/Textures", name + ".astc"));
+                Assert.Equal(new byte[] { 0x13, 0xAB, 0xA1, 0x5C }, astc.Take(4).ToArray());
+                Assert.True(File.Exists(Path.Combine(Project, "Library/textures_backup/Textures", name + ".png")));
+                Assert.NotEqual(originals[name + ".png"], File.ReadAllBytes(Path.Combine(dir, name + ".png")));
+            }
+            Assert.Contains("\"url\":\"http://203.0.113.10:3292/Textures/a.astc\"", File.ReadAllText(Path.Combine(Project, "Build/textures.json")));
+
+            TextureConverter.RestoreTexture();
+
+            foreach (var kv in originals)
+                Assert.Equal(kv.Value, File.ReadAllBytes(Path.Combine(dir, kv.Key)));
+            Assert.False(File.Exists(Path.Combine(Project, "Build/textures.json")));
+        }
+
+        [Fact]
+        public void E8_ZipRoundTripRefusesEscapingEntry()
+        {
+            var src = Path.Combine(_root, "src");
+            Directory.CreateDirectory(Path.Combine(src, "js"));
+            File.WriteAllText(Path.Combine(src, "game.js"), "main();");
+            File.WriteAllText(Path.Combine(src, "js/a.js"), "a();");
+            var zip = Path.Combine(_root, "pkg.zip");
+
+            Assert.True(ZipHelper.ZipDirectory(src, zip, src));
+            Assert.True(ZipHelper.UnzipFile(zip, Path.Combine(_root, "dst")));
+            Assert.Equal("a();", File.ReadAllText(Path.Combine(_root, "dst/js/a.js")));
+            Assert.Equal("main();", File.ReadAllText(Path.Combine(_root, "dst/game.js")));
+
+            var evil = Path.Combine(_root, "evil.zip");
+            using (var archive = ZipFile.Open(evil, ZipArchiveMode.Create))
+            using (var writer = new StreamWriter(archive.CreateEntry("../escaped.txt").Open()))
+                writer.Write("x");
+            Assert.False(ZipHelper.UnzipFile(evil, Path.Combine(_root, "dst2")));
+            Assert.False(File.Exists(Path.Combine(_root, "escaped.txt")));
+        }
+
+        [Fact]
+        public async Task E8_PostFilesUploadsAndReturnsLogId()
+        {
+            Directory.CreateDirectory(_root);
+            var file = Path.Combine(_root, "webgl.zip");
+            File.WriteAllText(file, "zip-bytes");
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            using (var http = new HttpListener())
+            {
+                http.Prefixes.Add("http://127.0.0.1:" + port + "/");
+                http.Start();
+                var served = Task.Run(async () =>
+                {
+                    var ctx = await http.GetContextAsync();
+                    var body = await new StreamReader(ctx.Request.InputStream).ReadToEndAsync();
+                    ctx.Response.AddHeader("X-Tt-Logid", "log-42");
+                    var reply = System.Text.Encoding.UTF8.GetBytes("{\"ok\":true}");
+                    ctx.Response.OutputStream.Write(reply, 0, reply.Length);
+                    ctx.Response.Close();
+                    return body;
+                });
+
+                var result = await HttpUtils.PostFiles("http://127.0.0.1:" + port + "/upload",
+                    new Dictionary<string, string> { { "file", file } }, new Dictionary<string, object> { { "appid", AppId } });
+
+                var received = await served;
+                Assert.Equal(0, result.ErrCode);
+                Assert.Equal("log-42", result.LogTraceId);
+                Assert.Equal("{\"ok\":true}", result.Text);
+                Assert.Contains("zip-bytes", received);
+                Assert.Contains("filename=\"webgl.zip\"", received);
+            }
+        }
+    }
+}
