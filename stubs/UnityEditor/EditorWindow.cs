@@ -1,7 +1,7 @@
 // Stands in for UnityEditor.EditorWindow: GetWindow opens a window (one per type; creating it
 // enables it); every frame's IMGUI pass of the host (UnityEngine.EngineLoop.EditorGUI) draws each
-// open window through its OnGUI, as the editor repaints it; Close (or the editor quitting, CloseAll)
-// disables and destroys it. An ExitGUIException ends a window's pass quietly, other exceptions are
+// open window through its OnGUI, as the editor repaints it; Close (or the editor quitting: CloseAll,
+// EditorApplication.Exit, the end of the process) disables and destroys it. An ExitGUIException ends a window's pass quietly, other exceptions are
 // logged.
 using System;
 using System.Collections.Generic;
@@ -14,6 +14,15 @@ namespace UnityEditor
     public partial class EditorWindow : ScriptableObject
     {
         private static readonly List<EditorWindow> OpenWindows = new List<EditorWindow>();
+
+        static EditorWindow()
+        {
+            AppDomain.CurrentDomain.ProcessExit += (sender, e) =>
+            {
+                try { EditorApplication.Exit(0); }
+                catch (Exception error) { Console.Error.WriteLine("Closing editor windows failed: " + error.Message); }
+            };
+        }
 
         public GUIContent titleContent { get; set; } = new GUIContent("");
         public Rect position { get; set; } = new Rect(0, 0, 640, 480);
