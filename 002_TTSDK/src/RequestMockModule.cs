@@ -80,9 +80,7 @@ namespace TTSDK
         private static async Task SendAsync(int id, string url, InnerOptions options,
             Action<int, Dictionary<string, string>, string> onResponse, Action<string> onFail)
         {
-            int statusCode;
-            Dictionary<string, string> header;
-            string body;
+            Action callback;
             try
             {
                 var method = new HttpMethod(string.IsNullOrEmpty(options.Method) ? "GET" : options.Method.ToUpperInvariant());
@@ -108,8 +106,8 @@ namespace TTSDK
                 }
 
                 using var response = await s_Client.SendAsync(request);
-                statusCode = (int)response.StatusCode;
-                header = new Dictionary<string, string>();
+                var statusCode = (int)response.StatusCode;
+                var header = new Dictionary<string, string>();
                 foreach (var item in response.Headers)
                 {
                     header[item.Key] = string.Join(", ", item.Value);
@@ -118,18 +116,26 @@ namespace TTSDK
                 {
                     header[item.Key] = string.Join(", ", item.Value);
                 }
-                body = await response.Content.ReadAsStringAsync();
+                var body = await response.Content.ReadAsStringAsync();
+                TTSDKLog.Debug(TAG, "Request {0} done, statusCode: {1}", id, statusCode);
+                callback = () => onResponse(statusCode, header, body);
             }
             catch (Exception e)
             {
                 var errMsg = e is TaskCanceledException ? "request timeout" : "request:fail " + e.Message;
                 TTSDKLog.Error(TAG, "Request {0} failed, errMsg: {1}", id, errMsg);
-                onFail(errMsg);
-                return;
+                callback = () => onFail(errMsg);
             }
 
-            TTSDKLog.Debug(TAG, "Request {0} done, statusCode: {1}", id, statusCode);
-            onResponse(statusCode, header, body);
+            try
+            {
+                callback();
+            }
+            catch (Exception e)
+            {
+                // Nothing awaits this task, so an exception from the game's callback is logged here.
+                TTSDKLog.Exception(TAG, e);
+            }
         }
     }
 }

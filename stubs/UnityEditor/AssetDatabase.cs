@@ -68,8 +68,15 @@ namespace UnityEditor
         {
             foreach (var asset in Dirty.ToArray())
             {
-                if (Paths.TryGetValue(asset, out var key) && asset is ScriptableObject)
+                if (!Paths.TryGetValue(asset, out var key) || !(asset is ScriptableObject)) continue;
+                try
+                {
                     WriteScriptableObject(asset, key);
+                }
+                catch (IOException e)
+                {
+                    Debug.LogError("Could not save asset " + EditorPaths.ToAssetPath(key) + ": " + e.Message);
+                }
             }
             Dirty.Clear();
         }

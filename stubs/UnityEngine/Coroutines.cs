@@ -67,6 +67,7 @@ namespace UnityEngine
         internal object m_Wait;
         internal float m_WaitUntilTime;
         internal bool m_Done;
+        internal int m_SteppedFrame = -1;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
@@ -122,6 +123,7 @@ namespace UnityEngine
                 if (co.m_Done) continue;
                 if (!co.m_Owner || !co.m_Owner.gameObject.activeInHierarchy) { Stop(co); continue; }
                 if ((co.m_Wait is WaitForEndOfFrame) != endOfFrame) continue;
+                if (!endOfFrame && co.m_SteppedFrame == Time.frameCount) continue;
                 if (!Ready(co)) continue;
                 Step(co, true);
             }
@@ -141,6 +143,7 @@ namespace UnityEngine
 
         private static void Step(Coroutine co, bool resumed)
         {
+            co.m_SteppedFrame = Time.frameCount;
             while (!co.m_Done)
             {
                 var top = co.m_Stack.Peek();

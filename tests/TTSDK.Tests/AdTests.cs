@@ -31,10 +31,12 @@ namespace TTSDK.Tests
             _host.Quit();
         }
 
+        private string Screen() => string.Join("\n", _host.Screen());
+
         private void Click(string label)
         {
             _host.Frame(2);
-            Assert.Contains(label, _host.Screen());
+            Assert.Contains(label, Screen());
             _host.Click(label);
             _host.Frame(3);
         }
@@ -69,11 +71,11 @@ namespace TTSDK.Tests
 
             ad.Show();
             Click("观看完成");
-            Assert.Contains("这是激励广告", _host.Screen());
+            Assert.Contains("这是激励广告", Screen());
             Click("x");
             Assert.Equal(new[] { "load", "close True" }, _events);
             Assert.False(ad.IsLoaded());
-            Assert.DoesNotContain("这是激励广告", _host.Screen());
+            Assert.DoesNotContain("这是激励广告", Screen());
         }
 
         [Fact]
@@ -109,7 +111,7 @@ namespace TTSDK.Tests
             Assert.True(ad.IsLoaded());
             ad.Show();
             Click("Show Success");
-            Assert.Contains("这是插屏广告", _host.Screen());
+            Assert.Contains("这是插屏广告", Screen());
             Click("x");
             Assert.Equal(new[] { "load", "close" }, _events);
         }

@@ -71,18 +71,24 @@ namespace TTSDK.Tests
             return bytes;
         }
 
+        /// <summary>Created on the main thread, in a frame, as a game script's Update would.</summary>
         private TTAudioManager.InnerAudioContext Create(string path, bool autoPlay)
         {
-            var ctx = TTAudioManager.CreateInnerAudioContext(new TTAudioManager.InnerAudioContextOptions
+            TTAudioManager.InnerAudioContext ctx = null;
+            EngineLoop.Post(() =>
             {
-                src = _prefix + path, autoPlay = autoPlay, needDownload = true,
+                ctx = TTAudioManager.CreateInnerAudioContext(new TTAudioManager.InnerAudioContextOptions
+                {
+                    src = _prefix + path, autoPlay = autoPlay, needDownload = true,
+                });
+                ctx.onCanPlay = () => _events.Add("canPlay");
+                ctx.onPlay = () => _events.Add("play");
+                ctx.onPause = () => _events.Add("pause");
+                ctx.onStop = () => _events.Add("stop");
+                ctx.onEnded = () => _events.Add("ended");
+                ctx.onError = msg => _events.Add("error " + msg);
             });
-            ctx.onCanPlay = () => _events.Add("canPlay");
-            ctx.onPlay = () => _events.Add("play");
-            ctx.onPause = () => _events.Add("pause");
-            ctx.onStop = () => _events.Add("stop");
-            ctx.onEnded = () => _events.Add("ended");
-            ctx.onError = msg => _events.Add("error " + msg);
+            _host.Frame();
             return ctx;
         }
 
@@ -91,7 +97,6 @@ namespace TTSDK.Tests
             for (int i = 0; i < 500 && !_events.Contains(evt); i++)
             {
                 _host.Frame();
-                Thread.Sleep(2);
             }
             Assert.Contains(evt, _events);
         }
@@ -111,7 +116,6 @@ namespace TTSDK.Tests
             Assert.Equal(new[] { "canPlay", "play" }, _events);
             Assert.Equal(Frames * 1152 / 44100.0, ctx.Duration, 3);
 
-            float started = Time.time;
             _host.Frame(3);
             double t1 = CurrentTime(ctx);
             Assert.True(t1 > 0, "time advances while playing");
@@ -127,10 +131,10 @@ namespace TTSDK.Tests
             Assert.Equal(new[] { "canPlay", "play", "pause", "play", "stop" }, _events);
 
             ctx.Play();
-            started = Time.time;
+            float started = Time.time;
             FrameUntil("ended");
             Assert.True(Time.time - started >= ctx.Duration - 1e-4, "ended only after the clip's length of play time");
-            Assert.True(Time.time - started < ctx.Duration + 0.2);
+            Assert.True(Time.time - started < ctx.Duration + Time.maximumDeltaTime + 1e-3, "ended in the frame that reached the end");
 
             // needDownload kept the file under persistentDataPath/TTAudios; a second context reads it.
             Assert.Single(Directory.GetFiles(Path.Combine(Application.persistentDataPath, "TTAudios"), "*.mp3"));

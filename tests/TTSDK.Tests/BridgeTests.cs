@@ -22,6 +22,10 @@ namespace TTSDK.Tests
         {
             _host = new Host(Path.Combine(Path.GetTempPath(), "bridge-" + Guid.NewGuid().ToString("N")));
             _host.Play();
+            // One process plays many times here (no domain reload): services made in an earlier
+            // play keep their bridge, so this play's UNBridge object, which answers arrive at, is
+            // made here as the first bridge call of a fresh domain makes it.
+            UNBridge.InitBridge();
             var inited = false;
             TT.InitSDK((code, env) => inited = true);
             Until(() => inited);

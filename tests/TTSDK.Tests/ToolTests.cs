@@ -30,6 +30,7 @@ namespace TTSDK.Tests
         public void Dispose()
         {
             foreach (var host in _hosts) host.Quit();
+            UnityEditor.EditorApplication.Exit(0);
             try { Directory.Delete(_root, true); } catch (IOException) { }
         }
 
