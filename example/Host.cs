@@ -21,6 +21,7 @@ namespace Example
         public Host(string projectDir, string scriptsPath = null)
         {
             if (EngineLoop.IsPlaying) EngineLoop.ExitPlayMode();
+            if (!string.IsNullOrEmpty(scriptsPath)) scriptsPath = Path.GetFullPath(scriptsPath);
             ProjectDir = Path.GetFullPath(projectDir ?? Path.Combine(Path.GetTempPath(), "ttsdk-project-" + Guid.NewGuid().ToString("N").Substring(0, 8)));
             Directory.CreateDirectory(ProjectDir);
             UnityEditor.EditorApplication.OpenProject(ProjectDir);
