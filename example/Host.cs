@@ -28,7 +28,6 @@ namespace Example
             EngineLoop.Reset();
             EngineLoop.ProjectPath = ProjectDir;
             Directory.SetCurrentDirectory(ProjectDir);
-            if (!string.IsNullOrEmpty(scriptsPath)) Scripts = Assembly.LoadFrom(Path.GetFullPath(scriptsPath));
         }
 
         /// <summary>Runs one command line; false when the command was quit.</summary>

@@ -83,11 +83,6 @@ namespace UnityEditor
 
         public static void Refresh() { }
 
-        public static string GetAssetPath(Object asset)
-        {
-            return asset != null && Paths.TryGetValue(asset, out var key) ? EditorPaths.ToAssetPath(key) : "";
-        }
-
         public static Object[] LoadAllAssetsAtPath(string assetPath)
         {
             var asset = LoadAssetAtPath(assetPath, typeof(Object));
@@ -194,13 +189,6 @@ namespace UnityEditor
             }
         }
 
-        public static void ImportAsset(string path, ImportAssetOptions options) { ImportAsset(path); }
-
-        public static string[] FindAssets(string filter)
-        {
-            return FindAssets(filter, new[] { "Assets" });
-        }
-
         /// <summary>
         /// filter is words separated by spaces: "t:texture" (t:texture2d, t:scriptableobject ...)
         /// picks by type, other words must appear in the file name.
@@ -261,12 +249,6 @@ namespace UnityEditor
             return "";
         }
 
-        public static string AssetPathToGUID(string path)
-        {
-            var key = Key(path);
-            return File.Exists(key) || Directory.Exists(key) ? GetOrCreateGuid(key) : "";
-        }
-
         internal static JsonObject ReadMeta(string metaPath)
         {
             if (!File.Exists(metaPath)) return null;
@@ -295,13 +277,5 @@ namespace UnityEditor
             }
             return guid;
         }
-    }
-
-    [Flags]
-    public enum ImportAssetOptions
-    {
-        Default = 0,
-        ForceUpdate = 1,
-        ForceSynchronousImport = 8,
     }
 }

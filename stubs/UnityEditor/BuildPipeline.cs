@@ -9,7 +9,6 @@
 // cancelled at its progress bar (the host's click on "Cancel") writes nothing and reports so.
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -25,13 +24,7 @@ namespace UnityEditor
         {
             switch (platform)
             {
-                case BuildTarget.StandaloneOSX:
-                case BuildTarget.StandaloneWindows:
-                case BuildTarget.StandaloneWindows64:
-                case BuildTarget.StandaloneLinux64:
-                    return BuildTargetGroup.Standalone;
-                case BuildTarget.iOS: return BuildTargetGroup.iOS;
-                case BuildTarget.Android: return BuildTargetGroup.Android;
+                case BuildTarget.StandaloneLinux64: return BuildTargetGroup.Standalone;
                 case BuildTarget.WebGL: return BuildTargetGroup.WebGL;
                 default: return BuildTargetGroup.Unknown;
             }
@@ -39,12 +32,10 @@ namespace UnityEditor
 
         public static BuildReport BuildPlayer(string[] levels, string locationPathName, BuildTarget target, BuildOptions options)
         {
-            var watch = Stopwatch.StartNew();
-            var summary = new BuildSummary { outputPath = locationPathName, platform = target };
+            var summary = new BuildSummary();
             try
             {
-                summary.result = Build(levels ?? new string[0], locationPathName, target, options, out var size);
-                summary.totalSize = size;
+                summary.result = Build(levels ?? new string[0], locationPathName, target, options);
             }
             catch (Exception e)
             {
@@ -55,15 +46,12 @@ namespace UnityEditor
             {
                 EditorUtility.ClearProgressBar();
             }
-            if (summary.result == BuildResult.Failed) summary.totalErrors = 1;
-            summary.totalTime = watch.Elapsed;
             Debug.Log("Build " + summary.result + ": " + locationPathName);
             return new BuildReport { summary = summary };
         }
 
-        private static BuildResult Build(string[] levels, string location, BuildTarget target, BuildOptions options, out ulong size)
+        private static BuildResult Build(string[] levels, string location, BuildTarget target, BuildOptions options)
         {
-            size = 0;
             if (target != BuildTarget.WebGL)
             {
                 Debug.LogError("Build target " + target + " is not supported by this editor, only WebGL.");
@@ -119,8 +107,6 @@ namespace UnityEditor
                     File.Copy(file, target2, true);
                 }
             }
-
-            size = (ulong)Directory.GetFiles(outDir, "*", SearchOption.AllDirectories).Sum(f => new FileInfo(f).Length);
             return BuildResult.Succeeded;
         }
 

@@ -1,6 +1,4 @@
 // Stands in for UnityEditor.Build.Reporting: the report BuildPipeline.BuildPlayer returns.
-using System;
-
 namespace UnityEditor.Build.Reporting
 {
     public enum BuildResult
@@ -14,11 +12,6 @@ namespace UnityEditor.Build.Reporting
     public partial struct BuildSummary
     {
         public BuildResult result { get; internal set; }
-        public string outputPath { get; internal set; }
-        public BuildTarget platform { get; internal set; }
-        public ulong totalSize { get; internal set; }
-        public int totalErrors { get; internal set; }
-        public TimeSpan totalTime { get; internal set; }
     }
 
     public partial class BuildReport : UnityEngine.Object

@@ -6,15 +6,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text;
 
 namespace UnityEditor
 {
     public static partial class EditorUserBuildSettings
     {
         public static BuildTarget activeBuildTarget { get; private set; } = BuildTarget.StandaloneLinux64;
-
-        public static BuildTargetGroup selectedBuildTargetGroup { get; set; } = BuildTargetGroup.Standalone;
 
         public static bool development { get; set; }
 
@@ -29,7 +26,6 @@ namespace UnityEditor
             if (activeBuildTarget != target)
                 UnityEngine.Debug.Log("Switching active build target to " + target);
             activeBuildTarget = target;
-            selectedBuildTargetGroup = targetGroup;
             return true;
         }
     }
@@ -67,15 +63,6 @@ namespace UnityEditor
                     .OrderBy(p => p, StringComparer.Ordinal)
                     .Select(p => new EditorBuildSettingsScene(p, true))
                     .ToArray();
-            }
-            set
-            {
-                var sb = new StringBuilder("EditorBuildSettings:\n  m_Scenes:\n");
-                foreach (var scene in value ?? new EditorBuildSettingsScene[0])
-                    sb.Append("  - enabled: ").Append(scene.enabled ? 1 : 0).Append("\n    path: ").Append(scene.path).Append('\n');
-                var file = EditorPaths.ToFullPath(SettingsFile);
-                Directory.CreateDirectory(Path.GetDirectoryName(file));
-                File.WriteAllText(file, sb.ToString());
             }
         }
 

@@ -13,8 +13,6 @@ namespace UnityEditor
     {
         public static void BeginHorizontal(params GUILayoutOption[] options) { GUILayout.BeginHorizontal(options); }
         public static void EndHorizontal() { GUILayout.EndHorizontal(); }
-        public static void BeginVertical(params GUILayoutOption[] options) { GUILayout.BeginVertical(options); }
-        public static void EndVertical() { GUILayout.EndVertical(); }
 
         public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options)
         {
@@ -26,9 +24,7 @@ namespace UnityEditor
         public static void LabelField(string label, params GUILayoutOption[] options) { GUILayout.Label(label, options); }
         public static void LabelField(string label, GUIStyle style, params GUILayoutOption[] options) { GUILayout.Label(label, style, options); }
         public static void LabelField(GUIContent label, params GUILayoutOption[] options) { GUILayout.Label(label, options); }
-        public static void LabelField(GUIContent label, GUIStyle style, params GUILayoutOption[] options) { GUILayout.Label(label, style, options); }
         public static void PrefixLabel(string label) { GUILayout.Label(label); }
-        public static void PrefixLabel(GUIContent label) { GUILayout.Label(label); }
 
         public static void HelpBox(string message, MessageType type)
         {
@@ -38,11 +34,6 @@ namespace UnityEditor
         public static string TextField(string text, params GUILayoutOption[] options)
         {
             return GUILayout.TextField(text ?? "", options);
-        }
-
-        public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options)
-        {
-            return GUILayout.TextField(text ?? "", style, options);
         }
 
         public static string TextArea(string text, params GUILayoutOption[] options)
@@ -66,11 +57,6 @@ namespace UnityEditor
         public static bool Toggle(bool value, params GUILayoutOption[] options)
         {
             return GUILayout.Toggle(value, "", options);
-        }
-
-        public static bool Toggle(string label, bool value, params GUILayoutOption[] options)
-        {
-            return GUILayout.Toggle(value, label, options);
         }
 
         /// <summary>
@@ -178,8 +164,6 @@ namespace UnityEditor
 
     public enum MouseCursor
     {
-        Arrow = 0,
-        Text = 1,
         Link = 4,
     }
 

@@ -39,14 +39,6 @@ namespace UnityEditor
             File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
         }
 
-        public static bool HasKey(string key) { return Values.ContainsKey(key); }
-
-        public static void DeleteKey(string key)
-        {
-            if (Values.Remove(key))
-                File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
-        }
-
         public static string GetString(string key, string defaultValue = "")
         {
             return Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.String ? v.GetString() : defaultValue;
@@ -57,11 +49,6 @@ namespace UnityEditor
             return Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number ? v.GetInt32() : defaultValue;
         }
 
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            return Values.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number ? v.GetSingle() : defaultValue;
-        }
-
         public static bool GetBool(string key, bool defaultValue = false)
         {
             return Values.TryGetValue(key, out var v) && (v.ValueKind == JsonValueKind.True || v.ValueKind == JsonValueKind.False)
@@ -70,7 +57,6 @@ namespace UnityEditor
 
         public static void SetString(string key, string value) { Set(key, value); }
         public static void SetInt(string key, int value) { Set(key, value); }
-        public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetBool(string key, bool value) { Set(key, value); }
     }
 }

@@ -30,18 +30,6 @@ namespace UnityEditor
             return true;
         }
 
-        /// <summary>
-        /// 0 for ok, 1 for cancel, 2 for alt, as the engine answers.
-        /// </summary>
-        public static int DisplayDialogComplex(string title, string message, string ok, string cancel, string alt)
-        {
-            Console.WriteLine("[Dialog] " + title + ": " + message + " [" + ok + "] [" + cancel + "] [" + alt + "]");
-            if (IMGUIRecorder.TakeClick(ok)) return 0;
-            if (IMGUIRecorder.TakeClick(cancel)) return 1;
-            if (IMGUIRecorder.TakeClick(alt)) return 2;
-            return 0;
-        }
-
         public static void DisplayProgressBar(string title, string info, float progress)
         {
             var line = "[Progress] " + title + ": " + info + " (" + progress.ToString("0.##") + ")";
@@ -66,17 +54,7 @@ namespace UnityEditor
             return Panel(title);
         }
 
-        public static string OpenFolderPanel(string title, string folder, string defaultName)
-        {
-            return Panel(title);
-        }
-
         public static string OpenFilePanel(string title, string directory, string extension)
-        {
-            return Panel(title);
-        }
-
-        public static string SaveFilePanel(string title, string directory, string defaultName, string extension)
         {
             return Panel(title);
         }
@@ -95,11 +73,6 @@ namespace UnityEditor
         public static void SetDirty(Object target)
         {
             if (target != null) AssetDatabase.Dirty.Add(target);
-        }
-
-        public static void RevealInFinder(string path)
-        {
-            Console.WriteLine("[Reveal] " + path);
         }
     }
 }

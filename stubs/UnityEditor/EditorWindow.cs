@@ -27,26 +27,10 @@ namespace UnityEditor
         public GUIContent titleContent { get; set; } = new GUIContent("");
         public Rect position { get; set; } = new Rect(0, 0, 640, 480);
         public Vector2 minSize { get; set; }
-        public Vector2 maxSize { get; set; } = new Vector2(4000, 4000);
-        public bool wantsMouseMove { get; set; }
-
-        public static IReadOnlyList<EditorWindow> openWindows { get { return OpenWindows.ToArray(); } }
 
         public static T GetWindow<T>() where T : EditorWindow
         {
             return (T)GetWindow(typeof(T));
-        }
-
-        public static T GetWindow<T>(string title) where T : EditorWindow
-        {
-            var window = GetWindow<T>();
-            window.titleContent = new GUIContent(title);
-            return window;
-        }
-
-        public static T GetWindow<T>(bool utility, string title) where T : EditorWindow
-        {
-            return GetWindow<T>(title);
         }
 
         /// <summary>
@@ -68,10 +52,6 @@ namespace UnityEditor
             if (!OpenWindows.Contains(this)) OpenWindows.Add(this);
         }
 
-        public void Focus() { }
-
-        public void Repaint() { }
-
         public void Close()
         {
             if (!OpenWindows.Remove(this)) return;
@@ -82,8 +62,6 @@ namespace UnityEditor
         {
             Debug.Log("[" + titleContent.text + "] " + notification.text);
         }
-
-        public void RemoveNotification() { }
 
         /// <summary>
         /// Closes every open window, as the editor does when it quits.

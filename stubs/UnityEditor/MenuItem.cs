@@ -11,11 +11,7 @@ namespace UnityEditor
         public bool validate;
         public int priority;
 
-        public MenuItemAttribute(string itemName) : this(itemName, false) { }
-
-        public MenuItemAttribute(string itemName, bool isValidateFunction) : this(itemName, isValidateFunction, 1000) { }
-
-        public MenuItemAttribute(string itemName, bool isValidateFunction, int priority)
+        public MenuItemAttribute(string itemName, bool isValidateFunction = false, int priority = 1000)
         {
             menuItem = itemName;
             validate = isValidateFunction;

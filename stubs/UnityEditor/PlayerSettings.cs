@@ -15,7 +15,6 @@ namespace UnityEditor
 
         public static bool runInBackground { get; set; } = true;
         public static bool stripEngineCode { get; set; } = true;
-        public static string productName { get { return UnityEngine.Application.productName; } }
 
         public static string GetScriptingDefineSymbolsForGroup(BuildTargetGroup group)
         {
@@ -30,11 +29,6 @@ namespace UnityEditor
         public static string GetAdditionalIl2CppArgs() { return _additionalIl2CppArgs; }
 
         public static void SetAdditionalIl2CppArgs(string additionalArgs) { _additionalIl2CppArgs = additionalArgs ?? ""; }
-
-        public static string GetApplicationIdentifier(BuildTargetGroup group)
-        {
-            return Identifiers.TryGetValue(group, out var value) ? value : "com.DefaultCompany." + UnityEngine.Application.productName;
-        }
 
         public static void SetApplicationIdentifier(BuildTargetGroup group, string identifier)
         {

@@ -17,8 +17,6 @@ namespace UnityEditor
 
         protected string metaPath;
 
-        public string assetPath { get; private set; }
-
         /// <summary>
         /// The importer of the asset at path: a TextureImporter for images, null when there is no
         /// such file.
@@ -31,7 +29,6 @@ namespace UnityEditor
             AssetImporter importer = ImageExtensions.Contains(Path.GetExtension(full).ToLowerInvariant())
                 ? new TextureImporter()
                 : new AssetImporter();
-            importer.assetPath = path;
             importer.metaPath = full + ".meta";
             return importer;
         }
@@ -55,11 +52,6 @@ namespace UnityEditor
             settings[key] = JsonSerializer.SerializeToNode(value);
             meta["importer"] = settings.DeepClone();
             AssetDatabase.WriteMeta(metaPath, meta);
-        }
-
-        public void SaveAndReimport()
-        {
-            AssetDatabase.ImportAsset(assetPath);
         }
     }
 
@@ -124,24 +116,17 @@ namespace UnityEditor
     {
         public string name { get; set; } = "DefaultTexturePlatform";
         public bool overridden { get; set; }
-        public int maxTextureSize { get; set; } = 2048;
         public TextureImporterFormat format { get; set; } = TextureImporterFormat.Automatic;
-        public int compressionQuality { get; set; } = 50;
     }
 
     public partial struct SpriteMetaData
     {
-        public string name { get; set; }
     }
 
     public enum TextureImporterType
     {
         Default = 0,
         NormalMap = 1,
-        GUI = 2,
-        Sprite = 8,
-        Cursor = 7,
-        Cookie = 4,
         Lightmap = 6,
         SingleChannel = 10,
     }
@@ -150,22 +135,15 @@ namespace UnityEditor
     {
         Texture2D = 1,
         TextureCube = 2,
-        Texture2DArray = 4,
-        Texture3D = 8,
     }
 
     public enum TextureImporterFormat
     {
         Automatic = -1,
-        Alpha8 = 1,
         ARGB16 = 2,
-        RGB24 = 3,
-        RGBA32 = 4,
-        ARGB32 = 5,
         RGB16 = 7,
         DXT1 = 10,
         DXT5 = 12,
-        RGBA16 = 13,
         DXT1Crunched = 28,
         DXT5Crunched = 29,
     }
