@@ -28,6 +28,7 @@ namespace Example
             EngineLoop.Reset();
             EngineLoop.ProjectPath = ProjectDir;
             Directory.SetCurrentDirectory(ProjectDir);
+            if (!string.IsNullOrEmpty(scriptsPath)) Scripts = Assembly.LoadFrom(scriptsPath);
         }
 
         /// <summary>Runs one command line; false when the command was quit.</summary>

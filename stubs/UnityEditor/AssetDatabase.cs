@@ -160,7 +160,7 @@ namespace UnityEditor
             {
                 foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (field.IsInitOnly || field.IsNotSerialized) continue;
+                    if (field.IsInitOnly || field.GetCustomAttribute<NonSerializedAttribute>() != null) continue;
                     if (!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null) continue;
                     yield return field;
                 }

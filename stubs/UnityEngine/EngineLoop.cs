@@ -14,7 +14,6 @@ namespace UnityEngine
     {
         private static string s_ProjectPath;
         private static readonly MainThreadContext s_Context = new MainThreadContext();
-        private static readonly List<MonoBehaviour> s_Starting = new List<MonoBehaviour>();
         private static bool s_InFrame;
         private static bool s_QuitRequested;
 
@@ -47,12 +46,12 @@ namespace UnityEngine
             Scene.Clear();
             Coroutines.Clear();
             Invoker.Clear();
-            s_Starting.Clear();
             s_Context.Clear();
             IMGUIRecorder.Reset();
             EditorGUI = null;
             Time.Reset();
             Application.ResetState();
+            Screen.ResetState();
             s_QuitRequested = false;
         }
 
@@ -113,7 +112,6 @@ namespace UnityEngine
                 Scene.Clear();
                 Coroutines.Clear();
                 Invoker.Clear();
-                s_Starting.Clear();
                 IsPlaying = false;
                 Time.StopPlay();
             }

@@ -35,6 +35,15 @@ namespace UnityEngine
         public static Resolution currentResolution => new Resolution { width = s_Width, height = s_Height, refreshRate = 60 };
         public static Resolution[] resolutions => new[] { currentResolution };
 
+        internal static void ResetState()
+        {
+            s_Width = 1080;
+            s_Height = 1920;
+            orientation = ScreenOrientation.Portrait;
+            fullScreen = false;
+            sleepTimeout = -1;
+        }
+
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             s_Width = width;

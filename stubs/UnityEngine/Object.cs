@@ -145,13 +145,28 @@ namespace UnityEngine
             }
         }
 
+        private static readonly Dictionary<Type, int> s_Order = new Dictionary<Type, int>();
+
+        /// <summary>The active and enabled behaviours, in script execution order ([DefaultExecutionOrder]), then creation order.</summary>
         internal static IEnumerable<MonoBehaviour> Behaviours()
         {
+            var list = new List<MonoBehaviour>();
             foreach (var go in All.ToArray())
             {
                 if (!go || !go.activeInHierarchy) continue;
                 foreach (var c in go.m_Components.ToArray())
-                    if (c is MonoBehaviour mb && mb && mb.enabled && go.activeInHierarchy) yield return mb;
+                    if (c is MonoBehaviour mb && mb && mb.enabled) list.Add(mb);
+            }
+            return list.OrderBy(mb => ExecutionOrder(mb.GetType()));
+        }
+
+        private static int ExecutionOrder(Type t)
+        {
+            lock (s_Order)
+            {
+                if (!s_Order.TryGetValue(t, out int order))
+                    s_Order[t] = order = (t.GetCustomAttributes(typeof(DefaultExecutionOrder), true).FirstOrDefault() as DefaultExecutionOrder)?.order ?? 0;
+                return order;
             }
         }
 

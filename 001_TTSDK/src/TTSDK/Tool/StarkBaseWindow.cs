@@ -12,9 +12,9 @@ namespace TTSDK.Tool
     internal class StarkBaseWindow : EditorWindow
     {
         /// <summary>
-        /// 小游戏 AppId：tt 开头，后跟 16 位字母或数字
+        /// 小游戏 AppId：只含字母、数字或下划线
         /// </summary>
-        private static readonly Regex AppIdRegex = new Regex("^tt[0-9a-zA-Z]{16}$");
+        private static readonly Regex AppIdRegex = new Regex("^[0-9a-zA-Z_]+$");
 
         protected StarkBuilderSettings settings;
 
