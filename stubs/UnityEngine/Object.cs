@@ -663,6 +663,7 @@ namespace UnityEngine
             }
             catch (TargetInvocationException e) when (e.InnerException is ExitGUIException) { throw e.InnerException; }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException, this); }
+            catch (ArgumentException e) { Debug.LogError("Failed to call function " + m.Name + " of class " + GetType().Name + ": " + e.Message); }
         }
 
         public Coroutine StartCoroutine(IEnumerator routine)
@@ -725,9 +726,10 @@ namespace UnityEngine
             foreach (var e in s_Entries.ToArray())
             {
                 if (!e.Target) { s_Entries.Remove(e); continue; }
-                if (e.Due > Time.time || !e.Target.isActiveAndEnabled) continue;
+                if (e.Due > Time.time || !e.Target.gameObject.activeInHierarchy) continue;
                 if (e.Repeat > 0f) e.Due += e.Repeat; else s_Entries.Remove(e);
-                e.Target.InvokeMessage(e.Method, null, true);
+                if (!e.Target.InvokeMessage(e.Method, null, true))
+                    Debug.LogError("Trying to Invoke method: " + e.Target.GetType().Name + "." + e.Method + " couldn't be called.");
             }
         }
 
