@@ -1,6 +1,6 @@
 /*
- * Editor mock of the screen manager: keep-screen-on and brightness are kept in memory for this
- * play session; brightness starts at 1 (brightest) and only values in 0..1 are accepted, as in
+ * Editor mock of the screen manager: keep-screen-on is only logged; brightness is kept in memory
+ * for this play session, starts at 1 (brightest) and only values in 0..1 are accepted, as in
  * TTScreenManagerImpl.
  */
 using System;
@@ -13,12 +13,10 @@ namespace TTSDK
 
         public static readonly TTScreenManagerMock Instance = new TTScreenManagerMock();
 
-        private bool m_KeepScreenOn;
         private double m_Brightness = 1;
 
         public override void SetKeepScreenOn(bool keepScreenOn, Action successCallback = null, Action<string> failCallback = null)
         {
-            m_KeepScreenOn = keepScreenOn;
             TTSDKLog.Info(TAG, "SetKeepScreenOn: {0}", keepScreenOn);
             successCallback?.Invoke();
         }

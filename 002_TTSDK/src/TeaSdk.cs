@@ -1,4 +1,3 @@
-using System;
 using System.Threading.Tasks;
 using TTSDK.UNBridgeLib.LitJson;
 
@@ -41,7 +40,6 @@ namespace TTSDK
             data["device_id"] = provider?.TestDeviceId ?? _deviceId;
             data["channel"] = _channel;
             data["app_version"] = _appVersion;
-            data["local_time_ms"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
             if (provider != null)
             {
                 foreach (var pair in provider.CustomValues)

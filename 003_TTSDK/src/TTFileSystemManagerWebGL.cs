@@ -13,25 +13,12 @@ namespace TTSDK
 
         public static readonly TTFileSystemManagerWebGL Instance = new TTFileSystemManagerWebGL();
 
-        private static JsonData CallSync(string method, JsonData param)
-        {
-            try
-            {
-                return UNBridge.CallSync(method, param);
-            }
-            catch (Exception e)
-            {
-                TTSDKLog.Error(TAG, method + " failed: " + e.Message);
-                return null;
-            }
-        }
-
         /// <summary>
         /// A string reply is the error message; anything else (null included) counts as success.
         /// </summary>
         private static string CallForError(string method, JsonData param)
         {
-            var result = CallSync(method, param);
+            var result = TTStorage.CallSync(method, param);
             if (result != null && result.IsString)
             {
                 var error = (string)result;
@@ -46,13 +33,13 @@ namespace TTSDK
 
         public override bool AccessSync(string path)
         {
-            var result = CallSync("accessSync", new JsonData { ["path"] = FixFilePath(path) });
+            var result = TTStorage.CallSync("accessSync", new JsonData { ["path"] = FixFilePath(path) });
             return result != null && result.IsBoolean && (bool)result;
         }
 
         public override TTStatInfo StatSync(string path, bool recursive = false)
         {
-            var result = CallSync("statSync", new JsonData
+            var result = TTStorage.CallSync("statSync", new JsonData
             {
                 ["path"] = FixFilePath(path),
                 ["recursive"] = recursive
@@ -76,7 +63,7 @@ namespace TTSDK
 
         public override byte[] ReadFileSync(string filePath)
         {
-            var result = CallSync("readFileSync", new JsonData
+            var result = TTStorage.CallSync("readFileSync", new JsonData
             {
                 ["filePath"] = FixFilePath(filePath),
                 ["encoding"] = "base64"
@@ -122,7 +109,7 @@ namespace TTSDK
 
         public override string[] ReadDirSync(string dirPath)
         {
-            var result = CallSync("readdirSync", new JsonData { ["dirPath"] = FixFilePath(dirPath) });
+            var result = TTStorage.CallSync("readDirSync", new JsonData { ["dirPath"] = FixFilePath(dirPath) });
             if (result == null || !result.IsArray)
             {
                 return null;

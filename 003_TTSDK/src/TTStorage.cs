@@ -10,7 +10,10 @@ namespace TTSDK
     {
         private const string TAG = "TTStorage";
 
-        private static JsonData CallSync(string method, JsonData param)
+        /// <summary>
+        /// 经桥同步调用容器接口，出错时记日志并返回 null；TTFileSystemManagerWebGL 也用它
+        /// </summary>
+        internal static JsonData CallSync(string method, JsonData param)
         {
             try
             {

@@ -11,13 +11,10 @@ namespace UnityEngine
         LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17, GLESEmulation = 1000
     }
 
-    public enum SystemLanguage { Chinese = 6, English = 10, ChineseSimplified = 40, ChineseTraditional = 41, Unknown = 42 }
 
-    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
 
     public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
 
-    public enum ApplicationInstallMode { Unknown = 0, Store = 1, DeveloperBuild = 2, Adhoc = 3, Enterprise = 4, Editor = 5 }
 
     public static partial class Application
     {
@@ -31,24 +28,13 @@ namespace UnityEngine
 
         public static bool isEditor => true;
         public static bool isPlaying => EngineLoop.IsPlaying;
-        public static bool isBatchMode => false;
-        public static bool isFocused => true;
-        public static bool isMobilePlatform => false;
-        public static bool isConsolePlatform => false;
-        public static bool runInBackground { get; set; } = true;
         public static RuntimePlatform platform => RuntimePlatform.LinuxEditor;
-        public static SystemLanguage systemLanguage => SystemLanguage.English;
-        public static ApplicationInstallMode installMode => ApplicationInstallMode.Editor;
-        public static NetworkReachability internetReachability =>
-            System.Net.NetworkInformation.NetworkInterface.GetIsNetworkAvailable() ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
         public static int targetFrameRate { get; set; } = -1;
         public static string unityVersion => "2022.3.62f1";
         public static string version => "1.0";
         public static string productName => new DirectoryInfo(EngineLoop.ProjectPath).Name;
         public static string companyName => "DefaultCompany";
         public static string identifier => "com." + companyName + "." + productName;
-        public static string buildGUID => "";
-        public static string absoluteURL => "";
         public static string dataPath => Path.Combine(EngineLoop.ProjectPath, "Assets").Replace('\\', '/');
         public static string streamingAssetsPath => dataPath + "/StreamingAssets";
         public static string persistentDataPath
@@ -69,7 +55,6 @@ namespace UnityEngine
                 return p;
             }
         }
-        public static string consoleLogPath => Path.Combine(EngineLoop.ProjectPath, "Library", "Editor.log");
 
         public static void OpenURL(string url) => Console.WriteLine("OpenURL: " + url);
 
@@ -83,7 +68,6 @@ namespace UnityEngine
             EngineLoop.RequestQuit();
         }
 
-        public static bool CanStreamedLevelBeLoaded(string levelName) => false;
 
         internal static void RaiseQuitting() => quitting?.Invoke();
 

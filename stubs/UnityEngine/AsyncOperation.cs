@@ -15,7 +15,6 @@ namespace UnityEngine
 
         public float progress => _isDone ? 1f : 0f;
 
-        public bool allowSceneActivation { get; set; } = true;
 
         public int priority { get; set; }
 

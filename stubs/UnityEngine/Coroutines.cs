@@ -17,7 +17,6 @@ namespace UnityEngine
 
     public sealed partial class WaitForEndOfFrame : YieldInstruction { }
 
-    public sealed partial class WaitForFixedUpdate : YieldInstruction { }
 
     public abstract partial class CustomYieldInstruction : IEnumerator
     {

@@ -10,7 +10,6 @@ namespace UnityEngine
 
         public static bool isDebugBuild => true;
 
-        public static bool developerConsoleVisible { get; set; }
 
         public static void Log(object message) => Write(LogType.Log, message, null);
         public static void Log(object message, Object context) => Write(LogType.Log, message, context);
@@ -18,10 +17,8 @@ namespace UnityEngine
         public static void LogFormat(Object context, string format, params object[] args) => Write(LogType.Log, string.Format(format, args), context);
         public static void LogWarning(object message) => Write(LogType.Warning, message, null);
         public static void LogWarning(object message, Object context) => Write(LogType.Warning, message, context);
-        public static void LogWarningFormat(string format, params object[] args) => Write(LogType.Warning, string.Format(format, args), null);
         public static void LogError(object message) => Write(LogType.Error, message, null);
         public static void LogError(object message, Object context) => Write(LogType.Error, message, context);
-        public static void LogErrorFormat(string format, params object[] args) => Write(LogType.Error, string.Format(format, args), null);
         public static void LogException(Exception exception) => LogException(exception, null);
 
         public static void LogException(Exception exception, Object context)
@@ -34,14 +31,10 @@ namespace UnityEngine
         public static void Assert(bool condition, object message) { if (!condition) Write(LogType.Assert, message, null); }
         public static void Assert(bool condition, string message) { if (!condition) Write(LogType.Assert, message, null); }
         public static void Assert(bool condition, object message, Object context) { if (!condition) Write(LogType.Assert, message, context); }
-        public static void AssertFormat(bool condition, string format, params object[] args) { if (!condition) Write(LogType.Assert, string.Format(format, args), null); }
 
         public static void LogAssertion(object message) => Write(LogType.Assert, message, null);
 
-        public static void Break() { }
 
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
 
         private static void Write(LogType type, object message, Object context)
         {

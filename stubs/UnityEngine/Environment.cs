@@ -9,13 +9,6 @@ using System.Runtime.InteropServices;
 
 namespace UnityEngine
 {
-    public partial struct Resolution
-    {
-        public int width { get; set; }
-        public int height { get; set; }
-        public int refreshRate { get; set; }
-        public override string ToString() => $"{width} x {height} @ {refreshRate}Hz";
-    }
 
     public static partial class Screen
     {
@@ -28,12 +21,6 @@ namespace UnityEngine
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
         public static bool fullScreen { get; set; }
         public static int sleepTimeout { get; set; } = -1;
-        public static bool autorotateToPortrait { get; set; } = true;
-        public static bool autorotateToPortraitUpsideDown { get; set; }
-        public static bool autorotateToLandscapeLeft { get; set; }
-        public static bool autorotateToLandscapeRight { get; set; }
-        public static Resolution currentResolution => new Resolution { width = s_Width, height = s_Height, refreshRate = 60 };
-        public static Resolution[] resolutions => new[] { currentResolution };
 
         internal static void ResetState()
         {
@@ -44,36 +31,20 @@ namespace UnityEngine
             sleepTimeout = -1;
         }
 
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            s_Width = width;
-            s_Height = height;
-            fullScreen = fullscreen;
-        }
     }
 
-    public static class SleepTimeout
-    {
-        public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
-    }
 
-    public enum DeviceType { Unknown, Handheld, Console, Desktop }
 
     public enum OperatingSystemFamily { Other, MacOSX, Windows, Linux }
 
-    public enum BatteryStatus { Unknown, Charging, Discharging, NotCharging, Full }
 
     public static partial class SystemInfo
     {
-        public const string unsupportedIdentifier = "n/a";
 
         public static string operatingSystem => RuntimeInformation.OSDescription;
         public static OperatingSystemFamily operatingSystemFamily =>
             OperatingSystem.IsLinux() ? OperatingSystemFamily.Linux : OperatingSystem.IsWindows() ? OperatingSystemFamily.Windows : OperatingSystem.IsMacOS() ? OperatingSystemFamily.MacOSX : OperatingSystemFamily.Other;
         public static string deviceModel => ReadFirstLine("/sys/devices/virtual/dmi/id/product_name") ?? RuntimeInformation.OSArchitecture + " PC";
-        public static string deviceName => Environment.MachineName;
-        public static DeviceType deviceType => DeviceType.Desktop;
         public static string deviceUniqueIdentifier
         {
             get
@@ -84,22 +55,6 @@ namespace UnityEngine
                 return id;
             }
         }
-        public static int processorCount => Environment.ProcessorCount;
-        public static string processorType => (ReadCpuInfo("model name") ?? RuntimeInformation.ProcessArchitecture.ToString());
-        public static int processorFrequency => (int)(double.TryParse(ReadCpuInfo("cpu MHz"), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var mhz) ? mhz : 0);
-        public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024));
-        public static int graphicsMemorySize => 0;
-        public static string graphicsDeviceName => "Null Device";
-        public static string graphicsDeviceVendor => "";
-        public static string graphicsDeviceVersion => "NULL 1.0 [1.0]";
-        public static Rendering.GraphicsDeviceType graphicsDeviceType => Rendering.GraphicsDeviceType.Null;
-        public static int graphicsShaderLevel => 0;
-        public static bool supportsGyroscope => false;
-        public static bool supportsAccelerometer => false;
-        public static bool supportsVibration => false;
-        public static bool supportsLocationService => false;
-        public static float batteryLevel => -1f;
-        public static BatteryStatus batteryStatus => BatteryStatus.Unknown;
 
         private static string ReadFirstLine(string path)
         {
@@ -153,18 +108,12 @@ namespace UnityEngine
             return null;
         }
 
-        public static AssetBundle LoadFromFile(string path)
-        {
-            Debug.LogError("Unable to open archive file: " + path);
-            return null;
-        }
 
         public string[] GetAllAssetNames() => Array.Empty<string>();
         public T LoadAsset<T>(string name) where T : Object => null;
         public void Unload(bool unloadAllLoadedObjects) => DestroyImmediate(this);
     }
 
-    public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Mouse0 = 323, Mouse1 = 324, Mouse2 = 325 }
 
     /// <summary>The editor has no touch screen and the host moves no mouse: no touches, no buttons down.</summary>
     public static partial class Input
@@ -172,30 +121,14 @@ namespace UnityEngine
         public static int touchCount => 0;
         public static Touch[] touches => Array.Empty<Touch>();
         public static bool touchSupported => false;
-        public static bool multiTouchEnabled { get; set; } = true;
         public static bool mousePresent => false;
         public static Vector3 mousePosition => Vector3.zero;
-        public static Vector2 mouseScrollDelta => Vector2.zero;
-        public static bool anyKey => false;
-        public static bool anyKeyDown => false;
-        public static string inputString => "";
-        public static Vector3 acceleration => Vector3.zero;
         public static DeviceOrientation deviceOrientation => DeviceOrientation.Unknown;
-        public static string compositionString => "";
-        public static bool imeIsSelected => false;
 
         public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
         public static bool GetMouseButton(int button) => false;
         public static bool GetMouseButtonDown(int button) => false;
         public static bool GetMouseButtonUp(int button) => false;
-        public static bool GetKey(KeyCode key) => false;
-        public static bool GetKeyDown(KeyCode key) => false;
-        public static bool GetKeyUp(KeyCode key) => false;
-        public static bool GetKey(string name) => false;
-        public static bool GetKeyDown(string name) => false;
-        public static bool GetButton(string name) => false;
-        public static bool GetButtonDown(string name) => false;
-        public static float GetAxis(string name) => 0f;
     }
 
     public partial class TextAsset : Object
@@ -248,8 +181,6 @@ namespace UnityEngine
             return null;
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object =>
-            Candidates(path, true).Select(f => Load(RelativeResourcePath(f), typeof(T)) as T).Where(x => x != null).ToArray();
 
         public static T GetBuiltinResource<T>(string path) where T : Object => GetBuiltinResource(typeof(T), path) as T;
 
@@ -259,14 +190,7 @@ namespace UnityEngine
             return null;
         }
 
-        public static void UnloadAsset(Object assetToUnload) { }
 
-        public static AsyncOperation UnloadUnusedAssets()
-        {
-            var op = new AsyncOperation();
-            op.SetDone();
-            return op;
-        }
 
         private static string RelativeResourcePath(string file)
         {
@@ -307,27 +231,15 @@ namespace UnityEngine.SceneManagement
         internal int m_Handle;
         public string name => "SampleScene";
         public string path => "Assets/Scenes/SampleScene.unity";
-        public int buildIndex => 0;
-        public bool isLoaded => true;
-        public bool IsValid() => true;
-        public int rootCount => GetRootGameObjects().Length;
-        public int handle => m_Handle;
 
         public GameObject[] GetRootGameObjects() =>
             UnityEngine.Scene.All.ToArray().Where(g => g && g.transform.parent == null && !g.m_DontDestroyOnLoad).ToArray();
     }
 
-    public enum LoadSceneMode { Single, Additive }
 
     public static partial class SceneManager
     {
-        public static int sceneCount => 1;
-        public static int sceneCountInBuildSettings => 1;
         public static Scene GetActiveScene() => new Scene { m_Handle = 1 };
-        public static Scene GetSceneAt(int index) => GetActiveScene();
-        public static event UnityEngine.Events.UnityAction<Scene, LoadSceneMode> sceneLoaded;
-        public static event UnityEngine.Events.UnityAction<Scene> sceneUnloaded;
-        public static event UnityEngine.Events.UnityAction<Scene, Scene> activeSceneChanged;
     }
 }
 
@@ -357,18 +269,8 @@ namespace UnityEngine.Assertions
             Debug.LogAssertion(userMessage == null ? message : message + "\n" + userMessage);
         }
 
-        public static void IsTrue(bool condition) => IsTrue(condition, null);
-        public static void IsTrue(bool condition, string message) { if (!condition) Fail("Value was False", message); }
-        public static void IsFalse(bool condition) => IsFalse(condition, null);
-        public static void IsFalse(bool condition, string message) { if (condition) Fail("Value was True", message); }
         public static void IsNull(object value) => IsNull(value, null);
         public static void IsNull(object value, string message) { if (!(value == null || value is Object o && !o)) Fail("Value was not Null", message); }
-        public static void IsNotNull(object value) => IsNotNull(value, null);
-        public static void IsNotNull(object value, string message) { if (value == null || value is Object o && !o) Fail("Value was Null", message); }
-        public static void AreEqual<T>(T expected, T actual) => AreEqual(expected, actual, null);
-        public static void AreEqual<T>(T expected, T actual, string message) { if (!EqualityComparer<T>.Default.Equals(actual, expected)) Fail($"Values are not equal.\nExpected: {expected} == {actual}", message); }
-        public static void AreNotEqual<T>(T expected, T actual) => AreNotEqual(expected, actual, null);
-        public static void AreNotEqual<T>(T expected, T actual, string message) { if (EqualityComparer<T>.Default.Equals(actual, expected)) Fail($"Values are equal.\nExpected: {expected} != {actual}", message); }
     }
 }
 

@@ -22,8 +22,6 @@ namespace UnityEngine
 
         public static IReadOnlyList<string> LastScreen => s_InPass ? s_Last : s_Last;
 
-        /// <summary>Lines drawn so far in the running pass.</summary>
-        public static IReadOnlyList<string> CurrentScreen => s_Current;
 
         public static void QueueClick(string label) { lock (s_QueuedClicks) s_QueuedClicks.Add(label ?? ""); }
 
@@ -138,17 +136,7 @@ namespace UnityEngine
             return int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out var v) ? v : value;
         }
 
-        public static long LongField(string label, long value)
-        {
-            var s = Field(label, value.ToString(CultureInfo.InvariantCulture));
-            return long.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out var v) ? v : value;
-        }
 
-        public static float FloatField(string label, float value)
-        {
-            var s = Field(label, value.ToString(CultureInfo.InvariantCulture));
-            return float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out var v) ? v : value;
-        }
 
         /// <summary>A toggle: a click on its label flips it; a typed true/false/on/off/1/0 sets it.</summary>
         public static bool Toggle(string label, bool value)
@@ -189,27 +177,12 @@ namespace UnityEngine
         Repaint = 7, Layout = 8, DragUpdated = 9, DragPerform = 10, Ignore = 11, Used = 12, ContextClick = 16
     }
 
-    public enum EventModifiers { None = 0, Shift = 1, Control = 2, Alt = 4, Command = 8 }
 
     public sealed partial class Event
     {
         public static Event current { get; set; } = new Event { type = EventType.Layout };
         public EventType type { get; set; }
-        public EventType rawType => type;
-        public Vector2 mousePosition { get; set; }
-        public Vector2 delta { get; set; }
         public int button { get; set; }
-        public int clickCount { get; set; }
-        public KeyCode keyCode { get; set; }
-        public char character { get; set; }
-        public EventModifiers modifiers { get; set; }
-        public bool shift => (modifiers & EventModifiers.Shift) != 0;
-        public bool control => (modifiers & EventModifiers.Control) != 0;
-        public bool alt => (modifiers & EventModifiers.Alt) != 0;
-        public bool isMouse => type == EventType.MouseDown || type == EventType.MouseUp || type == EventType.MouseMove || type == EventType.MouseDrag;
-        public bool isKey => type == EventType.KeyDown || type == EventType.KeyUp;
-        public string commandName { get; set; } = "";
-        public void Use() { type = EventType.Used; }
     }
 
     public partial class GUIContent
@@ -299,17 +272,13 @@ namespace UnityEngine
             return new Vector2(fixedWidth > 0 ? fixedWidth : w, fixedHeight > 0 ? fixedHeight : lineHeight + padding.vertical);
         }
 
-        public float CalcHeight(GUIContent content, float width) => CalcSize(content).y;
 
-        public void CalcMinMaxWidth(GUIContent content, out float minWidth, out float maxWidth) { minWidth = maxWidth = CalcSize(content).x; }
 
         public override string ToString() => name;
     }
 
     public sealed partial class GUISettings
     {
-        public bool doubleClickSelectsWord { get; set; } = true;
-        public Color cursorColor { get; set; } = Color.white;
     }
 
     public sealed partial class GUISkin : ScriptableObject
@@ -338,7 +307,6 @@ namespace UnityEngine
 
         public GUIStyle FindStyle(string styleName) => All().FirstOrDefault(s => s != null && string.Equals(s.name, styleName, StringComparison.OrdinalIgnoreCase));
 
-        public GUIStyle GetStyle(string styleName) => FindStyle(styleName) ?? new GUIStyle { name = styleName };
     }
 
     public sealed partial class GUILayoutOption
@@ -354,24 +322,13 @@ namespace UnityEngine
         internal ExitGUIException(string message) : base(message) { }
     }
 
-    public enum FocusType { Passive = 2, Keyboard = 1, Native = 0 }
 
     public partial class GUIUtility
     {
-        public static int hotControl { get; set; }
-        public static int keyboardControl { get; set; }
-        public static string systemCopyBuffer { get; set; } = "";
-        public static float pixelsPerPoint => 1f;
 
         /// <summary>Ends the running GUI pass at once, as Unity does.</summary>
         public static void ExitGUI() => throw new ExitGUIException();
 
-        public static int GetControlID(FocusType focus) => 0;
-        public static int GetControlID(int hint, FocusType focus) => 0;
-        public static Vector2 GUIToScreenPoint(Vector2 guiPoint) => guiPoint;
-        public static Vector2 ScreenToGUIPoint(Vector2 screenPoint) => screenPoint;
-        public static void RotateAroundPivot(float angle, Vector2 pivotPoint) { }
-        public static void ScaleAroundPivot(Vector2 scale, Vector2 pivotPoint) { }
     }
 
     public partial class GUILayoutUtility
@@ -387,7 +344,6 @@ namespace UnityEngine
             var size = (style ?? new GUIStyle()).CalcSize(content);
             return s_Last = new Rect(0, 0, size.x, size.y);
         }
-        public static Rect GetLastRect() => s_Last;
     }
 
     public partial class GUI
@@ -431,48 +387,18 @@ namespace UnityEngine
         public static void Box(Rect position, GUIContent content) => IMGUIRecorder.Box(content?.Shown);
         public static void Box(Rect position, GUIContent content, GUIStyle style) => IMGUIRecorder.Box(content?.Shown);
         public static void Box(Rect position, Texture image) { }
-        public static void DrawTexture(Rect position, Texture image) { }
-        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { }
-        public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend) { }
         public static bool Button(Rect position, string text) => Clicked(text);
         public static bool Button(Rect position, string text, GUIStyle style) => Clicked(text);
         public static bool Button(Rect position, GUIContent content) => Clicked(content?.Shown);
         public static bool Button(Rect position, GUIContent content, GUIStyle style) => Clicked(content?.Shown);
         public static bool Button(Rect position, Texture image) => Clicked(image != null ? "<" + image.name + ">" : "");
-        public static bool RepeatButton(Rect position, string text) => Clicked(text);
-        public static bool RepeatButton(Rect position, string text, GUIStyle style) => Clicked(text);
-        public static string TextField(Rect position, string text) => Field(null, text);
-        public static string TextField(Rect position, string text, GUIStyle style) => Field(null, text);
-        public static string TextField(Rect position, string text, int maxLength) => Field(null, text);
-        public static string TextField(Rect position, string text, int maxLength, GUIStyle style) => Field(null, text);
-        public static string PasswordField(Rect position, string password, char maskChar) => Field(null, password);
-        public static string TextArea(Rect position, string text) => Field(null, text);
-        public static string TextArea(Rect position, string text, GUIStyle style) => Field(null, text);
-        public static bool Toggle(Rect position, bool value, string text) => ToggleField(text, value);
-        public static bool Toggle(Rect position, bool value, string text, GUIStyle style) => ToggleField(text, value);
-        public static bool Toggle(Rect position, bool value, GUIContent content) => ToggleField(content?.Shown, value);
-        public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style) => ToggleField(content?.Shown, value);
-        public static int Toolbar(Rect position, int selected, string[] texts) => Choice(selected, texts);
-        public static int Toolbar(Rect position, int selected, string[] texts, GUIStyle style) => Choice(selected, texts);
-        public static int SelectionGrid(Rect position, int selected, string[] texts, int xCount) => Choice(selected, texts);
-        public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) => IMGUIRecorder.FloatField(null, value);
-        public static float VerticalSlider(Rect position, float value, float topValue, float bottomValue) => IMGUIRecorder.FloatField(null, value);
-        public static void DrawRect(Rect position, Color color) { }
         public static void FocusControl(string name) { }
-        public static void SetNextControlName(string name) { }
-        public static string GetNameOfFocusedControl() => "";
-        public static void DragWindow() { }
-        public static void DragWindow(Rect position) { }
-        public static void BringWindowToFront(int windowID) { }
-        public static void FocusWindow(int windowID) { }
-        public static void UnfocusWindow() { }
 
         public delegate void WindowFunction(int id);
 
         public static Rect Window(int id, Rect clientRect, WindowFunction func, string text) => DoWindow(id, clientRect, func, text);
         public static Rect Window(int id, Rect clientRect, WindowFunction func, string text, GUIStyle style) => DoWindow(id, clientRect, func, text);
         public static Rect Window(int id, Rect clientRect, WindowFunction func, GUIContent content) => DoWindow(id, clientRect, func, content?.Shown);
-        public static Rect ModalWindow(int id, Rect clientRect, WindowFunction func, string text) => DoWindow(id, clientRect, func, text);
 
         internal static Rect DoWindow(int id, Rect clientRect, WindowFunction func, string text)
         {
@@ -486,12 +412,6 @@ namespace UnityEngine
         public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, GUIStyle horizontalScrollbar, GUIStyle verticalScrollbar) => scrollPosition;
         public static void EndScrollView() { }
         public static void EndScrollView(bool handleScrollWheel) { }
-        public static void BeginGroup(Rect position) { }
-        public static void BeginGroup(Rect position, string text) { IMGUIRecorder.Box(text); }
-        public static void BeginGroup(Rect position, GUIStyle style) { }
-        public static void EndGroup() { }
-        public static void BeginClip(Rect position) { }
-        public static void EndClip() { }
 
         internal static string Field(string label, string text)
         {
@@ -509,24 +429,12 @@ namespace UnityEngine
             return v;
         }
 
-        internal static int Choice(int selected, string[] texts)
-        {
-            int result = selected;
-            foreach (var (t, i) in (texts ?? Array.Empty<string>()).Select((t, i) => (t, i)))
-                if (IMGUIRecorder.Button(t) && enabled) result = i;
-            if (result != selected) changed = true;
-            return result;
-        }
     }
 
     public partial class GUILayout
     {
         public static GUILayoutOption Width(float width) => new GUILayoutOption("Width", width);
         public static GUILayoutOption Height(float height) => new GUILayoutOption("Height", height);
-        public static GUILayoutOption MinWidth(float minWidth) => new GUILayoutOption("MinWidth", minWidth);
-        public static GUILayoutOption MaxWidth(float maxWidth) => new GUILayoutOption("MaxWidth", maxWidth);
-        public static GUILayoutOption MinHeight(float minHeight) => new GUILayoutOption("MinHeight", minHeight);
-        public static GUILayoutOption MaxHeight(float maxHeight) => new GUILayoutOption("MaxHeight", maxHeight);
         public static GUILayoutOption ExpandWidth(bool expand) => new GUILayoutOption("ExpandWidth", expand);
         public static GUILayoutOption ExpandHeight(bool expand) => new GUILayoutOption("ExpandHeight", expand);
 
@@ -535,32 +443,21 @@ namespace UnityEngine
         public static void Label(GUIContent content, params GUILayoutOption[] options) => IMGUIRecorder.Label(content?.Shown);
         public static void Label(GUIContent content, GUIStyle style, params GUILayoutOption[] options) => IMGUIRecorder.Label(content?.Shown);
         public static void Label(Texture image, params GUILayoutOption[] options) { }
-        public static void Box(string text, params GUILayoutOption[] options) => IMGUIRecorder.Box(text);
-        public static void Box(string text, GUIStyle style, params GUILayoutOption[] options) => IMGUIRecorder.Box(text);
-        public static void Box(GUIContent content, params GUILayoutOption[] options) => IMGUIRecorder.Box(content?.Shown);
-        public static void Box(GUIContent content, GUIStyle style, params GUILayoutOption[] options) => IMGUIRecorder.Box(content?.Shown);
-        public static void Box(Texture image, params GUILayoutOption[] options) { }
         public static bool Button(string text, params GUILayoutOption[] options) => GUI.Clicked(text);
         public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) => GUI.Clicked(text);
         public static bool Button(GUIContent content, params GUILayoutOption[] options) => GUI.Clicked(content?.Shown);
         public static bool Button(GUIContent content, GUIStyle style, params GUILayoutOption[] options) => GUI.Clicked(content?.Shown);
         public static bool Button(Texture image, params GUILayoutOption[] options) => GUI.Clicked(image != null ? "<" + image.name + ">" : "");
-        public static bool RepeatButton(string text, params GUILayoutOption[] options) => GUI.Clicked(text);
         public static string TextField(string text, params GUILayoutOption[] options) => GUI.Field(null, text);
         public static string TextField(string text, int maxLength, params GUILayoutOption[] options) => GUI.Field(null, text);
         public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options) => GUI.Field(null, text);
         public static string TextField(string text, int maxLength, GUIStyle style, params GUILayoutOption[] options) => GUI.Field(null, text);
-        public static string PasswordField(string password, char maskChar, params GUILayoutOption[] options) => GUI.Field(null, password);
         public static string TextArea(string text, params GUILayoutOption[] options) => GUI.Field(null, text);
         public static string TextArea(string text, GUIStyle style, params GUILayoutOption[] options) => GUI.Field(null, text);
         public static bool Toggle(bool value, string text, params GUILayoutOption[] options) => GUI.ToggleField(text, value);
         public static bool Toggle(bool value, string text, GUIStyle style, params GUILayoutOption[] options) => GUI.ToggleField(text, value);
         public static bool Toggle(bool value, GUIContent content, params GUILayoutOption[] options) => GUI.ToggleField(content?.Shown, value);
         public static bool Toggle(bool value, GUIContent content, GUIStyle style, params GUILayoutOption[] options) => GUI.ToggleField(content?.Shown, value);
-        public static int Toolbar(int selected, string[] texts, params GUILayoutOption[] options) => GUI.Choice(selected, texts);
-        public static int Toolbar(int selected, string[] texts, GUIStyle style, params GUILayoutOption[] options) => GUI.Choice(selected, texts);
-        public static int SelectionGrid(int selected, string[] texts, int xCount, params GUILayoutOption[] options) => GUI.Choice(selected, texts);
-        public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options) => IMGUIRecorder.FloatField(null, value);
         public static void Space(float pixels) { }
         public static void FlexibleSpace() { }
         public static void BeginHorizontal(params GUILayoutOption[] options) { }
@@ -571,11 +468,6 @@ namespace UnityEngine
         public static void BeginVertical(GUIStyle style, params GUILayoutOption[] options) { }
         public static void BeginVertical(string text, GUIStyle style, params GUILayoutOption[] options) => IMGUIRecorder.Box(text);
         public static void EndVertical() { }
-        public static void BeginArea(Rect screenRect) { }
-        public static void BeginArea(Rect screenRect, string text) => IMGUIRecorder.Box(text);
-        public static void BeginArea(Rect screenRect, GUIStyle style) { }
-        public static void BeginArea(Rect screenRect, string text, GUIStyle style) => IMGUIRecorder.Box(text);
-        public static void EndArea() { }
         public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) => scrollPosition;
         public static Vector2 BeginScrollView(Vector2 scrollPosition, GUIStyle style, params GUILayoutOption[] options) => scrollPosition;
         public static Vector2 BeginScrollView(Vector2 scrollPosition, bool alwaysShowHorizontal, bool alwaysShowVertical, params GUILayoutOption[] options) => scrollPosition;
@@ -600,18 +492,7 @@ namespace UnityEngine
             public void Dispose() { }
         }
 
-        public partial class ScrollViewScope : IDisposable
-        {
-            public Vector2 scrollPosition { get; }
-            public ScrollViewScope(Vector2 scrollPosition, params GUILayoutOption[] options) { this.scrollPosition = scrollPosition; }
-            public void Dispose() { }
-        }
 
-        public partial class AreaScope : IDisposable
-        {
-            public AreaScope(Rect screenRect) { }
-            public void Dispose() { }
-        }
     }
 
     [Serializable]
@@ -619,6 +500,5 @@ namespace UnityEngine
     {
         public float m00, m11, m22, m33;
         public static Matrix4x4 identity => new Matrix4x4 { m00 = 1, m11 = 1, m22 = 1, m33 = 1 };
-        public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s) => new Matrix4x4 { m00 = s.x, m11 = s.y, m22 = s.z, m33 = 1 };
     }
 }

@@ -30,23 +30,8 @@ namespace UnityEngine
             }
         }
 
-        public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
 
-        public static object FromJson(string json, Type type)
-        {
-            if (string.IsNullOrEmpty(json)) return type.IsValueType ? Activator.CreateInstance(type) : null;
-            if (typeof(Object).IsAssignableFrom(type) && !typeof(ScriptableObject).IsAssignableFrom(type))
-                throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
-            object target = typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type) : Activator.CreateInstance(type, true);
-            using (var doc = Parse(json)) target = ReadInto(doc.RootElement, target, type);
-            return target;
-        }
 
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (string.IsNullOrEmpty(json) || objectToOverwrite == null) return;
-            using (var doc = Parse(json)) ReadInto(doc.RootElement, objectToOverwrite, objectToOverwrite.GetType());
-        }
 
         private static JsonDocument Parse(string json)
         {

@@ -10,12 +10,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    [Flags]
-    public enum HideFlags
-    {
-        None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8,
-        DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61
-    }
 
     public partial class Object
     {
@@ -26,9 +20,7 @@ namespace UnityEngine
 
         public virtual string name { get => _name; set => _name = value ?? ""; }
 
-        public HideFlags hideFlags { get; set; }
 
-        public int GetInstanceID() => _id;
 
         public override int GetHashCode() => _id;
 
@@ -105,18 +97,7 @@ namespace UnityEngine
             return found.ToArray();
         }
 
-        public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
 
-        public static Object Instantiate(Object original)
-        {
-            if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
-            if (original is GameObject go) return go.CloneObject();
-            if (original is Component c) return c.gameObject.CloneObject().GetComponent(c.GetType());
-            var copy = (Object)original.MemberwiseClone();
-            copy.SetFreshId();
-            copy.name = original.name + "(Clone)";
-            return copy;
-        }
 
         private void SetFreshId() => typeof(Object).GetField(nameof(_id), BindingFlags.NonPublic | BindingFlags.Instance)
             .SetValue(this, System.Threading.Interlocked.Increment(ref s_NextId));
@@ -208,13 +189,11 @@ namespace UnityEngine
 
         public string tag { get; set; }
 
-        public int layer { get; set; }
 
         public bool activeSelf => _activeSelf;
 
         public bool activeInHierarchy => !m_Destroyed && _activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
-        public bool isStatic { get; set; }
 
         public SceneManagement.Scene scene => SceneManagement.SceneManager.GetActiveScene();
 
@@ -288,7 +267,6 @@ namespace UnityEngine
 
         public Component GetComponent(string type) => m_Components.FirstOrDefault(c => c && c.GetType().Name == type);
 
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null && !(component is Object o && !o); }
 
         public T[] GetComponents<T>() => m_Components.Where(c => c && c is T).Cast<T>().ToArray();
 
@@ -350,13 +328,7 @@ namespace UnityEngine
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-            foreach (var child in transform.m_Children.ToArray()) child.gameObject.BroadcastMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-        }
 
-        public bool CompareTag(string tag) => this.tag == tag;
 
         public static GameObject Find(string name)
         {
@@ -375,28 +347,9 @@ namespace UnityEngine
             return Scene.All.ToArray().FirstOrDefault(g => g && g.activeInHierarchy && g.name == name);
         }
 
-        public static GameObject FindWithTag(string tag) => Scene.All.ToArray().FirstOrDefault(g => g && g.activeInHierarchy && g.tag == tag);
 
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
 
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Scene.All.ToArray().Where(g => g && g.activeInHierarchy && g.tag == tag).ToArray();
 
-        internal GameObject CloneObject()
-        {
-            var copy = new GameObject(name + "(Clone)");
-            copy.tag = tag;
-            copy.layer = layer;
-            copy._activeSelf = _activeSelf;
-            foreach (var c in m_Components.Skip(1).ToArray())
-            {
-                if (!c) continue;
-                var nc = copy.AddComponent(c.GetType());
-                foreach (var f in SerializableFields(c.GetType())) f.SetValue(nc, f.GetValue(c));
-            }
-            foreach (var child in transform.m_Children.ToArray())
-                child.gameObject.CloneObject().transform.SetParent(copy.transform, false);
-            return copy;
-        }
 
         private static IEnumerable<FieldInfo> SerializableFields(Type t)
         {
@@ -431,7 +384,6 @@ namespace UnityEngine
 
         public override string name { get => m_GameObject?.name ?? base.name; set { if (m_GameObject != null) m_GameObject.name = value; else base.name = value; } }
 
-        public string tag { get => gameObject.tag; set => gameObject.tag = value; }
 
         public T GetComponent<T>() => gameObject.GetComponent<T>();
 
@@ -439,7 +391,6 @@ namespace UnityEngine
 
         public Component GetComponent(string type) => gameObject.GetComponent(type);
 
-        public bool TryGetComponent<T>(out T component) => gameObject.TryGetComponent(out component);
 
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
 
@@ -451,13 +402,10 @@ namespace UnityEngine
 
         public Component GetComponentInChildren(Type t) => gameObject.GetComponentInChildren(t);
 
-        public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive) => gameObject.GetComponentsInChildren<T>(includeInactive);
 
         public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
 
-        public bool CompareTag(string tag) => gameObject.CompareTag(tag);
 
         public void SendMessage(string methodName) => gameObject.SendMessage(methodName);
 
@@ -467,7 +415,6 @@ namespace UnityEngine
 
         public void SendMessage(string methodName, SendMessageOptions options) => gameObject.SendMessage(methodName, options);
 
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => gameObject.BroadcastMessage(methodName, parameter, options);
 
         internal override void DestroyNow()
         {
@@ -488,21 +435,16 @@ namespace UnityEngine
 
         public Transform root { get { var t = this; while (t._parent != null) t = t._parent; return t; } }
 
-        public int childCount => m_Children.Count;
 
         public Vector3 position { get; set; }
 
-        public Vector3 localPosition { get => position; set => position = value; }
 
         public Vector3 localScale { get; set; } = Vector3.one;
 
         public Quaternion rotation { get; set; } = Quaternion.identity;
 
-        public Quaternion localRotation { get => rotation; set => rotation = value; }
 
-        public Vector3 eulerAngles { get; set; }
 
-        public Vector3 localEulerAngles { get => eulerAngles; set => eulerAngles = value; }
 
         public void SetParent(Transform p) => SetParent(p, true);
 
@@ -531,7 +473,6 @@ namespace UnityEngine
                 if (child.gameObject.activeSelf) child.OnHierarchyActiveChanged(now);
         }
 
-        public Transform GetChild(int index) => m_Children[index];
 
         public Transform Find(string n)
         {
@@ -544,17 +485,12 @@ namespace UnityEngine
             return t;
         }
 
-        public Transform FindChild(string n) => Find(n);
 
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t._parent) if (t == p) return true; return false; }
 
         public int GetSiblingIndex() => _parent == null ? 0 : _parent.m_Children.IndexOf(this);
 
-        public void SetAsLastSibling() { if (_parent != null) { _parent.m_Children.Remove(this); _parent.m_Children.Add(this); } }
 
-        public void SetAsFirstSibling() { if (_parent != null) { _parent.m_Children.Remove(this); _parent.m_Children.Insert(0, this); } }
 
-        public void DetachChildren() { foreach (var c in m_Children.ToArray()) c.SetParent(null); }
 
         public IEnumerator GetEnumerator() => m_Children.ToList().GetEnumerator();
     }
@@ -614,7 +550,6 @@ namespace UnityEngine
         private static readonly Dictionary<(Type, string), MethodInfo> s_Methods = new Dictionary<(Type, string), MethodInfo>();
         internal bool m_Started;
 
-        public bool useGUILayout { get; set; } = true;
 
         public static void print(object message) => Debug.Log(message);
 
@@ -699,13 +634,9 @@ namespace UnityEngine
 
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Invoker.Add(this, methodName, time, repeatRate);
 
-        public void CancelInvoke() => Invoker.Cancel(this, null);
 
-        public void CancelInvoke(string methodName) => Invoker.Cancel(this, methodName);
 
-        public bool IsInvoking() => Invoker.IsInvoking(this, null);
 
-        public bool IsInvoking(string methodName) => Invoker.IsInvoking(this, methodName);
     }
 
     /// <summary>Invoke / InvokeRepeating: method calls due at a time on the frame clock.</summary>
@@ -719,7 +650,6 @@ namespace UnityEngine
 
         internal static void Cancel(MonoBehaviour mb, string method) => s_Entries.RemoveAll(e => e.Target == (object)mb && (method == null || e.Method == method));
 
-        internal static bool IsInvoking(MonoBehaviour mb, string method) => s_Entries.Any(e => e.Target == (object)mb && (method == null || e.Method == method));
 
         internal static void Run()
         {

@@ -8,10 +8,6 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-    public partial class PlayerPrefsException : Exception
-    {
-        public PlayerPrefsException(string error) : base(error) { }
-    }
 
     public partial class PlayerPrefs
     {

@@ -17,9 +17,6 @@ namespace UnityEngine
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-        public TextureWrapMode wrapMode { get; set; }
-        public int anisoLevel { get; set; } = 1;
         public virtual bool isReadable => true;
     }
 
@@ -42,8 +39,6 @@ namespace UnityEngine
         public TextureFormat format => _format;
         public int mipmapCount { get; private set; }
 
-        public static Texture2D whiteTexture { get { var t = new Texture2D(4, 4); t.Fill(new Color32(255, 255, 255, 255)); return t; } }
-        public static Texture2D blackTexture { get { var t = new Texture2D(4, 4); t.Fill(new Color32(0, 0, 0, 255)); return t; } }
 
         private static int BytesPerPixel(TextureFormat f)
         {
@@ -83,16 +78,8 @@ namespace UnityEngine
         public void Apply(bool updateMipmaps) { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
 
-        public bool Reinitialize(int width, int height) => Reinitialize(width, height, _format, mipmapCount > 1);
 
-        public bool Reinitialize(int width, int height, TextureFormat format, bool hasMipMap)
-        {
-            this.width = width; this.height = height; _format = format;
-            _data = new byte[BytesFor(format, width, height)];
-            return true;
-        }
 
-        public bool Resize(int width, int height) => Reinitialize(width, height);
 
         private Color32 GetPixel32(int i)
         {
@@ -126,25 +113,10 @@ namespace UnityEngine
             }
         }
 
-        public Color GetPixel(int x, int y) => GetPixel32(Clamp(y, height) * width + Clamp(x, width));
-        public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < width && y < height) SetPixel32(y * width + x, color); }
         private static int Clamp(int v, int n) => v < 0 ? 0 : v >= n ? n - 1 : v;
 
-        public Color32[] GetPixels32()
-        {
-            var r = new Color32[width * height];
-            for (int i = 0; i < r.Length; i++) r[i] = GetPixel32(i);
-            return r;
-        }
 
-        public Color[] GetPixels()
-        {
-            var r = new Color[width * height];
-            for (int i = 0; i < r.Length; i++) r[i] = GetPixel32(i);
-            return r;
-        }
 
-        public void SetPixels32(Color32[] colors) { for (int i = 0; i < Math.Min(colors.Length, width * height); i++) SetPixel32(i, colors[i]); }
         public void SetPixels(Color[] colors) { for (int i = 0; i < Math.Min(colors.Length, width * height); i++) SetPixel32(i, colors[i]); }
 
         /// <summary>Decodes a PNG into the texture (RGBA32, or RGB24 if it has no alpha); false if it is no PNG.</summary>
@@ -180,11 +152,6 @@ namespace UnityEngine
         }
     }
 
-    public static partial class ImageConversion
-    {
-        public static bool LoadImage(this Texture2D tex, byte[] data, bool markNonReadable) => tex.LoadImage(data, markNonReadable);
-        public static byte[] EncodeToPNG(this Texture2D tex) => tex.EncodeToPNG();
-    }
 
     /// <summary>A plain PNG codec: 8-bit grey/RGB/RGBA/palette (and grey+alpha), not interlaced.</summary>
     internal static class Png
@@ -343,12 +310,7 @@ namespace UnityEngine
     {
         public Font() { }
         public Font(string name) { this.name = name; }
-        public string[] fontNames { get; set; } = Array.Empty<string>();
         public int fontSize => 16;
-        public bool dynamic => true;
-        public static Font CreateDynamicFontFromOSFont(string fontname, int size) => new Font(fontname) { fontNames = new[] { fontname } };
-        public static Font CreateDynamicFontFromOSFont(string[] fontnames, int size) => new Font(fontnames.Length > 0 ? fontnames[0] : "") { fontNames = fontnames };
-        public static string[] GetOSInstalledFontNames() => Array.Empty<string>();
     }
 
     public partial class Shader : Object
@@ -362,6 +324,5 @@ namespace UnityEngine
         public Material(Material source) { shader = source?.shader; name = source?.name ?? ""; color = source?.color ?? Color.white; }
         public Shader shader { get; set; }
         public Color color { get; set; } = Color.white;
-        public Texture mainTexture { get; set; }
     }
 }

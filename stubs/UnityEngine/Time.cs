@@ -15,20 +15,11 @@ namespace UnityEngine
         private static int s_FrameCount;
 
         public static float time => s_Time;
-        public static double timeAsDouble => s_Time;
-        public static float unscaledTime => s_UnscaledTime;
         public static float deltaTime => s_Delta;
-        public static float unscaledDeltaTime => s_UnscaledDelta;
-        public static float smoothDeltaTime => s_Delta;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime => s_Time;
         public static float maximumDeltaTime { get; set; } = 1f / 3f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount => s_FrameCount;
         public static float realtimeSinceStartup => (float)s_Real.Elapsed.TotalSeconds;
-        public static double realtimeSinceStartupAsDouble => s_Real.Elapsed.TotalSeconds;
-        public static float timeSinceLevelLoad => s_Time;
-        public static bool inFixedTimeStep => false;
 
         private static double FrameLength => 1.0 / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 60);
 

@@ -55,11 +55,11 @@ namespace StarkWebGL
         }
 
         /// <summary>
-        /// The ASTC encoder: the first astcenc build found on PATH, else the plain name.
+        /// The ASTC encoder found on PATH, else the plain name.
         /// </summary>
         public static string GetAstcToolPath()
         {
-            return FindOnPath("astcenc", "astcenc-avx2", "astcenc-sse4.1", "astcenc-sse2", "astcenc-neon", "astcenc-native") ?? "astcenc";
+            return FindOnPath("astcenc") ?? "astcenc";
         }
 
         public static string GetPngquantToolPath()
@@ -67,17 +67,14 @@ namespace StarkWebGL
             return FindOnPath("pngquant") ?? "pngquant";
         }
 
-        private static string FindOnPath(params string[] names)
+        private static string FindOnPath(string name)
         {
             var dirs = (Environment.GetEnvironmentVariable("PATH") ?? "").Split(Path.PathSeparator);
-            foreach (var name in names)
+            foreach (var dir in dirs.Where(d => d.Length > 0))
             {
-                foreach (var dir in dirs.Where(d => d.Length > 0))
-                {
-                    var candidate = Path.Combine(dir, name);
-                    if (File.Exists(candidate)) return candidate;
-                    if (File.Exists(candidate + ".exe")) return candidate + ".exe";
-                }
+                var candidate = Path.Combine(dir, name);
+                if (File.Exists(candidate)) return candidate;
+                if (File.Exists(candidate + ".exe")) return candidate + ".exe";
             }
 
             return null;

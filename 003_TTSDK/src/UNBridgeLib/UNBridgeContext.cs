@@ -12,7 +12,7 @@ namespace TTSDK.UNBridgeLib
         /// <summary>
         /// Message type of WebGlUtils.CallNative that carries an answer back to the container.
         /// </summary>
-        internal const int TypeCallback = 3;
+        private const int TypeCallback = 3;
 
         private readonly string _target;
         private readonly string _callbackId;

@@ -25,11 +25,6 @@ namespace UnityEngine
 
         private AudioClip() { }
 
-        public bool LoadAudioData()
-        {
-            loadState = AudioDataLoadState.Loaded;
-            return true;
-        }
 
         public bool UnloadAudioData()
         {

@@ -74,15 +74,6 @@ namespace UnityEngine
             if (_playing) _paused = true;
         }
 
-        public void UnPause()
-        {
-            Advance();
-            if (_playing && _paused)
-            {
-                _paused = false;
-                _anchor = Time.time;
-            }
-        }
 
         public void Stop()
         {

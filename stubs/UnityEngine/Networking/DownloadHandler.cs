@@ -61,7 +61,6 @@ namespace UnityEngine.Networking
 
     public partial class DownloadHandlerBuffer : DownloadHandler
     {
-        public static string GetContent(UnityWebRequest www) => GetCheckedDownloader<DownloadHandlerBuffer>(www).text;
     }
 
     /// <summary>Writes the body to a file; its bytes are not kept in memory.</summary>
@@ -104,8 +103,6 @@ namespace UnityEngine.Networking
         private readonly AudioType _audioType;
 
         public AudioClip audioClip { get; private set; }
-        public bool streamAudio { get; set; }
-        public bool compressed { get; set; }
 
         public DownloadHandlerAudioClip(string url, AudioType audioType)
         {

@@ -24,10 +24,7 @@ namespace UnityEngine.Networking
         }
 
         public const string kHttpVerbGET = "GET";
-        public const string kHttpVerbHEAD = "HEAD";
         public const string kHttpVerbPOST = "POST";
-        public const string kHttpVerbPUT = "PUT";
-        public const string kHttpVerbCREATE = "CREATE";
         public const string kHttpVerbDELETE = "DELETE";
 
         private static readonly HttpClient s_Client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = true })
@@ -57,8 +54,6 @@ namespace UnityEngine.Networking
         public float downloadProgress { get; private set; }
         public ulong downloadedBytes { get; private set; }
 
-        public bool isNetworkError => result == Result.ConnectionError;
-        public bool isHttpError => result == Result.ProtocolError;
 
         public Uri uri
         {
@@ -89,15 +84,10 @@ namespace UnityEngine.Networking
         public static UnityWebRequest Get(string uri) =>
             new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
 
-        public static UnityWebRequest Head(string uri) => new UnityWebRequest(uri, kHttpVerbHEAD);
 
         public static UnityWebRequest Delete(string uri) => new UnityWebRequest(uri, kHttpVerbDELETE);
 
-        public static UnityWebRequest Put(string uri, byte[] bodyData) =>
-            new UnityWebRequest(uri, kHttpVerbPUT, new DownloadHandlerBuffer(), new UploadHandlerRaw(bodyData));
 
-        public static UnityWebRequest Put(string uri, string bodyData) =>
-            Put(uri, System.Text.Encoding.UTF8.GetBytes(bodyData ?? string.Empty));
 
         /// <summary>The string is form-url-encoded and sent as application/x-www-form-urlencoded.</summary>
         public static UnityWebRequest PostWwwForm(string uri, string form)
@@ -152,11 +142,6 @@ namespace UnityEngine.Networking
             _requestHeaders[name] = value;
         }
 
-        public string GetRequestHeader(string name)
-        {
-            string value;
-            return _requestHeaders.TryGetValue(name, out value) ? value : null;
-        }
 
         public string GetResponseHeader(string name)
         {
@@ -164,8 +149,6 @@ namespace UnityEngine.Networking
             return _responseHeaders != null && _responseHeaders.TryGetValue(name, out value) ? value : null;
         }
 
-        public Dictionary<string, string> GetResponseHeaders() =>
-            _responseHeaders == null ? null : new Dictionary<string, string>(_responseHeaders, StringComparer.OrdinalIgnoreCase);
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
@@ -197,12 +180,6 @@ namespace UnityEngine.Networking
             return _operation;
         }
 
-        public void Abort()
-        {
-            if (isDone || _cts == null) return;
-            _aborted = true;
-            _cts.Cancel();
-        }
 
         public void Dispose()
         {

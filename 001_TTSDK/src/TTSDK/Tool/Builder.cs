@@ -61,7 +61,7 @@ namespace TTSDK.Tool
         /// BrotliCompress asks MiscUtils.HasBrotliUnityMarker about its input and only copies files
         /// that already carry it.
         /// </summary>
-        private const string CompressionMarkerBrotli = "UnityWeb Compressed Content (brotli)";
+        internal const string CompressionMarkerBrotli = "UnityWeb Compressed Content (brotli)";
 
         /// <summary>
         /// Audio extensions handed to ByteAudioOutputOwnershipContract both when the audio output

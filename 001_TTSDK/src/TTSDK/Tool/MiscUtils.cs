@@ -12,8 +12,6 @@ namespace TTSDK.Tool
 {
     internal static class MiscUtils
     {
-        private const string BrotliUnityMarker = "UnityWeb Compressed Content (brotli)";
-
         public static bool IsNullOrEmpty(this string str)
         {
             return string.IsNullOrEmpty(str);
@@ -31,7 +29,7 @@ namespace TTSDK.Tool
         public static bool HasBrotliUnityMarker(string path)
         {
             if (!File.Exists(path)) return false;
-            var expected = Encoding.ASCII.GetBytes(BrotliUnityMarker);
+            var expected = Encoding.ASCII.GetBytes(Builder.CompressionMarkerBrotli);
             byte[] head;
             using (var fs = File.OpenRead(path))
             {
