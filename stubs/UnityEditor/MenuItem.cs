@@ -9,13 +9,11 @@ namespace UnityEditor
     {
         public string menuItem;
         public bool validate;
-        public int priority;
 
         public MenuItemAttribute(string itemName, bool isValidateFunction = false, int priority = 1000)
         {
             menuItem = itemName;
             validate = isValidateFunction;
-            this.priority = priority;
         }
     }
 }

@@ -11,20 +11,14 @@ namespace UnityEngine
         LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17, GLESEmulation = 1000
     }
 
-
-
     public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
-
 
     public static partial class Application
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
         public static event LogCallback logMessageReceived;
-        public static event LogCallback logMessageReceivedThreaded;
         public static event Action quitting;
-        public static event Func<bool> wantsToQuit;
-        public static event Action<bool> focusChanged;
 
         public static bool isEditor => true;
         public static bool isPlaying => EngineLoop.IsPlaying;
@@ -33,8 +27,6 @@ namespace UnityEngine
         public static string unityVersion => "2022.3.62f1";
         public static string version => "1.0";
         public static string productName => new DirectoryInfo(EngineLoop.ProjectPath).Name;
-        public static string companyName => "DefaultCompany";
-        public static string identifier => "com." + companyName + "." + productName;
         public static string dataPath => Path.Combine(EngineLoop.ProjectPath, "Assets").Replace('\\', '/');
         public static string streamingAssetsPath => dataPath + "/StreamingAssets";
         public static string persistentDataPath
@@ -62,28 +54,20 @@ namespace UnityEngine
 
         public static void Quit(int exitCode)
         {
-            if (wantsToQuit != null)
-                foreach (Func<bool> f in wantsToQuit.GetInvocationList())
-                    if (!f()) return;
             EngineLoop.RequestQuit();
         }
-
 
         internal static void RaiseQuitting() => quitting?.Invoke();
 
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
         {
-            logMessageReceivedThreaded?.Invoke(condition, stackTrace, type);
             logMessageReceived?.Invoke(condition, stackTrace, type);
         }
 
         internal static void ResetState()
         {
             logMessageReceived = null;
-            logMessageReceivedThreaded = null;
             quitting = null;
-            wantsToQuit = null;
-            focusChanged = null;
             targetFrameRate = -1;
         }
     }

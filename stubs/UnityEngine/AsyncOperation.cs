@@ -13,11 +13,6 @@ namespace UnityEngine
 
         public bool isDone => _isDone;
 
-        public float progress => _isDone ? 1f : 0f;
-
-
-        public int priority { get; set; }
-
         public event Action<AsyncOperation> completed
         {
             add

@@ -1,5 +1,5 @@
-// Stands in for Unity's coroutine machinery: YieldInstruction, Coroutine, WaitForSeconds,
-// WaitForSecondsRealtime, WaitForEndOfFrame, WaitUntil/WaitWhile, CustomYieldInstruction; the
+// Stands in for Unity's coroutine machinery: YieldInstruction, Coroutine,
+// WaitForSecondsRealtime, WaitForEndOfFrame, CustomYieldInstruction; the
 // frame loop (EngineLoop) steps the running coroutines once per frame.
 using System;
 using System.Collections;
@@ -9,14 +9,7 @@ namespace UnityEngine
 {
     public partial class YieldInstruction { }
 
-    public sealed partial class WaitForSeconds : YieldInstruction
-    {
-        internal readonly float m_Seconds;
-        public WaitForSeconds(float seconds) { m_Seconds = seconds; }
-    }
-
     public sealed partial class WaitForEndOfFrame : YieldInstruction { }
-
 
     public abstract partial class CustomYieldInstruction : IEnumerator
     {
@@ -44,34 +37,17 @@ namespace UnityEngine
         public override void Reset() { _until = -1f; }
     }
 
-    public sealed partial class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-        public WaitUntil(Func<bool> predicate) { _predicate = predicate; }
-        public override bool keepWaiting => !_predicate();
-    }
-
-    public sealed partial class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-        public WaitWhile(Func<bool> predicate) { _predicate = predicate; }
-        public override bool keepWaiting => _predicate();
-    }
-
     public sealed partial class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour m_Owner;
-        internal readonly IEnumerator m_Routine;
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal object m_Wait;
-        internal float m_WaitUntilTime;
         internal bool m_Done;
         internal int m_SteppedFrame = -1;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             m_Owner = owner;
-            m_Routine = routine;
             m_Stack.Push(routine);
         }
     }
@@ -89,18 +65,6 @@ namespace UnityEngine
         }
 
         internal static void Stop(Coroutine co) { co.m_Done = true; s_Running.Remove(co); }
-
-        internal static void Stop(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (var co in s_Running.ToArray())
-                if (co.m_Owner == (object)owner && co.m_Routine == routine) Stop(co);
-        }
-
-        internal static void StopByName(MonoBehaviour owner, string name)
-        {
-            foreach (var co in s_Running.ToArray())
-                if (co.m_Owner == (object)owner && co.m_Routine.GetType().Name.Contains("<" + name + ">")) Stop(co);
-        }
 
         internal static void StopAll(MonoBehaviour owner)
         {
@@ -133,7 +97,6 @@ namespace UnityEngine
             switch (co.m_Wait)
             {
                 case null: return true;
-                case WaitForSeconds _: return Time.time >= co.m_WaitUntilTime;
                 case Coroutine other: return other.m_Done;
                 case AsyncOperation op: return op.isDone;
                 default: return true;
@@ -174,7 +137,6 @@ namespace UnityEngine
                     co.m_Wait = null;
                     return;
                 }
-                if (y is WaitForSeconds ws) co.m_WaitUntilTime = Time.time + ws.m_Seconds;
                 if (y is AsyncOperation op && op.isDone) { co.m_Wait = null; return; }
                 return;
             }

@@ -45,13 +45,11 @@ namespace UnityEngine
             if (IsPlaying) ExitPlayMode();
             Scene.Clear();
             Coroutines.Clear();
-            Invoker.Clear();
             s_Context.Clear();
             IMGUIRecorder.Reset();
             EditorGUI = null;
             Time.Reset();
             Application.ResetState();
-            Screen.ResetState();
             s_QuitRequested = false;
         }
 
@@ -111,7 +109,6 @@ namespace UnityEngine
                         if (c is MonoBehaviour mb && mb) mb.Message("OnApplicationQuit");
                 Scene.Clear();
                 Coroutines.Clear();
-                Invoker.Clear();
                 IsPlaying = false;
                 Time.StopPlay();
             }
@@ -140,7 +137,6 @@ namespace UnityEngine
                             if (!mb.m_Started && mb) { mb.m_Started = true; mb.Message("Start"); }
                         foreach (var mb in Scene.Behaviours().ToArray())
                             if (mb.m_Started && mb && mb.isActiveAndEnabled) mb.Message("Update");
-                        Invoker.Run();
                         Coroutines.Run(false);
                         s_Context.Pump();
                         foreach (var mb in Scene.Behaviours().ToArray())

@@ -9,7 +9,6 @@ using System.Runtime.InteropServices;
 
 namespace UnityEngine
 {
-
     public static partial class Screen
     {
         private static int s_Width = 1080, s_Height = 1920;
@@ -18,29 +17,12 @@ namespace UnityEngine
         public static int height => s_Height;
         public static float dpi => 96f;
         public static Rect safeArea => new Rect(0, 0, s_Width, s_Height);
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
-        public static bool fullScreen { get; set; }
-        public static int sleepTimeout { get; set; } = -1;
-
-        internal static void ResetState()
-        {
-            s_Width = 1080;
-            s_Height = 1920;
-            orientation = ScreenOrientation.Portrait;
-            fullScreen = false;
-            sleepTimeout = -1;
-        }
-
     }
-
-
 
     public enum OperatingSystemFamily { Other, MacOSX, Windows, Linux }
 
-
     public static partial class SystemInfo
     {
-
         public static string operatingSystem => RuntimeInformation.OSDescription;
         public static OperatingSystemFamily operatingSystemFamily =>
             OperatingSystem.IsLinux() ? OperatingSystemFamily.Linux : OperatingSystem.IsWindows() ? OperatingSystemFamily.Windows : OperatingSystem.IsMacOS() ? OperatingSystemFamily.MacOSX : OperatingSystemFamily.Other;
@@ -59,17 +41,6 @@ namespace UnityEngine
         private static string ReadFirstLine(string path)
         {
             try { return File.Exists(path) ? File.ReadLines(path).FirstOrDefault()?.Trim() : null; }
-            catch (Exception) { return null; }
-        }
-
-        private static string ReadCpuInfo(string key)
-        {
-            try
-            {
-                if (!File.Exists("/proc/cpuinfo")) return null;
-                var line = File.ReadLines("/proc/cpuinfo").FirstOrDefault(l => l.StartsWith(key));
-                return line?.Substring(line.IndexOf(':') + 1).Trim();
-            }
             catch (Exception) { return null; }
         }
     }
@@ -108,18 +79,15 @@ namespace UnityEngine
             return null;
         }
 
-
         public string[] GetAllAssetNames() => Array.Empty<string>();
         public T LoadAsset<T>(string name) where T : Object => null;
         public void Unload(bool unloadAllLoadedObjects) => DestroyImmediate(this);
     }
 
-
     /// <summary>The editor has no touch screen and the host moves no mouse: no touches, no buttons down.</summary>
     public static partial class Input
     {
         public static int touchCount => 0;
-        public static Touch[] touches => Array.Empty<Touch>();
         public static bool touchSupported => false;
         public static bool mousePresent => false;
         public static Vector3 mousePosition => Vector3.zero;
@@ -134,12 +102,8 @@ namespace UnityEngine
     public partial class TextAsset : Object
     {
         private readonly byte[] _bytes;
-        public TextAsset() : this("") { }
-        public TextAsset(string text) { _bytes = System.Text.Encoding.UTF8.GetBytes(text ?? ""); }
         internal TextAsset(byte[] bytes, string name) { _bytes = bytes; this.name = name; }
         public string text => System.Text.Encoding.UTF8.GetString(_bytes);
-        public byte[] bytes => _bytes;
-        public long dataSize => _bytes.Length;
         public override string ToString() => text;
     }
 
@@ -147,7 +111,6 @@ namespace UnityEngine
     public static partial class Resources
     {
         private static readonly string[] TextExtensions = { ".txt", ".json", ".bytes", ".xml", ".csv", ".yaml", ".html", ".htm", ".fnt" };
-        private static readonly string[] ImageExtensions = { ".png", ".jpg", ".jpeg" };
 
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 
@@ -161,26 +124,9 @@ namespace UnityEngine
                 var name = Path.GetFileNameWithoutExtension(file);
                 if (TextExtensions.Contains(ext) && systemTypeInstance.IsAssignableFrom(typeof(TextAsset)))
                     return new TextAsset(File.ReadAllBytes(file), name);
-                if (ImageExtensions.Contains(ext))
-                {
-                    if (systemTypeInstance.IsAssignableFrom(typeof(Texture2D)))
-                    {
-                        var tex = new Texture2D(2, 2) { name = name };
-                        return tex.LoadImage(File.ReadAllBytes(file)) ? tex : null;
-                    }
-                    if (systemTypeInstance.IsAssignableFrom(typeof(Sprite)))
-                    {
-                        var tex = new Texture2D(2, 2) { name = name };
-                        if (!tex.LoadImage(File.ReadAllBytes(file))) return null;
-                        var sp = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
-                        sp.name = name;
-                        return sp;
-                    }
-                }
             }
             return null;
         }
-
 
         public static T GetBuiltinResource<T>(string path) where T : Object => GetBuiltinResource(typeof(T), path) as T;
 
@@ -190,29 +136,12 @@ namespace UnityEngine
             return null;
         }
 
-
-
-        private static string RelativeResourcePath(string file)
-        {
-            var norm = file.Replace('\\', '/');
-            int i = norm.LastIndexOf("/Resources/", StringComparison.Ordinal);
-            var rel = norm.Substring(i + "/Resources/".Length);
-            return Path.ChangeExtension(rel, null);
-        }
-
-        private static IEnumerable<string> Candidates(string path, bool all = false)
+        private static IEnumerable<string> Candidates(string path)
         {
             var assets = Application.dataPath;
             if (!Directory.Exists(assets) || path == null) yield break;
             foreach (var dir in Directory.EnumerateDirectories(assets, "Resources", SearchOption.AllDirectories))
             {
-                if (all)
-                {
-                    var folder = Path.Combine(dir, path);
-                    if (!Directory.Exists(folder)) continue;
-                    foreach (var f in Directory.EnumerateFiles(folder).Where(f => !f.EndsWith(".meta"))) yield return f;
-                    continue;
-                }
                 var full = Path.Combine(dir, path);
                 var parent = Path.GetDirectoryName(full);
                 if (!Directory.Exists(parent)) continue;
@@ -228,18 +157,13 @@ namespace UnityEngine.SceneManagement
 {
     public partial struct Scene
     {
-        internal int m_Handle;
-        public string name => "SampleScene";
-        public string path => "Assets/Scenes/SampleScene.unity";
-
         public GameObject[] GetRootGameObjects() =>
             UnityEngine.Scene.All.ToArray().Where(g => g && g.transform.parent == null && !g.m_DontDestroyOnLoad).ToArray();
     }
 
-
     public static partial class SceneManager
     {
-        public static Scene GetActiveScene() => new Scene { m_Handle = 1 };
+        public static Scene GetActiveScene() => new Scene();
     }
 }
 
@@ -253,25 +177,8 @@ namespace UnityEngine.Rendering
 
 namespace UnityEngine.Assertions
 {
-    public partial class AssertionException : Exception
-    {
-        public AssertionException(string message, string userMessage) : base(userMessage == null ? message : message + "\n" + userMessage) { }
-    }
-
-    /// <summary>Unity's Assert: in the editor a failed assertion is logged as an assertion (raiseExceptions false).</summary>
-    public static partial class Assert
-    {
-        public static bool raiseExceptions = false;
-
-        private static void Fail(string message, string userMessage)
-        {
-            if (raiseExceptions) throw new AssertionException(message, userMessage);
-            Debug.LogAssertion(userMessage == null ? message : message + "\n" + userMessage);
-        }
-
-        public static void IsNull(object value) => IsNull(value, null);
-        public static void IsNull(object value, string message) { if (!(value == null || value is Object o && !o)) Fail("Value was not Null", message); }
-    }
+    // Unity's Assert class; the SDK only names the namespace (it calls Debug.Assert).
+    public static partial class Assert { }
 }
 
 namespace UnityEngine.iOS

@@ -22,7 +22,6 @@ namespace UnityEngine
 
         public static IReadOnlyList<string> LastScreen => s_InPass ? s_Last : s_Last;
 
-
         public static void QueueClick(string label) { lock (s_QueuedClicks) s_QueuedClicks.Add(label ?? ""); }
 
         public static void TypeValue(string label, string value) { lock (s_Typed) s_Typed[label ?? ""] = value ?? ""; }
@@ -136,8 +135,6 @@ namespace UnityEngine
             return int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out var v) ? v : value;
         }
 
-
-
         /// <summary>A toggle: a click on its label flips it; a typed true/false/on/off/1/0 sets it.</summary>
         public static bool Toggle(string label, bool value)
         {
@@ -177,7 +174,6 @@ namespace UnityEngine
         Repaint = 7, Layout = 8, DragUpdated = 9, DragPerform = 10, Ignore = 11, Used = 12, ContextClick = 16
     }
 
-
     public sealed partial class Event
     {
         public static Event current { get; set; } = new Event { type = EventType.Layout };
@@ -192,14 +188,10 @@ namespace UnityEngine
         public Texture image { get; set; }
         public string tooltip { get; set; }
 
-        public GUIContent() : this("") { }
         public GUIContent(string text) : this(text, null, "") { }
-        public GUIContent(Texture image) : this("", image, "") { }
         public GUIContent(string text, Texture image) : this(text, image, "") { }
         public GUIContent(string text, string tooltip) : this(text, null, tooltip) { }
-        public GUIContent(Texture image, string tooltip) : this("", image, tooltip) { }
         public GUIContent(string text, Texture image, string tooltip) { this.text = text ?? ""; this.image = image; this.tooltip = tooltip ?? ""; }
-        public GUIContent(GUIContent src) : this(src?.text, src?.image, src?.tooltip) { }
 
         /// <summary>What the recording shows for this content: its text, else its tooltip, else its image's name.</summary>
         internal string Shown => !string.IsNullOrEmpty(text) ? text.Trim() : !string.IsNullOrEmpty(tooltip) ? tooltip : image != null ? "<" + image.name + ">" : "";
@@ -207,41 +199,24 @@ namespace UnityEngine
 
     public partial class GUIStyleState
     {
-        public Texture2D background { get; set; }
-        public Texture2D[] scaledBackgrounds { get; set; }
         public Color textColor { get; set; } = Color.black;
     }
 
     public partial class GUIStyle
     {
-        public static GUIStyle none => new GUIStyle();
-
         public string name { get; set; } = "";
         public GUIStyleState normal { get; set; } = new GUIStyleState();
         public GUIStyleState hover { get; set; } = new GUIStyleState();
         public GUIStyleState active { get; set; } = new GUIStyleState();
-        public GUIStyleState focused { get; set; } = new GUIStyleState();
-        public GUIStyleState onNormal { get; set; } = new GUIStyleState();
-        public GUIStyleState onHover { get; set; } = new GUIStyleState();
-        public GUIStyleState onActive { get; set; } = new GUIStyleState();
-        public GUIStyleState onFocused { get; set; } = new GUIStyleState();
-        public RectOffset border { get; set; } = new RectOffset();
         public RectOffset margin { get; set; } = new RectOffset();
         public RectOffset padding { get; set; } = new RectOffset();
-        public RectOffset overflow { get; set; } = new RectOffset();
-        public Font font { get; set; }
         public int fontSize { get; set; }
         public FontStyle fontStyle { get; set; }
         public TextAnchor alignment { get; set; }
         public bool wordWrap { get; set; }
-        public bool richText { get; set; }
-        public TextClipping clipping { get; set; }
-        public ImagePosition imagePosition { get; set; }
-        public Vector2 contentOffset { get; set; }
         public float fixedWidth { get; set; }
         public float fixedHeight { get; set; }
         public bool stretchWidth { get; set; }
-        public bool stretchHeight { get; set; }
         public float lineHeight => fontSize > 0 ? fontSize * 1.2f : 16f;
 
         public GUIStyle() { }
@@ -250,16 +225,14 @@ namespace UnityEngine
         {
             if (other == null) return;
             name = other.name;
-            normal = Copy(other.normal); hover = Copy(other.hover); active = Copy(other.active); focused = Copy(other.focused);
-            onNormal = Copy(other.onNormal); onHover = Copy(other.onHover); onActive = Copy(other.onActive); onFocused = Copy(other.onFocused);
-            border = Copy(other.border); margin = Copy(other.margin); padding = Copy(other.padding); overflow = Copy(other.overflow);
-            font = other.font; fontSize = other.fontSize; fontStyle = other.fontStyle; alignment = other.alignment;
-            wordWrap = other.wordWrap; richText = other.richText; clipping = other.clipping; imagePosition = other.imagePosition;
-            contentOffset = other.contentOffset; fixedWidth = other.fixedWidth; fixedHeight = other.fixedHeight;
-            stretchWidth = other.stretchWidth; stretchHeight = other.stretchHeight;
+            normal = Copy(other.normal); hover = Copy(other.hover); active = Copy(other.active);
+            margin = Copy(other.margin); padding = Copy(other.padding);
+            fontSize = other.fontSize; fontStyle = other.fontStyle; alignment = other.alignment;
+            wordWrap = other.wordWrap; fixedWidth = other.fixedWidth; fixedHeight = other.fixedHeight;
+            stretchWidth = other.stretchWidth;
         }
 
-        private static GUIStyleState Copy(GUIStyleState s) => s == null ? new GUIStyleState() : new GUIStyleState { background = s.background, textColor = s.textColor, scaledBackgrounds = s.scaledBackgrounds };
+        private static GUIStyleState Copy(GUIStyleState s) => s == null ? new GUIStyleState() : new GUIStyleState { textColor = s.textColor };
 
         private static RectOffset Copy(RectOffset r) => r == null ? new RectOffset() : new RectOffset(r.left, r.right, r.top, r.bottom);
 
@@ -272,18 +245,11 @@ namespace UnityEngine
             return new Vector2(fixedWidth > 0 ? fixedWidth : w, fixedHeight > 0 ? fixedHeight : lineHeight + padding.vertical);
         }
 
-
-
         public override string ToString() => name;
-    }
-
-    public sealed partial class GUISettings
-    {
     }
 
     public sealed partial class GUISkin : ScriptableObject
     {
-        public Font font { get; set; }
         public GUIStyle box { get; set; } = new GUIStyle { name = "box" };
         public GUIStyle label { get; set; } = new GUIStyle { name = "label" };
         public GUIStyle textField { get; set; } = new GUIStyle { name = "textfield" };
@@ -300,13 +266,10 @@ namespace UnityEngine
         public GUIStyle verticalScrollbar { get; set; } = new GUIStyle { name = "verticalscrollbar" };
         public GUIStyle verticalScrollbarThumb { get; set; } = new GUIStyle { name = "verticalscrollbarthumb" };
         public GUIStyle scrollView { get; set; } = new GUIStyle { name = "scrollview" };
-        public GUIStyle[] customStyles { get; set; } = Array.Empty<GUIStyle>();
-        public GUISettings settings { get; } = new GUISettings();
 
-        private IEnumerable<GUIStyle> All() => new[] { box, label, textField, textArea, button, toggle, window, horizontalSlider, horizontalSliderThumb, verticalSlider, verticalSliderThumb, horizontalScrollbar, horizontalScrollbarThumb, verticalScrollbar, verticalScrollbarThumb, scrollView }.Concat(customStyles ?? Array.Empty<GUIStyle>());
+        private IEnumerable<GUIStyle> All() => new[] { box, label, textField, textArea, button, toggle, window, horizontalSlider, horizontalSliderThumb, verticalSlider, verticalSliderThumb, horizontalScrollbar, horizontalScrollbarThumb, verticalScrollbar, verticalScrollbarThumb, scrollView };
 
         public GUIStyle FindStyle(string styleName) => All().FirstOrDefault(s => s != null && string.Equals(s.name, styleName, StringComparison.OrdinalIgnoreCase));
-
     }
 
     public sealed partial class GUILayoutOption
@@ -322,23 +285,18 @@ namespace UnityEngine
         internal ExitGUIException(string message) : base(message) { }
     }
 
-
     public partial class GUIUtility
     {
-
         /// <summary>Ends the running GUI pass at once, as Unity does.</summary>
         public static void ExitGUI() => throw new ExitGUIException();
-
     }
 
     public partial class GUILayoutUtility
     {
         private static Rect s_Last;
 
-        public static Rect GetRect(float width, float height) => s_Last = new Rect(0, 0, width, height);
         public static Rect GetRect(float width, float height, params GUILayoutOption[] options) => s_Last = new Rect(0, 0, width, height);
         public static Rect GetRect(float width, float height, GUIStyle style, params GUILayoutOption[] options) => s_Last = new Rect(0, 0, width, height);
-        public static Rect GetRect(GUIContent content, GUIStyle style) => GetRect(content, style, null);
         public static Rect GetRect(GUIContent content, GUIStyle style, params GUILayoutOption[] options)
         {
             var size = (style ?? new GUIStyle()).CalcSize(content);
@@ -353,20 +311,14 @@ namespace UnityEngine
         public static GUISkin skin { get => s_Skin ?? (s_Skin = ScriptableObject.CreateInstance<GUISkin>()); set => s_Skin = value; }
         public static Color color { get; set; } = Color.white;
         public static Color backgroundColor { get; set; } = Color.white;
-        public static Color contentColor { get; set; } = Color.white;
         public static bool enabled { get; set; } = true;
         public static bool changed { get; set; }
-        public static int depth { get; set; }
-        public static string tooltip { get; set; } = "";
-        public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
 
         internal static void ResetState()
         {
-            color = backgroundColor = contentColor = Color.white;
+            color = backgroundColor = Color.white;
             enabled = true;
             changed = false;
-            depth = 0;
-            matrix = Matrix4x4.identity;
         }
 
         internal static bool Clicked(string label)
@@ -377,41 +329,15 @@ namespace UnityEngine
             return clicked;
         }
 
-        public static void Label(Rect position, string text) => IMGUIRecorder.Label(text);
         public static void Label(Rect position, string text, GUIStyle style) => IMGUIRecorder.Label(text);
-        public static void Label(Rect position, GUIContent content) => IMGUIRecorder.Label(content?.Shown);
-        public static void Label(Rect position, GUIContent content, GUIStyle style) => IMGUIRecorder.Label(content?.Shown);
-        public static void Label(Rect position, Texture image) { }
         public static void Box(Rect position, string text) => IMGUIRecorder.Box(text);
         public static void Box(Rect position, string text, GUIStyle style) => IMGUIRecorder.Box(text);
-        public static void Box(Rect position, GUIContent content) => IMGUIRecorder.Box(content?.Shown);
-        public static void Box(Rect position, GUIContent content, GUIStyle style) => IMGUIRecorder.Box(content?.Shown);
-        public static void Box(Rect position, Texture image) { }
-        public static bool Button(Rect position, string text) => Clicked(text);
         public static bool Button(Rect position, string text, GUIStyle style) => Clicked(text);
-        public static bool Button(Rect position, GUIContent content) => Clicked(content?.Shown);
         public static bool Button(Rect position, GUIContent content, GUIStyle style) => Clicked(content?.Shown);
-        public static bool Button(Rect position, Texture image) => Clicked(image != null ? "<" + image.name + ">" : "");
         public static void FocusControl(string name) { }
 
-        public delegate void WindowFunction(int id);
-
-        public static Rect Window(int id, Rect clientRect, WindowFunction func, string text) => DoWindow(id, clientRect, func, text);
-        public static Rect Window(int id, Rect clientRect, WindowFunction func, string text, GUIStyle style) => DoWindow(id, clientRect, func, text);
-        public static Rect Window(int id, Rect clientRect, WindowFunction func, GUIContent content) => DoWindow(id, clientRect, func, content?.Shown);
-
-        internal static Rect DoWindow(int id, Rect clientRect, WindowFunction func, string text)
-        {
-            IMGUIRecorder.Line("Window", text);
-            func?.Invoke(id);
-            return clientRect;
-        }
-
-        public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) => scrollPosition;
         public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, bool alwaysShowHorizontal, bool alwaysShowVertical) => scrollPosition;
-        public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, GUIStyle horizontalScrollbar, GUIStyle verticalScrollbar) => scrollPosition;
         public static void EndScrollView() { }
-        public static void EndScrollView(bool handleScrollWheel) { }
 
         internal static string Field(string label, string text)
         {
@@ -428,7 +354,6 @@ namespace UnityEngine
             if (v != value) changed = true;
             return v;
         }
-
     }
 
     public partial class GUILayout
@@ -474,9 +399,6 @@ namespace UnityEngine
         public static Vector2 BeginScrollView(Vector2 scrollPosition, GUIStyle horizontalScrollbar, GUIStyle verticalScrollbar, params GUILayoutOption[] options) => scrollPosition;
         public static Vector2 BeginScrollView(Vector2 scrollPosition, bool alwaysShowHorizontal, bool alwaysShowVertical, GUIStyle horizontalScrollbar, GUIStyle verticalScrollbar, GUIStyle background, params GUILayoutOption[] options) => scrollPosition;
         public static void EndScrollView() { }
-        public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, string text, params GUILayoutOption[] options) => GUI.DoWindow(id, screenRect, func, text);
-        public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, string text, GUIStyle style, params GUILayoutOption[] options) => GUI.DoWindow(id, screenRect, func, text);
-        public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, GUIContent content, params GUILayoutOption[] options) => GUI.DoWindow(id, screenRect, func, content?.Shown);
 
         public partial class HorizontalScope : IDisposable
         {
@@ -491,14 +413,5 @@ namespace UnityEngine
             public VerticalScope(GUIStyle style, params GUILayoutOption[] options) { }
             public void Dispose() { }
         }
-
-
-    }
-
-    [Serializable]
-    public partial struct Matrix4x4
-    {
-        public float m00, m11, m22, m33;
-        public static Matrix4x4 identity => new Matrix4x4 { m00 = 1, m11 = 1, m22 = 1, m33 = 1 };
     }
 }

@@ -30,9 +30,6 @@ namespace UnityEngine
             }
         }
 
-
-
-
         private static JsonDocument Parse(string json)
         {
             try { return JsonDocument.Parse(json, new JsonDocumentOptions { AllowTrailingCommas = true }); }

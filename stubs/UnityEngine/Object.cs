@@ -10,7 +10,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-
     public partial class Object
     {
         private static int s_NextId;
@@ -19,8 +18,6 @@ namespace UnityEngine
         private string _name = "";
 
         public virtual string name { get => _name; set => _name = value ?? ""; }
-
-
 
         public override int GetHashCode() => _id;
 
@@ -70,19 +67,9 @@ namespace UnityEngine
             if (go != null) go.transform.root.gameObject.m_DontDestroyOnLoad = true;
         }
 
-        public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object => (T)FindObjectOfType(typeof(T), includeInactive);
-
         public static Object FindObjectOfType(Type type) => FindObjectOfType(type, false);
 
         public static Object FindObjectOfType(Type type, bool includeInactive) => FindObjectsOfType(type, includeInactive).FirstOrDefault();
-
-        public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType(typeof(T), false).Cast<T>().ToArray();
-
-        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object => FindObjectsOfType(typeof(T), includeInactive).Cast<T>().ToArray();
-
-        public static Object[] FindObjectsOfType(Type type) => FindObjectsOfType(type, false);
 
         public static Object[] FindObjectsOfType(Type type, bool includeInactive)
         {
@@ -96,11 +83,6 @@ namespace UnityEngine
             }
             return found.ToArray();
         }
-
-
-
-        private void SetFreshId() => typeof(Object).GetField(nameof(_id), BindingFlags.NonPublic | BindingFlags.Instance)
-            .SetValue(this, System.Threading.Interlocked.Increment(ref s_NextId));
     }
 
     /// <summary>The scene: every live GameObject, and the objects waiting to be destroyed.</summary>
@@ -175,7 +157,6 @@ namespace UnityEngine
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
-            tag = "Untagged";
             Scene.All.Add(this);
             var t = new Transform();
             t.m_GameObject = this;
@@ -187,15 +168,9 @@ namespace UnityEngine
 
         public GameObject gameObject => this;
 
-        public string tag { get; set; }
-
-
         public bool activeSelf => _activeSelf;
 
         public bool activeInHierarchy => !m_Destroyed && _activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-
-
-        public SceneManagement.Scene scene => SceneManagement.SceneManager.GetActiveScene();
 
         public void SetActive(bool value)
         {
@@ -265,9 +240,6 @@ namespace UnityEngine
 
         public Component GetComponent(Type type) => m_Components.FirstOrDefault(c => c && type.IsInstanceOfType(c));
 
-        public Component GetComponent(string type) => m_Components.FirstOrDefault(c => c && c.GetType().Name == type);
-
-
         public T[] GetComponents<T>() => m_Components.Where(c => c && c is T).Cast<T>().ToArray();
 
         public Component[] GetComponents(Type type) => m_Components.Where(c => c && type.IsInstanceOfType(c)).ToArray();
@@ -276,13 +248,7 @@ namespace UnityEngine
 
         public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
 
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
-
         public Component GetComponentInChildren(Type type, bool includeInactive) => GetComponentsInChildren(type, includeInactive).FirstOrDefault();
-
-        public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive) => GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray();
 
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
         {
@@ -298,23 +264,7 @@ namespace UnityEngine
             foreach (var child in go.transform.m_Children.ToArray()) Collect(child.gameObject, type, includeInactive, list);
         }
 
-        public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T));
-
-        public Component GetComponentInParent(Type type)
-        {
-            for (var t = transform; t != null; t = t.parent)
-            {
-                var c = t.gameObject.GetComponent(type);
-                if (c != null) return c;
-            }
-            return null;
-        }
-
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-
         public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
@@ -327,8 +277,6 @@ namespace UnityEngine
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-
-
 
         public static GameObject Find(string name)
         {
@@ -345,17 +293,6 @@ namespace UnityEngine
                 return null;
             }
             return Scene.All.ToArray().FirstOrDefault(g => g && g.activeInHierarchy && g.name == name);
-        }
-
-
-
-
-
-        private static IEnumerable<FieldInfo> SerializableFields(Type t)
-        {
-            for (; t != null && t != typeof(MonoBehaviour) && t != typeof(Component) && t != typeof(Object); t = t.BaseType)
-                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) yield return f;
         }
 
         internal override void DestroyNow()
@@ -384,37 +321,11 @@ namespace UnityEngine
 
         public override string name { get => m_GameObject?.name ?? base.name; set { if (m_GameObject != null) m_GameObject.name = value; else base.name = value; } }
 
-
         public T GetComponent<T>() => gameObject.GetComponent<T>();
-
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
-
-        public Component GetComponent(string type) => gameObject.GetComponent(type);
-
 
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
 
-        public Component[] GetComponents(Type type) => gameObject.GetComponents(type);
-
         public T GetComponentInChildren<T>() => gameObject.GetComponentInChildren<T>();
-
-        public T GetComponentInChildren<T>(bool includeInactive) => gameObject.GetComponentInChildren<T>(includeInactive);
-
-        public Component GetComponentInChildren(Type t) => gameObject.GetComponentInChildren(t);
-
-
-
-        public T GetComponentInParent<T>() => gameObject.GetComponentInParent<T>();
-
-
-        public void SendMessage(string methodName) => gameObject.SendMessage(methodName);
-
-        public void SendMessage(string methodName, object value) => gameObject.SendMessage(methodName, value);
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => gameObject.SendMessage(methodName, value, options);
-
-        public void SendMessage(string methodName, SendMessageOptions options) => gameObject.SendMessage(methodName, options);
-
 
         internal override void DestroyNow()
         {
@@ -426,7 +337,7 @@ namespace UnityEngine
         }
     }
 
-    public partial class Transform : Component, IEnumerable
+    public partial class Transform : Component
     {
         internal readonly List<Transform> m_Children = new List<Transform>();
         private Transform _parent;
@@ -435,16 +346,11 @@ namespace UnityEngine
 
         public Transform root { get { var t = this; while (t._parent != null) t = t._parent; return t; } }
 
-
         public Vector3 position { get; set; }
-
 
         public Vector3 localScale { get; set; } = Vector3.one;
 
         public Quaternion rotation { get; set; } = Quaternion.identity;
-
-
-
 
         public void SetParent(Transform p) => SetParent(p, true);
 
@@ -473,7 +379,6 @@ namespace UnityEngine
                 if (child.gameObject.activeSelf) child.OnHierarchyActiveChanged(now);
         }
 
-
         public Transform Find(string n)
         {
             Transform t = this;
@@ -485,14 +390,7 @@ namespace UnityEngine
             return t;
         }
 
-
-
         public int GetSiblingIndex() => _parent == null ? 0 : _parent.m_Children.IndexOf(this);
-
-
-
-
-        public IEnumerator GetEnumerator() => m_Children.ToList().GetEnumerator();
     }
 
     public partial class Behaviour : Component
@@ -549,9 +447,6 @@ namespace UnityEngine
     {
         private static readonly Dictionary<(Type, string), MethodInfo> s_Methods = new Dictionary<(Type, string), MethodInfo>();
         internal bool m_Started;
-
-
-        public static void print(object message) => Debug.Log(message);
 
         internal static MethodInfo FindMethod(Type type, string name)
         {
@@ -612,58 +507,9 @@ namespace UnityEngine
             return Coroutines.Start(this, routine);
         }
 
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            var m = FindMethod(GetType(), methodName);
-            if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-            var ps = m.GetParameters();
-            return StartCoroutine((IEnumerator)m.Invoke(this, ps.Length == 0 ? null : new[] { value }));
-        }
-
         public void StopCoroutine(Coroutine routine) { if (routine != null) Coroutines.Stop(routine); }
 
-        public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, routine);
-
-        public void StopCoroutine(string methodName) => Coroutines.StopByName(this, methodName);
-
         public void StopAllCoroutines() => Coroutines.StopAll(this);
-
-        public void Invoke(string methodName, float time) => Invoker.Add(this, methodName, time, -1f);
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => Invoker.Add(this, methodName, time, repeatRate);
-
-
-
-
-    }
-
-    /// <summary>Invoke / InvokeRepeating: method calls due at a time on the frame clock.</summary>
-    internal static class Invoker
-    {
-        private class Entry { public MonoBehaviour Target; public string Method; public float Due; public float Repeat; }
-        private static readonly List<Entry> s_Entries = new List<Entry>();
-
-        internal static void Add(MonoBehaviour mb, string method, float time, float repeat) =>
-            s_Entries.Add(new Entry { Target = mb, Method = method, Due = Time.time + Math.Max(0f, time), Repeat = repeat });
-
-        internal static void Cancel(MonoBehaviour mb, string method) => s_Entries.RemoveAll(e => e.Target == (object)mb && (method == null || e.Method == method));
-
-
-        internal static void Run()
-        {
-            foreach (var e in s_Entries.ToArray())
-            {
-                if (!e.Target) { s_Entries.Remove(e); continue; }
-                if (e.Due > Time.time || !e.Target.gameObject.activeInHierarchy) continue;
-                if (e.Repeat > 0f) e.Due += e.Repeat; else s_Entries.Remove(e);
-                if (!e.Target.InvokeMessage(e.Method, null, true))
-                    Debug.LogError("Trying to Invoke method: " + e.Target.GetType().Name + "." + e.Method + " couldn't be called.");
-            }
-        }
-
-        internal static void Clear() => s_Entries.Clear();
     }
 
     public partial class ScriptableObject : Object
@@ -676,12 +522,6 @@ namespace UnityEngine
             so.CallMessage("Awake");
             so.CallMessage("OnEnable");
             return so;
-        }
-
-        public static ScriptableObject CreateInstance(string className)
-        {
-            var type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(className, false)).FirstOrDefault(t => t != null);
-            return type == null ? null : CreateInstance(type);
         }
 
         internal void CallMessage(string name)

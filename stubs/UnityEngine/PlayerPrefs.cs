@@ -8,7 +8,6 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
-
     public partial class PlayerPrefs
     {
         private static readonly object s_Lock = new object();
@@ -64,11 +63,8 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) => Set(key, "float", value.ToString("R", CultureInfo.InvariantCulture));
         public static void SetString(string key, string value) => Set(key, "string", value ?? "");
 
-        public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) => int.TryParse(Get(key, "int"), NumberStyles.Integer, CultureInfo.InvariantCulture, out var v) ? v : defaultValue;
-        public static float GetFloat(string key) => GetFloat(key, 0f);
         public static float GetFloat(string key, float defaultValue) => float.TryParse(Get(key, "float"), NumberStyles.Float, CultureInfo.InvariantCulture, out var v) ? v : defaultValue;
-        public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string defaultValue) => Get(key, "string") ?? defaultValue;
 
         public static bool HasKey(string key) { lock (s_Lock) return Values.ContainsKey(key); }

@@ -1,5 +1,5 @@
 // Stands in for Unity's Texture, Texture2D (pixels kept in memory; LoadImage decodes PNG,
-// EncodeToPNG writes a real PNG), Sprite, Font and Material.
+// EncodeToPNG writes a real PNG) and Font.
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -17,7 +17,6 @@ namespace UnityEngine
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public virtual bool isReadable => true;
     }
 
     public sealed partial class Texture2D : Texture
@@ -32,13 +31,8 @@ namespace UnityEngine
             this.width = width;
             this.height = height;
             _format = textureFormat;
-            mipmapCount = mipChain ? 1 + (int)Math.Floor(Math.Log(Math.Max(1, Math.Max(width, height)), 2)) : 1;
             _data = new byte[Math.Max(0, BytesFor(textureFormat, width, height))];
         }
-
-        public TextureFormat format => _format;
-        public int mipmapCount { get; private set; }
-
 
         private static int BytesPerPixel(TextureFormat f)
         {
@@ -67,19 +61,7 @@ namespace UnityEngine
             _data = (byte[])data.Clone();
         }
 
-        public void LoadRawTextureData(IntPtr data, int size)
-        {
-            var bytes = new byte[size];
-            System.Runtime.InteropServices.Marshal.Copy(data, bytes, 0, size);
-            LoadRawTextureData(bytes);
-        }
-
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
-
-
-
 
         private Color32 GetPixel32(int i)
         {
@@ -115,8 +97,6 @@ namespace UnityEngine
 
         private static int Clamp(int v, int n) => v < 0 ? 0 : v >= n ? n - 1 : v;
 
-
-
         public void SetPixels(Color[] colors) { for (int i = 0; i < Math.Min(colors.Length, width * height); i++) SetPixel32(i, colors[i]); }
 
         /// <summary>Decodes a PNG into the texture (RGBA32, or RGB24 if it has no alpha); false if it is no PNG.</summary>
@@ -151,7 +131,6 @@ namespace UnityEngine
             return Png.Encode(width, height, rgba);
         }
     }
-
 
     /// <summary>A plain PNG codec: 8-bit grey/RGB/RGBA/palette (and grey+alpha), not interlaced.</summary>
     internal static class Png
@@ -293,36 +272,9 @@ namespace UnityEngine
         }
     }
 
-    public sealed partial class Sprite : Object
-    {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; } = 100f;
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => Create(texture, rect, pivot, 100f);
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) =>
-            new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture?.name ?? "" };
-    }
-
     public sealed partial class Font : Object
     {
         public Font() { }
         public Font(string name) { this.name = name; }
-        public int fontSize => 16;
-    }
-
-    public partial class Shader : Object
-    {
-        public static Shader Find(string name) => new Shader { name = name };
-    }
-
-    public partial class Material : Object
-    {
-        public Material(Shader shader) { this.shader = shader; name = shader?.name ?? ""; }
-        public Material(Material source) { shader = source?.shader; name = source?.name ?? ""; color = source?.color ?? Color.white; }
-        public Shader shader { get; set; }
-        public Color color { get; set; } = Color.white;
     }
 }

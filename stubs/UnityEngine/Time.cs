@@ -11,13 +11,12 @@ namespace UnityEngine
     {
         private static readonly Stopwatch s_Real = Stopwatch.StartNew();
         private static double s_FrameStartReal;
-        private static float s_Time, s_UnscaledTime, s_Delta, s_UnscaledDelta;
+        private static float s_Time, s_Delta;
         private static int s_FrameCount;
 
         public static float time => s_Time;
         public static float deltaTime => s_Delta;
         public static float maximumDeltaTime { get; set; } = 1f / 3f;
-        public static float timeScale { get; set; } = 1f;
         public static int frameCount => s_FrameCount;
         public static float realtimeSinceStartup => (float)s_Real.Elapsed.TotalSeconds;
 
@@ -25,21 +24,20 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            s_Time = s_UnscaledTime = s_Delta = s_UnscaledDelta = 0f;
+            s_Time = s_Delta = 0f;
             s_FrameCount = 0;
-            timeScale = 1f;
             s_Real.Restart();
         }
 
         internal static void StartPlay()
         {
-            s_Time = s_UnscaledTime = 0f;
-            s_Delta = s_UnscaledDelta = 0f;
+            s_Time = 0f;
+            s_Delta = 0f;
         }
 
         internal static void StopPlay()
         {
-            s_Delta = s_UnscaledDelta = 0f;
+            s_Delta = 0f;
         }
 
         internal static void BeginFrame(bool playing)
@@ -48,8 +46,7 @@ namespace UnityEngine
             s_FrameCount++;
             if (!playing) return;
             s_Time += s_Delta;
-            s_UnscaledTime += s_UnscaledDelta;
-            if (s_UnscaledDelta == 0f) { s_UnscaledDelta = (float)FrameLength; s_Delta = s_UnscaledDelta * timeScale; }
+            if (s_Delta == 0f) s_Delta = (float)FrameLength;
         }
 
         internal static void EndFrame()
@@ -58,8 +55,7 @@ namespace UnityEngine
             double length = FrameLength;
             if (worked < length) Thread.Sleep(TimeSpan.FromSeconds(length - worked));
             else length = Math.Min(worked, maximumDeltaTime);
-            s_UnscaledDelta = (float)length;
-            s_Delta = s_UnscaledDelta * timeScale;
+            s_Delta = (float)length;
         }
     }
 }

@@ -14,20 +14,18 @@ namespace UnityEngine.Events
 
     public enum UnityEventCallState { Off = 0, EditorAndRuntime = 1, RuntimeOnly = 2 }
 
-
     /// <summary>Listeners kept in two lists as Unity does: persistent (set in the inspector, each with a
     /// call state) and runtime (AddListener).</summary>
     [Serializable]
     public abstract partial class UnityEventBase
     {
-        internal sealed class Persistent { public Delegate Call; public UnityEventCallState State = UnityEventCallState.RuntimeOnly; public Object Target; public string Method; }
+        internal sealed class Persistent { public Delegate Call; public UnityEventCallState State = UnityEventCallState.RuntimeOnly; }
         internal readonly List<Persistent> m_Persistent = new List<Persistent>();
         internal readonly List<Delegate> m_Runtime = new List<Delegate>();
 
         public int GetPersistentEventCount() => m_Persistent.Count;
         public void SetPersistentListenerState(int index, UnityEventCallState state) { if (index >= 0 && index < m_Persistent.Count) m_Persistent[index].State = state; }
         public void RemoveAllListeners() => m_Runtime.Clear();
-
 
         protected void InvokeAll(params object[] args)
         {
@@ -74,7 +72,6 @@ namespace UnityEngine
         public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
         public Vector2 anchoredPosition { get; set; }
         public Vector3 anchoredPosition3D { get => new Vector3(anchoredPosition.x, anchoredPosition.y, position.z); set { anchoredPosition = new Vector2(value.x, value.y); position = new Vector3(position.x, position.y, value.z); } }
-        public Rect rect => new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y);
     }
 
     [RequireComponent(typeof(RectTransform))]
@@ -84,8 +81,6 @@ namespace UnityEngine
         public int sortingOrder { get; set; }
         public bool overrideSorting { get; set; }
     }
-
-
 }
 
 namespace UnityEngine.EventSystems
@@ -100,26 +95,6 @@ namespace UnityEngine.EventSystems
         public virtual bool IsActive() => isActiveAndEnabled;
     }
 
-    public partial class BaseEventData
-    {
-        public BaseEventData(EventSystem eventSystem) { currentInputModule = eventSystem?.currentInputModule; }
-        public BaseInputModule currentInputModule { get; }
-        public bool used { get; private set; }
-        public void Reset() { used = false; }
-    }
-
-    public partial class PointerEventData : BaseEventData
-    {
-        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
-        public Vector2 position { get; set; }
-        public InputButton button { get; set; }
-    }
-
-    public interface IEventSystemHandler { }
-    public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
-    public interface ISubmitHandler : IEventSystemHandler { void OnSubmit(BaseEventData eventData); }
-
     public partial class EventSystem : UIBehaviour
     {
         private static readonly List<EventSystem> s_Systems = new List<EventSystem>();
@@ -131,10 +106,6 @@ namespace UnityEngine.EventSystems
         }
 
         public GameObject currentSelectedGameObject { get; private set; }
-        public BaseInputModule currentInputModule => GetComponent<BaseInputModule>();
-
-        public void SetSelectedGameObject(GameObject selected) => currentSelectedGameObject = selected;
-        public void SetSelectedGameObject(GameObject selected, BaseEventData pointer) => currentSelectedGameObject = selected;
 
         protected override void OnEnable() { base.OnEnable(); if (!s_Systems.Contains(this)) s_Systems.Add(this); }
         protected override void OnDisable() { s_Systems.Remove(this); base.OnDisable(); }
@@ -164,7 +135,6 @@ namespace UnityEngine.EventSystems
                 return _defaultInput;
             }
         }
-        protected EventSystem eventSystem => GetComponent<EventSystem>();
         public abstract void Process();
     }
 
@@ -191,7 +161,6 @@ namespace UnityEngine.UI
     public abstract partial class Graphic : UIBehaviour
     {
         public virtual Color color { get; set; } = Color.white;
-        public Canvas canvas => GetComponentInParent<Canvas>();
     }
 
     public abstract partial class MaskableGraphic : Graphic
@@ -203,47 +172,26 @@ namespace UnityEngine.UI
         public virtual string text { get; set; } = "";
         public Font font { get; set; }
         public int fontSize { get; set; } = 14;
-        public FontStyle fontStyle { get; set; }
         public TextAnchor alignment { get; set; }
     }
 
     public partial class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-        public Sprite overrideSprite { get; set; }
-        public Type type { get; set; }
     }
-
 
     public partial class Selectable : UIBehaviour
     {
         public enum Transition { None, ColorTint, SpriteSwap, Animation }
         public Transition transition { get; set; } = Transition.ColorTint;
-        public bool interactable { get; set; } = true;
-        public Graphic targetGraphic { get; set; }
-        public Image image { get => targetGraphic as Image; set => targetGraphic = value; }
-        public virtual void Select() => EventSystem.current?.SetSelectedGameObject(gameObject);
-        public virtual bool IsInteractable() => interactable;
     }
 
-    public partial class Button : Selectable, IPointerClickHandler, ISubmitHandler
+    public partial class Button : Selectable
     {
         [Serializable]
         public partial class ButtonClickedEvent : UnityEvent { }
 
         public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
-
-        private void Press()
-        {
-            if (!IsActive() || !IsInteractable()) return;
-            onClick.Invoke();
-        }
-
-        public virtual void OnPointerClick(PointerEventData eventData) { if (eventData.button == PointerEventData.InputButton.Left) Press(); }
-
-        public virtual void OnSubmit(BaseEventData eventData) => Press();
     }
-
 
     [RequireComponent(typeof(Canvas))]
     public partial class CanvasScaler : UIBehaviour

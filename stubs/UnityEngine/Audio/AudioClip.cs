@@ -25,7 +25,6 @@ namespace UnityEngine
 
         private AudioClip() { }
 
-
         public bool UnloadAudioData()
         {
             loadState = AudioDataLoadState.Unloaded;

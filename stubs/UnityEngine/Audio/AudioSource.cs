@@ -74,7 +74,6 @@ namespace UnityEngine
             if (_playing) _paused = true;
         }
 
-
         public void Stop()
         {
             _playing = false;

@@ -1,5 +1,5 @@
 // Stands in for Unity's UnityEngine.Networking.DownloadHandler family (DownloadHandlerBuffer,
-// DownloadHandlerFile, DownloadHandlerAudioClip): what a UnityWebRequest does with the body it got.
+// DownloadHandlerAudioClip): what a UnityWebRequest does with the body it got.
 using System;
 using System.IO;
 using System.Text;
@@ -61,39 +61,6 @@ namespace UnityEngine.Networking
 
     public partial class DownloadHandlerBuffer : DownloadHandler
     {
-    }
-
-    /// <summary>Writes the body to a file; its bytes are not kept in memory.</summary>
-    public partial class DownloadHandlerFile : DownloadHandler
-    {
-        private readonly string _path;
-        private readonly bool _append;
-
-        public bool removeFileOnAbort { get; set; }
-
-        public DownloadHandlerFile(string path) : this(path, false) { }
-
-        public DownloadHandlerFile(string path, bool append)
-        {
-            _path = path;
-            _append = append;
-        }
-
-        protected override byte[] GetData() => throw new NotSupportedException("Raw data access is not supported");
-
-        protected override string GetText() => throw new NotSupportedException("String access is not supported");
-
-        protected override string ReceiveContent(byte[] body, bool succeeded)
-        {
-            if (!succeeded && removeFileOnAbort) return null;
-            string dir = Path.GetDirectoryName(Path.GetFullPath(_path));
-            Directory.CreateDirectory(dir);
-            using (var stream = new FileStream(_path, _append ? FileMode.Append : FileMode.Create, FileAccess.Write))
-            {
-                stream.Write(body, 0, body.Length);
-            }
-            return null;
-        }
     }
 
     /// <summary>Decodes the body into an AudioClip of the given type (MPEG, WAV).</summary>

@@ -25,7 +25,6 @@ namespace UnityEngine.Networking
 
         public const string kHttpVerbGET = "GET";
         public const string kHttpVerbPOST = "POST";
-        public const string kHttpVerbDELETE = "DELETE";
 
         private static readonly HttpClient s_Client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = true })
         {
@@ -36,12 +35,10 @@ namespace UnityEngine.Networking
         private Dictionary<string, string> _responseHeaders;
         private CancellationTokenSource _cts;
         private UnityWebRequestAsyncOperation _operation;
-        private bool _aborted;
         private bool _disposed;
 
         public string url { get; set; }
         public string method { get; set; } = kHttpVerbGET;
-        public int timeout { get; set; }
         public DownloadHandler downloadHandler { get; set; }
         public UploadHandler uploadHandler { get; set; }
         public bool disposeDownloadHandlerOnDispose { get; set; } = true;
@@ -51,21 +48,6 @@ namespace UnityEngine.Networking
         public string error { get; private set; }
         public bool isDone { get; private set; }
         public float uploadProgress { get; private set; }
-        public float downloadProgress { get; private set; }
-        public ulong downloadedBytes { get; private set; }
-
-
-        public Uri uri
-        {
-            get => new Uri(url);
-            set => url = value.AbsoluteUri;
-        }
-
-        public UnityWebRequest() { }
-
-        public UnityWebRequest(string url) { this.url = url; }
-
-        public UnityWebRequest(Uri uri) { this.url = uri.AbsoluteUri; }
 
         public UnityWebRequest(string url, string method)
         {
@@ -81,14 +63,6 @@ namespace UnityEngine.Networking
             this.uploadHandler = uploadHandler;
         }
 
-        public static UnityWebRequest Get(string uri) =>
-            new UnityWebRequest(uri, kHttpVerbGET, new DownloadHandlerBuffer(), null);
-
-
-        public static UnityWebRequest Delete(string uri) => new UnityWebRequest(uri, kHttpVerbDELETE);
-
-
-
         /// <summary>The string is form-url-encoded and sent as application/x-www-form-urlencoded.</summary>
         public static UnityWebRequest PostWwwForm(string uri, string form)
         {
@@ -97,18 +71,6 @@ namespace UnityEngine.Networking
             {
                 byte[] payload = System.Text.Encoding.UTF8.GetBytes(EscapeURL(form));
                 request.uploadHandler = new UploadHandlerRaw(payload) { contentType = "application/x-www-form-urlencoded" };
-            }
-            return request;
-        }
-
-        public static UnityWebRequest Post(string uri, string postData) => PostWwwForm(uri, postData);
-
-        public static UnityWebRequest Post(string uri, string postData, string contentType)
-        {
-            var request = new UnityWebRequest(uri, kHttpVerbPOST, new DownloadHandlerBuffer(), null);
-            if (!string.IsNullOrEmpty(postData))
-            {
-                request.uploadHandler = new UploadHandlerRaw(System.Text.Encoding.UTF8.GetBytes(postData)) { contentType = contentType };
             }
             return request;
         }
@@ -142,13 +104,11 @@ namespace UnityEngine.Networking
             _requestHeaders[name] = value;
         }
 
-
         public string GetResponseHeader(string name)
         {
             string value;
             return _responseHeaders != null && _responseHeaders.TryGetValue(name, out value) ? value : null;
         }
-
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
@@ -156,10 +116,6 @@ namespace UnityEngine.Networking
             if (_operation != null) throw new InvalidOperationException("UnityWebRequest has already been sent; cannot begin sending the request again");
             _operation = new UnityWebRequestAsyncOperation(this);
             _cts = new CancellationTokenSource();
-            if (timeout > 0)
-            {
-                _cts.CancelAfter(TimeSpan.FromSeconds(timeout));
-            }
             SynchronizationContext context = SynchronizationContext.Current;
             Task.Run(() => RunAsync(_cts.Token)).ContinueWith(t =>
             {
@@ -179,7 +135,6 @@ namespace UnityEngine.Networking
             }, TaskScheduler.Default);
             return _operation;
         }
-
 
         public void Dispose()
         {
@@ -259,7 +214,7 @@ namespace UnityEngine.Networking
             catch (OperationCanceledException)
             {
                 outcome.result = Result.ConnectionError;
-                outcome.error = _aborted ? "Request aborted" : "Request timeout";
+                outcome.error = "Request timeout";
             }
             catch (Exception e) when (e is HttpRequestException || e is IOException || e is UriFormatException || e is UnauthorizedAccessException)
             {
@@ -277,7 +232,6 @@ namespace UnityEngine.Networking
             error = outcome.error;
             if (outcome.body != null && !_disposed)
             {
-                downloadedBytes = (ulong)outcome.body.Length;
                 if (downloadHandler != null)
                 {
                     string processingError = downloadHandler.Complete(outcome.body, outcome.result == Result.Success);
@@ -288,7 +242,6 @@ namespace UnityEngine.Networking
                     }
                 }
             }
-            downloadProgress = 1f;
             isDone = true;
             _operation.Finish();
         }
