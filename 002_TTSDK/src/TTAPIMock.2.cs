@@ -726,6 +726,17 @@ namespace TTSDK
             return mUserDataSize;
         }
 
+        /// <summary>
+        /// For code outside Save that changes files in this folder (file manager, audio cache).
+        /// </summary>
+        internal static void ResetUserDataSize()
+        {
+            if (TTSDKInner.ContainerInited && TTSDKInner.API is TTAPIMock mock)
+            {
+                mock.mUserDataSize = -1;
+            }
+        }
+
         private long GetUserDataSizeLimit()
         {
             // 50 * 1024 * 1024 is 52,428,800 bytes.

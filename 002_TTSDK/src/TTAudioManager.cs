@@ -691,6 +691,7 @@ namespace TTSDK
                             // The directory is created on first use, and the raw bytes returned
                             // with the clip are what gets written.
                             File.WriteAllBytes(localAudioPath, result.data);
+                            TTAPIMock.ResetUserDataSize();
                         }
                         audioClip = result.audioClip;
                     }

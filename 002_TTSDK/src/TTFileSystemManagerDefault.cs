@@ -75,6 +75,7 @@ namespace TTSDK
             try
             {
                 File.WriteAllBytes(GetLocalPath(filePath), data ?? Array.Empty<byte>());
+                TTAPIMock.ResetUserDataSize();
                 return string.Empty;
             }
             catch (Exception e)
@@ -102,6 +103,7 @@ namespace TTSDK
             try
             {
                 File.Move(GetLocalPath(srcPath), GetLocalPath(destPath), true);
+                TTAPIMock.ResetUserDataSize();
                 return string.Empty;
             }
             catch (Exception e)
@@ -121,6 +123,7 @@ namespace TTSDK
                     throw new FileNotFoundException("no such file " + filePath);
                 }
                 File.Delete(localPath);
+                TTAPIMock.ResetUserDataSize();
                 return string.Empty;
             }
             catch (Exception e)
@@ -140,6 +143,7 @@ namespace TTSDK
                     throw new DirectoryNotFoundException("no such directory " + Path.GetDirectoryName(dirPath));
                 }
                 Directory.CreateDirectory(localPath);
+                TTAPIMock.ResetUserDataSize();
                 return string.Empty;
             }
             catch (Exception e)

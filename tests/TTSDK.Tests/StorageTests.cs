@@ -92,6 +92,9 @@ namespace TTSDK.Tests
             TT.DeleteSaving<SaveData>("slot1");
             Assert.Null(TT.LoadSaving<SaveData>("slot1"));
             Assert.Equal(size - length, TT.GetSavingDiskSize());
+            // A write through the file manager counts at once, not at the next Save.
+            TT.GetFileSystemManager().WriteFileSync("extra.bin", new byte[1000]);
+            Assert.Equal(size - length + 1000, TT.GetSavingDiskSize());
             host.Quit();
         }
 
