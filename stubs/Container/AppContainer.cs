@@ -1,6 +1,6 @@
 // Stand-in for the app container's JS side (see README): not the container itself.
-// The C library built from container.c exports the "__Internal" functions the SDK's plug-in
-// externs name and hands every call to Handle below; Install makes "__Internal" resolve to it.
+// The C library built from container.c exports the "__Internal" functions the SDK's bridge
+// (WebGlUtils) declares and hands every call to Handle below; Install makes "__Internal" resolve to it.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,11 +1,14 @@
 // Stand-in for the app container's JS side (see README): not the container itself.
 // Answers the bridge calls the SDK sends: getSystemInfoSync from the stand-in Screen/SystemInfo,
-// vibrateShort/vibrateLong (logged), showToast (printed), storeFeedData/getFeedData (kept in
-// memory); any other call fails. Answers go back as the container sends them: later, by
+// canIUseSync (true for the calls answered here), getUserdataDir (a folder under the project
+// folder), vibrate/vibrateShort/vibrateLong (logged), showToast and applogReport (printed),
+// storeFeedData/getFeedData and requestFeedSubscribe/checkFeedSubscribeStatus (kept in memory);
+// any other call fails. Answers to async calls go back as the container sends them: later, by
 // SendMessage to the UNBridge object's HandleMsgFromNative.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using LitJson;
 using UnityEngine;
 
@@ -19,22 +22,27 @@ namespace ContainerStub
         private const int TypeCall = 0, TypeListen = 1, TypeUnListen = 2, TypeCallback = 3;
 
         private static readonly HashSet<string> AsyncApis = new HashSet<string>
-            { "showToast", "vibrate", "vibrateShort", "vibrateLong", "storeFeedData", "getFeedData" };
-        private static readonly HashSet<string> SyncApis = new HashSet<string> { "getSystemInfoSync" };
+            {
+                "showToast", "vibrate", "vibrateShort", "vibrateLong", "applogReport", "storeFeedData", "getFeedData",
+                "requestFeedSubscribe", "checkFeedSubscribeStatus",
+            };
+        private static readonly HashSet<string> SyncApis = new HashSet<string> { "getSystemInfoSync", "canIUseSync", "getUserdataDir" };
 
         private class FeedEntry
         {
             public int Status;
             public string Extra;
-            public readonly Dictionary<string, string> Values = new Dictionary<string, string>();
         }
 
         private static readonly Dictionary<string, FeedEntry> Feeds = new Dictionary<string, FeedEntry>();
+        // Feed subscriptions: "type/scene" (or "type/*" for all scenes) → the contentIDs subscribed.
+        private static readonly Dictionary<string, JsonData> Subscriptions = new Dictionary<string, JsonData>();
         private static readonly HashSet<string> Listened = new HashSet<string>();
 
         internal static void Reset()
         {
             Feeds.Clear();
+            Subscriptions.Clear();
             Listened.Clear();
         }
 
@@ -57,21 +65,10 @@ namespace ContainerStub
                 case "StarkBridgeSendEvent":
                     Console.WriteLine("[container] event {0}: {1}", args[0], args[1]);
                     return null;
-                case "StarkUDPSocketBind":
-                    NotSupported(function);
-                    return "-1";
-                case "StarkCreateUDPSocket":
-                    NotSupported(function);
-                    return "";
                 default:
-                    NotSupported(function);
+                    Console.WriteLine("[container] {0}: not supported", function);
                     return null;
             }
-        }
-
-        private static void NotSupported(string function)
-        {
-            Console.WriteLine("[container] {0}: not supported", function);
         }
 
         private static void CallNative(int type, string target, string param, string callbackId)
@@ -96,14 +93,32 @@ namespace ContainerStub
             }
         }
 
+        /// <summary>
+        /// Answers a sync call with JSON text, as WebGlUtils.CallNativeSync reads it.
+        /// </summary>
         private static string CallSync(string target, string param)
         {
-            if (target != "getSystemInfoSync")
+            switch (target)
             {
-                Console.WriteLine("[container] {0}:fail not supported", target);
-                return null;
+                case "getSystemInfoSync":
+                    return SystemInfoJson();
+                case "canIUseSync":
+                    var func = string.IsNullOrEmpty(param) ? null : Read(JsonMapper.ToObject(param), "func");
+                    return func != null && (AsyncApis.Contains(func) || SyncApis.Contains(func)) ? "true" : "false";
+                case "getUserdataDir":
+                    var dir = Path.Combine(Path.GetDirectoryName(Application.dataPath), "Userdata");
+                    Directory.CreateDirectory(dir);
+                    return new JsonData(dir).ToJson();
+                default:
+                    Console.WriteLine("[container] {0}:fail not supported", target);
+                    return null;
             }
+        }
 
+        private static string SystemInfoJson()
+        {
+            // Unity's safe area counts y up from the bottom; the container's top and bottom count down from the top.
+            var safe = Screen.safeArea;
             var info = new JsonData
             {
                 ["platform"] = SystemInfo.operatingSystemFamily.ToString().ToLowerInvariant(),
@@ -113,6 +128,12 @@ namespace ContainerStub
                 ["screenHeight"] = Screen.height,
                 ["pixelRatio"] = Screen.dpi > 0 ? Screen.dpi / 96.0 : 1.0,
                 ["deviceOrientation"] = Screen.width > Screen.height ? "landscape" : "portrait",
+                ["safeArea"] = new JsonData
+                {
+                    ["left"] = (int)safe.xMin, ["right"] = (int)safe.xMax,
+                    ["top"] = Screen.height - (int)safe.yMax, ["bottom"] = Screen.height - (int)safe.yMin,
+                    ["width"] = (int)safe.width, ["height"] = (int)safe.height,
+                },
                 ["errMsg"] = "getSystemInfoSync:ok",
             };
             return info.ToJson();
@@ -138,6 +159,17 @@ namespace ContainerStub
                     var longVibration = target == "vibrateLong" || (target == "vibrate" && Read(p, "isShortVibrate") == "False");
                     Console.WriteLine("[container] vibrate {0} ({1} ms)", longVibration ? "long" : "short", longVibration ? 400 : 15);
                     data = Ok(target);
+                    break;
+                case "applogReport":
+                    Console.WriteLine("[container] applog {0}: {1}", Read(p, "event"), p.ContainsKey("params") && p["params"] != null ? p["params"].ToJson() : "{}");
+                    data = Ok(target);
+                    break;
+                case "requestFeedSubscribe":
+                    Subscriptions[SubscriptionKey(p)] = p.ContainsKey("contentIDs") ? p["contentIDs"] : null;
+                    data = Ok(target);
+                    break;
+                case "checkFeedSubscribeStatus":
+                    data = CheckFeedSubscribeStatus(p);
                     break;
                 case "storeFeedData":
                     data = StoreFeedData(p, out error);
@@ -182,29 +214,6 @@ namespace ContainerStub
 
             entry.Status = int.TryParse(Read(p, "status"), out var status) ? status : 0;
             entry.Extra = Read(p, "extra");
-            var left = Read(p, "leftValue");
-            if (!string.IsNullOrEmpty(left))
-            {
-                var right = Read(p, "rightValue");
-                entry.Values.TryGetValue(left, out var old);
-                var op = Read(p, "operator");
-                if (op == "set" || old == null)
-                {
-                    entry.Values[left] = right;
-                }
-                else if (double.TryParse(old, NumberStyles.Float, CultureInfo.InvariantCulture, out var a)
-                         && double.TryParse(right, NumberStyles.Float, CultureInfo.InvariantCulture, out var b))
-                {
-                    var v = op == "add" ? a + b : op == "max" ? Math.Max(a, b) : op == "min" ? Math.Min(a, b) : b;
-                    entry.Values[left] = v.ToString(CultureInfo.InvariantCulture);
-                }
-                else
-                {
-                    error = "rightValue is not a number";
-                    return null;
-                }
-            }
-
             return Ok("storeFeedData");
         }
 
@@ -239,6 +248,25 @@ namespace ContainerStub
 
             error = null;
             return Read(p, "scene") + "/" + contentId;
+        }
+
+        private static string SubscriptionKey(JsonData p)
+        {
+            return Read(p, "type") + "/" + (Read(p, "allScene") == "True" ? "*" : Read(p, "scene"));
+        }
+
+        /// <summary>
+        /// Subscribed when that type was subscribed for that scene or for all scenes; the answer
+        /// carries the contentIDs of that subscription.
+        /// </summary>
+        private static JsonData CheckFeedSubscribeStatus(JsonData p)
+        {
+            var data = Ok("checkFeedSubscribeStatus");
+            var found = Subscriptions.TryGetValue(SubscriptionKey(p), out var contentIds)
+                        || Subscriptions.TryGetValue(Read(p, "type") + "/*", out contentIds);
+            data["subscribed"] = found;
+            data["contentIDs"] = contentIds;
+            return data;
         }
 
         internal static void SendFeedStatus(string type)

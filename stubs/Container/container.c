@@ -1,7 +1,10 @@
 /*
  * Stand-in for the app container's JS side (see README): not the container itself.
- * Exports the "__Internal" functions the SDK's plug-in externs name and hands each call, as its
+ * Exports the "__Internal" functions of the SDK's bridge (WebGlUtils) and hands each call, as its
  * name and its arguments in text, to the managed handler that ContainerStub.AppContainer installs.
+ * The SDK's other externs (UDP sockets, PC input, system font) are left out: only the WebGL
+ * runtime (TTAPIImpl) reaches them, never the editor path the jobs run on, and an extern is bound
+ * only when first called.
  * A text the handler returns was allocated with malloc; a function that returns text hands it to
  * the caller (the marshaller frees it), the others free it here.
  */
@@ -77,67 +80,4 @@ void StarkBridgeSendEvent(const char *target, const char *data)
 {
     const char *a[] = {target, data};
     dispatch_void("StarkBridgeSendEvent", 2, a);
-}
-
-/* UDP sockets (TTUDPSocketHandler) */
-void StarkUDPSocketSetMessageCallback(void *callback) { dispatch_void("StarkUDPSocketSetMessageCallback", 0, 0); }
-char *StarkCreateUDPSocket(void) { return dispatch("StarkCreateUDPSocket", 0, 0); }
-
-int StarkUDPSocketBind(const char *id, const char *param)
-{
-    const char *a[] = {id, param};
-    return dispatch_int("StarkUDPSocketBind", 2, a);
-}
-
-#define UDP_ID_AND_TEXT(name) \
-    void name(const char *id, const char *text) { const char *a[] = {id, text}; dispatch_void(#name, 2, a); }
-#define UDP_ID(name) \
-    void name(const char *id) { const char *a[] = {id}; dispatch_void(#name, 1, a); }
-
-UDP_ID_AND_TEXT(StarkUDPSocketConnect)
-UDP_ID(StarkUDPSocketClose)
-UDP_ID(StarkUDPSocketDestroy)
-UDP_ID(StarkUDPSocketOffMessage)
-UDP_ID(StarkUDPSocketOnClose)
-UDP_ID(StarkUDPSocketOffClose)
-UDP_ID(StarkUDPSocketOnError)
-UDP_ID(StarkUDPSocketOffError)
-UDP_ID(StarkUDPSocketOnListening)
-UDP_ID(StarkUDPSocketOffListening)
-
-void StarkUDPSocketSend(const char *id, const char *message, const char *param)
-{
-    const char *a[] = {id, param};
-    dispatch_void("StarkUDPSocketSend", 2, a);
-}
-
-void StarkUDPSocketSendBuffer(const char *id, const unsigned char *message, int length, const char *param)
-{
-    const char *a[] = {id, param};
-    dispatch_void("StarkUDPSocketSend", 2, a);
-}
-
-void StarkUDPSocketOnMessage(const char *id, int needInfo)
-{
-    const char *a[] = {id};
-    dispatch_void("StarkUDPSocketOnMessage", 1, a);
-}
-
-/* PC input (TTPCInputHandler) */
-#define PC_INPUT(name) \
-    void name(void *callback) { dispatch_void(#name, 0, 0); }
-
-PC_INPUT(StarkPCInputSetOnKeyDown)
-PC_INPUT(StarkPCInputSetOnKeyUp)
-PC_INPUT(StarkPCInputSetOnMouseDown)
-PC_INPUT(StarkPCInputSetOnMouseUp)
-PC_INPUT(StarkPCInputSetOnMouseMove)
-PC_INPUT(StarkPCInputSetOnWheel)
-
-/* fonts (TTWebGLInterface): no font here, so the request is answered with no data */
-void StarkGetSystemFont(void (*callback)(void *buffer, int length))
-{
-    dispatch_void("StarkGetSystemFont", 0, 0);
-    if (callback)
-        callback(0, 0);
 }

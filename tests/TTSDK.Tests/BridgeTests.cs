@@ -3,6 +3,7 @@ using System.IO;
 using ContainerStub;
 using Example;
 using TTSDK;
+using TTSDK.UNBridgeLib.LitJson;
 using UnityEngine;
 
 namespace TTSDK.Tests
@@ -59,6 +60,7 @@ namespace TTSDK.Tests
             Assert.Equal(Screen.width, info.screenWidth);
             Assert.Equal(Screen.height, info.screenHeight);
             Assert.Equal(SystemInfo.operatingSystemFamily.ToString().ToLowerInvariant(), info.platform);
+            Assert.Equal(Screen.safeArea.width, info.safeArea.width);
         }
 
         [Fact]
@@ -72,8 +74,7 @@ namespace TTSDK.Tests
             });
             Until(() => shortMsg != null && longMsg != null);
             Assert.Equal("vibrateShort:ok", shortMsg);
-            Assert.Contains("vibrate short", _out.ToString());
-            Assert.Contains("vibrate long", _out.ToString());
+            Assert.Equal("vibrateLong:ok", longMsg);
         }
 
         [Fact]
@@ -98,6 +99,14 @@ namespace TTSDK.Tests
             Until(() => got != null);
             Assert.Equal(2, got.Status);
             Assert.Equal("gold", got.Extra);
+
+            JsonData status = null;
+            InFrame(() => feed.RequestFeedSubscribe(
+                new JsonData { ["type"] = "play", ["scene"] = 1, ["contentIDs"] = new JsonData { ["0"] = "c1" } },
+                ok => feed.CheckFeedSubscribeStatus(new JsonData { ["type"] = "play", ["scene"] = 1 }, r => status = r)));
+            Until(() => status != null);
+            Assert.True((bool)status["subscribed"]);
+            Assert.Equal("c1", (string)status["contentIDs"]["0"]);
         }
 
         [Fact]

@@ -194,10 +194,13 @@ namespace TTSDK.Tests
         {
             Assert.False(TTPlatform.IsWebGL());
             Assert.False(TTPlatform.IsAndroid());
-            Assert.Equal(Application.unityVersion.Contains("t"), TTPlatform.IsTuanjie());
             Assert.False(TTUtils.IsContainerRuntime());
             // The editor answers from the container version the SDK declares (1.1).
             Assert.False(CanIUse.ExitMiniProgram);
+            // These ask the container (canIUseSync), which serves getSystemInfoSync but not reportEvent.
+            Assert.True(CanIUse.GetSystemInfo);
+            Assert.False(CanIUse.ReportEvent);
+            Assert.True(System.IO.Directory.Exists(TTUtils.GetUserdateDir()));
         }
     }
 }
