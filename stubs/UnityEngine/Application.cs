@@ -38,15 +38,6 @@ namespace UnityEngine
                 return p;
             }
         }
-        public static string temporaryCachePath
-        {
-            get
-            {
-                var p = Path.Combine(EngineLoop.ProjectPath, "Library", "TemporaryCache").Replace('\\', '/');
-                Directory.CreateDirectory(p);
-                return p;
-            }
-        }
 
         public static void OpenURL(string url) => Console.WriteLine("OpenURL: " + url);
 

@@ -91,7 +91,6 @@ namespace UnityEngine
         public static bool touchSupported => false;
         public static bool mousePresent => false;
         public static Vector3 mousePosition => Vector3.zero;
-        public static DeviceOrientation deviceOrientation => DeviceOrientation.Unknown;
 
         public static Touch GetTouch(int index) => throw new ArgumentException("Index out of bounds.");
         public static bool GetMouseButton(int button) => false;

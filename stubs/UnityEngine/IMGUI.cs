@@ -168,11 +168,7 @@ namespace UnityEngine
         }
     }
 
-    public enum EventType
-    {
-        MouseDown = 0, MouseUp = 1, MouseMove = 2, MouseDrag = 3, KeyDown = 4, KeyUp = 5, ScrollWheel = 6,
-        Repaint = 7, Layout = 8, DragUpdated = 9, DragPerform = 10, Ignore = 11, Used = 12, ContextClick = 16
-    }
+    public enum EventType { Layout = 8 }
 
     public sealed partial class Event
     {
@@ -252,22 +248,13 @@ namespace UnityEngine
     {
         public GUIStyle box { get; set; } = new GUIStyle { name = "box" };
         public GUIStyle label { get; set; } = new GUIStyle { name = "label" };
-        public GUIStyle textField { get; set; } = new GUIStyle { name = "textfield" };
-        public GUIStyle textArea { get; set; } = new GUIStyle { name = "textarea" };
         public GUIStyle button { get; set; } = new GUIStyle { name = "button" };
-        public GUIStyle toggle { get; set; } = new GUIStyle { name = "toggle" };
-        public GUIStyle window { get; set; } = new GUIStyle { name = "window" };
-        public GUIStyle horizontalSlider { get; set; } = new GUIStyle { name = "horizontalslider" };
-        public GUIStyle horizontalSliderThumb { get; set; } = new GUIStyle { name = "horizontalsliderthumb" };
-        public GUIStyle verticalSlider { get; set; } = new GUIStyle { name = "verticalslider" };
-        public GUIStyle verticalSliderThumb { get; set; } = new GUIStyle { name = "verticalsliderthumb" };
         public GUIStyle horizontalScrollbar { get; set; } = new GUIStyle { name = "horizontalscrollbar" };
         public GUIStyle horizontalScrollbarThumb { get; set; } = new GUIStyle { name = "horizontalscrollbarthumb" };
         public GUIStyle verticalScrollbar { get; set; } = new GUIStyle { name = "verticalscrollbar" };
         public GUIStyle verticalScrollbarThumb { get; set; } = new GUIStyle { name = "verticalscrollbarthumb" };
-        public GUIStyle scrollView { get; set; } = new GUIStyle { name = "scrollview" };
 
-        private IEnumerable<GUIStyle> All() => new[] { box, label, textField, textArea, button, toggle, window, horizontalSlider, horizontalSliderThumb, verticalSlider, verticalSliderThumb, horizontalScrollbar, horizontalScrollbarThumb, verticalScrollbar, verticalScrollbarThumb, scrollView };
+        private IEnumerable<GUIStyle> All() => new[] { box, label, button, horizontalScrollbar, horizontalScrollbarThumb, verticalScrollbar, verticalScrollbarThumb };
 
         public GUIStyle FindStyle(string styleName) => All().FirstOrDefault(s => s != null && string.Equals(s.name, styleName, StringComparison.OrdinalIgnoreCase));
     }

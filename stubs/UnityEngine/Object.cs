@@ -206,7 +206,7 @@ namespace UnityEngine
                 if (componentType != typeof(RectTransform)) return null;
                 // A plain Transform becomes a RectTransform, keeping its place in the hierarchy.
                 var old = transform;
-                var rt = new RectTransform { m_GameObject = this, position = old.position, localScale = old.localScale, rotation = old.rotation };
+                var rt = new RectTransform { m_GameObject = this, position = old.position };
                 var parent = old.parent;
                 int index = old.GetSiblingIndex();
                 if (parent != null) { parent.m_Children[index] = rt; }
@@ -221,11 +221,7 @@ namespace UnityEngine
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (var rt in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
                     if (rt != null && GetComponent(rt) == null) AddComponent(rt);
-            Component c;
-            if (typeof(MonoBehaviour).IsAssignableFrom(componentType))
-                c = (Component)Activator.CreateInstance(componentType, true);
-            else
-                c = (Component)Activator.CreateInstance(componentType, true);
+            var c = (Component)Activator.CreateInstance(componentType, true);
             c.m_GameObject = this;
             m_Components.Add(c);
             if (c is Behaviour b && activeInHierarchy)
@@ -347,10 +343,6 @@ namespace UnityEngine
         public Transform root { get { var t = this; while (t._parent != null) t = t._parent; return t; } }
 
         public Vector3 position { get; set; }
-
-        public Vector3 localScale { get; set; } = Vector3.one;
-
-        public Quaternion rotation { get; set; } = Quaternion.identity;
 
         public void SetParent(Transform p) => SetParent(p, true);
 

@@ -50,8 +50,6 @@ namespace UnityEngine
 
         private static int BytesFor(TextureFormat f, int w, int h) => BytesPerPixel(f) * w * h;
 
-        private void Fill(Color32 c) { for (int i = 0; i < width * height; i++) SetPixel32(i, c); }
-
         public byte[] GetRawTextureData() => (byte[])_data.Clone();
 
         public void LoadRawTextureData(byte[] data)
@@ -94,10 +92,6 @@ namespace UnityEngine
                 default: throw new UnityException("Unsupported texture format - needs to be ARGB32, RGBA32, RGB24, Alpha8 or one of float formats");
             }
         }
-
-        private static int Clamp(int v, int n) => v < 0 ? 0 : v >= n ? n - 1 : v;
-
-        public void SetPixels(Color[] colors) { for (int i = 0; i < Math.Min(colors.Length, width * height); i++) SetPixel32(i, colors[i]); }
 
         /// <summary>Decodes a PNG into the texture (RGBA32, or RGB24 if it has no alpha); false if it is no PNG.</summary>
         public bool LoadImage(byte[] data) => LoadImage(data, false);

@@ -1,4 +1,4 @@
-// Stands in for Unity's value types and small enums used by the SDK: Vector2/3, Quaternion,
+// Stands in for Unity's value types and small enums used by the SDK: Vector2/3,
 // Rect, RectOffset, Color, Color32, Mathf, TextAnchor, FontStyle...
 using System;
 
@@ -41,14 +41,6 @@ namespace UnityEngine
         public override bool Equals(object o) => o is Vector3 v && this == v;
         public override int GetHashCode() => HashCode.Combine(x, y, z);
         public override string ToString() => $"({x:F2}, {y:F2}, {z:F2})";
-    }
-
-    [Serializable]
-    public partial struct Quaternion
-    {
-        public float x, y, z, w;
-        public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-        public static Quaternion identity => new Quaternion(0, 0, 0, 1);
     }
 
     [Serializable]
@@ -106,24 +98,11 @@ namespace UnityEngine
     {
         public byte r, g, b, a;
         public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-        public static implicit operator Color32(Color c) =>
-            new Color32(To(c.r), To(c.g), To(c.b), To(c.a));
-        private static byte To(float f) => (byte)Math.Round(Math.Clamp(f, 0f, 1f) * 255f);
     }
 
     public static partial class Mathf
     {
-        public const float Epsilon = float.Epsilon;
-        public static float Abs(float f) => Math.Abs(f);
-        public static int Abs(int v) => Math.Abs(v);
         public static int Min(int a, int b) => a < b ? a : b;
-        public static float Min(params float[] values) { float m = values.Length > 0 ? values[0] : 0; foreach (var v in values) if (v < m) m = v; return m; }
-        public static float Max(float a, float b) => a > b ? a : b;
-        public static int Max(int a, int b) => a > b ? a : b;
-        public static float Max(params float[] values) { float m = values.Length > 0 ? values[0] : 0; foreach (var v in values) if (v > m) m = v; return m; }
-        public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
-        public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
-        public static float Round(float f) => (float)Math.Round(f);
         public static bool Approximately(float a, float b) =>
             Math.Abs(b - a) < Math.Max(1E-06f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8f);
     }
@@ -131,8 +110,4 @@ namespace UnityEngine
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 
     public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-
-    public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
-
-    public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
 }

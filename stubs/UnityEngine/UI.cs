@@ -8,9 +8,6 @@ using System.Linq;
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
-    public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
     public enum UnityEventCallState { Off = 0, EditorAndRuntime = 1, RuntimeOnly = 2 }
 
@@ -44,20 +41,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction call) => m_Runtime.Add(call);
         public void Invoke() => InvokeAll();
     }
-
-    [Serializable]
-    public partial class UnityEvent<T0> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0> call) => m_Runtime.Add(call);
-        public void Invoke(T0 arg0) => InvokeAll(arg0);
-    }
-
-    [Serializable]
-    public partial class UnityEvent<T0, T1> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1> call) => m_Runtime.Add(call);
-        public void Invoke(T0 arg0, T1 arg1) => InvokeAll(arg0, arg1);
-    }
 }
 
 namespace UnityEngine
@@ -79,7 +62,6 @@ namespace UnityEngine
     {
         public RenderMode renderMode { get; set; }
         public int sortingOrder { get; set; }
-        public bool overrideSorting { get; set; }
     }
 }
 
@@ -92,7 +74,6 @@ namespace UnityEngine.EventSystems
         protected virtual void Start() { }
         protected virtual void OnDisable() { }
         protected virtual void OnDestroy() { }
-        public virtual bool IsActive() => isActiveAndEnabled;
     }
 
     public partial class EventSystem : UIBehaviour
@@ -135,15 +116,11 @@ namespace UnityEngine.EventSystems
                 return _defaultInput;
             }
         }
-        public abstract void Process();
     }
 
     public abstract partial class PointerInputModule : BaseInputModule { }
 
-    public partial class StandaloneInputModule : PointerInputModule
-    {
-        public override void Process() { }
-    }
+    public partial class StandaloneInputModule : PointerInputModule { }
 
     public abstract partial class BaseRaycaster : UIBehaviour { }
 }

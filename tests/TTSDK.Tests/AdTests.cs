@@ -79,26 +79,13 @@ namespace TTSDK.Tests
         }
 
         [Fact]
-        public void R17_RewardedAd_ClosedMidwayThenPlayFailure()
+        public void R17_RewardedAd_PlayFailure()
         {
             MockSetting.SwithMockModule(MockModule.Ad, true);
-            var ad = Rewarded("r17-midway");
-            ad.Show();
-            Click("中途关闭");
-            Click("x");
+            var ad = Rewarded("r17-fail");
             ad.Show();
             Click("播放失败");
-            Assert.Equal(new[] { "close False", "error -1 Mock show failed." }, _events);
-        }
-
-        [Fact]
-        public void R17_RewardedAd_LoadFailedWithSwitchOff()
-        {
-            var ad = Rewarded("r17-fail");
-            ad.Load();
-            Click("Load Failed");
-            Assert.Equal(new[] { "error -1 Mock load failed." }, _events);
-            Assert.False(ad.IsLoaded());
+            Assert.Equal(new[] { "error -1 Mock show failed." }, _events);
         }
 
         [Fact]

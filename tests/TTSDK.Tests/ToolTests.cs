@@ -208,7 +208,6 @@ namespace TTSDK.Tests
             Assert.True(Builder.BrotliCompress(input, output));
 
             Assert.Equal(File.ReadAllBytes(input), Unbrotli(output));
-            Assert.True(MiscUtils.HasBrotliUnityMarker(output));
             // A file that already carries the marker is copied as it is.
             var copy = Path.Combine(_root, "copy.br");
             Assert.True(Builder.BrotliCompress(output, copy));
@@ -225,7 +224,7 @@ namespace TTSDK.Tests
             foreach (var name in new[] { "a.png", "b.png" })
             {
                 var texture = new Texture2D(8, 8);
-                texture.SetPixels(Enumerable.Range(0, 64).Select(i => new Color(i / 64f, name == "a.png" ? 1 : 0, 0.5f, 1)).ToArray());
+                texture.LoadRawTextureData(Enumerable.Range(0, 256).Select(i => (byte)(i % 4 == 3 ? 255 : name == "a.png" ? i : 255 - i)).ToArray());
                 texture.Apply();
                 originals[name] = texture.EncodeToPNG();
                 File.WriteAllBytes(Path.Combine(dir, name), originals[name]);

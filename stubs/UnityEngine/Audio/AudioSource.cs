@@ -1,6 +1,6 @@
 // Stands in for Unity's UnityEngine.AudioSource: plays its clip on the frame clock with no sound
 // device; isPlaying stays true until the clip's length of play time (Time.time, the sum of the
-// frames' deltaTime, times pitch) has passed, and time tells the position in the clip.
+// frames' deltaTime) has passed, and time tells the position in the clip.
 namespace UnityEngine
 {
     public partial class AudioSource : Behaviour
@@ -15,7 +15,6 @@ namespace UnityEngine
         public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
         public float volume { get; set; } = 1f;
-        public float pitch { get; set; } = 1f;
 
         public AudioClip clip
         {
@@ -86,7 +85,7 @@ namespace UnityEngine
         {
             if (!_playing || _paused || _clip == null) return;
             float now = Time.time;
-            _position += (now - _anchor) * System.Math.Abs(pitch);
+            _position += now - _anchor;
             _anchor = now;
             float length = _clip.length;
             if (_position < length) return;
