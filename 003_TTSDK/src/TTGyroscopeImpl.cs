@@ -18,7 +18,7 @@ namespace TTSDK
 
         private TTGyroscopeImpl()
         {
-            UNBridge.RegisterAPI(ON_GYROSCOPE_CHANGE, new OnGyroscopeChangeListener(this));
+            UNBridge.RegisterAPI(ON_GYROSCOPE_CHANGE, new EventCallback(OnGyroscopeChange));
         }
 
         public override void StartGyroscope(double interval = 50, Action<bool, string> statusCallback = null)
@@ -52,29 +52,19 @@ namespace TTSDK
             });
         }
 
-        private class OnGyroscopeChangeListener : IBridgeAPI
+        private void OnGyroscopeChange(UNBridgeContext context, JsonData data)
         {
-            private readonly TTGyroscopeImpl _impl;
-
-            public OnGyroscopeChangeListener(TTGyroscopeImpl impl)
+            if (data == null)
             {
-                _impl = impl;
+                TTSDKLog.Warning(TAG, "onGyroscopeChange data is null");
+                return;
             }
 
-            public void OnCall(UNBridgeContext context, JsonData data)
-            {
-                if (data == null)
-                {
-                    TTSDKLog.Warning(TAG, "onGyroscopeChange data is null");
-                    return;
-                }
-
-                // A missing field is read as 0.
-                _impl.OnGyroscopeChangedHandler?.Invoke(
-                    data.OptGetDouble("x"), data.OptGetDouble("y"), data.OptGetDouble("z"), data.OptGetDouble("t"),
-                    data.OptGetDouble("roll"), data.OptGetDouble("pitch"), data.OptGetDouble("yaw"),
-                    data.OptGetDouble("result"));
-            }
+            // A missing field is read as 0.
+            OnGyroscopeChangedHandler?.Invoke(
+                data.OptGetDouble("x"), data.OptGetDouble("y"), data.OptGetDouble("z"), data.OptGetDouble("t"),
+                data.OptGetDouble("roll"), data.OptGetDouble("pitch"), data.OptGetDouble("yaw"),
+                data.OptGetDouble("result"));
         }
     }
 }
