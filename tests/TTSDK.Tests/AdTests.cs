@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using Example;
 using TTSDK;
 
 namespace TTSDK.Tests
@@ -10,35 +8,23 @@ namespace TTSDK.Tests
     /// R17 rewarded video ad, R18 interstitial ad: TT.Create*Ad → AdManagerNew → the mock ad
     /// modules' menus and MockAdView, clicked through the host.
     /// </summary>
-    public class AdTests : IDisposable
+    public class AdTests : PlayModeTest
     {
-        private readonly Host _host;
         private readonly List<string> _events = new List<string>();
 
         public AdTests()
         {
-            _host = new Host(Path.Combine(Path.GetTempPath(), "ads-" + Guid.NewGuid().ToString("N")));
-            _host.Play();
-            var inited = false;
-            TT.InitSDK((code, env) => inited = true);
-            for (var i = 0; i < 100 && !inited; i++) _host.Frame();
-            Assert.True(inited);
+            InitSdk();
         }
 
-        public void Dispose()
-        {
-            MockSetting.CloseAllMockModule();
-            _host.Quit();
-        }
-
-        private string Screen() => string.Join("\n", _host.Screen());
+        private string Screen() => string.Join("\n", Host.Screen());
 
         private void Click(string label)
         {
-            _host.Frame(2);
+            Host.Frame(2);
             Assert.Contains(label, Screen());
-            _host.Click(label);
-            _host.Frame(3);
+            Host.Click(label);
+            Host.Frame(3);
         }
 
         private TTRewardedVideoAd Rewarded(string unit)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using Example;
@@ -27,11 +26,7 @@ namespace TTSDK.Tests
 
         public AudioTests()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            _prefix = $"http://127.0.0.1:{port}/";
+            _prefix = $"http://127.0.0.1:{Loopback.FreePort()}/";
             _server.Prefixes.Add(_prefix);
             _server.Start();
             byte[] mp3 = SilentMp3(Frames);

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using ContainerStub;
-using Example;
 using TTSDK;
 using TTSDK.UNBridgeLib.LitJson;
 using UnityEngine;
@@ -13,43 +12,25 @@ namespace TTSDK.Tests
     /// WebGLCallBridge → WebGlUtils → the container stand-in, answers back through
     /// UNBridge.HandleMsgFromNative.
     /// </summary>
-    public class BridgeTests : IDisposable
+    public class BridgeTests : PlayModeTest
     {
-        private readonly Host _host;
         private readonly StringWriter _out = new StringWriter();
         private readonly TextWriter _console = Console.Out;
 
         public BridgeTests()
         {
-            _host = new Host(Path.Combine(Path.GetTempPath(), "bridge-" + Guid.NewGuid().ToString("N")));
-            _host.Play();
             // One process plays many times here (no domain reload): services made in an earlier
             // play keep their bridge, so this play's UNBridge object, which answers arrive at, is
             // made here as the first bridge call of a fresh domain makes it.
             UNBridge.InitBridge();
-            var inited = false;
-            TT.InitSDK((code, env) => inited = true);
-            Until(() => inited);
+            InitSdk();
             Console.SetOut(_out);
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             Console.SetOut(_console);
-            _host.Quit();
-        }
-
-        /// <summary>Runs game code inside a frame, as a game script's code runs.</summary>
-        private void InFrame(Action script)
-        {
-            EngineLoop.Post(script);
-            _host.Frame();
-        }
-
-        private void Until(Func<bool> done)
-        {
-            for (var i = 0; i < 100 && !done(); i++) _host.Frame();
-            Assert.True(done());
+            base.Dispose();
         }
 
         [Fact]
@@ -82,7 +63,7 @@ namespace TTSDK.Tests
         {
             TTUIManager.ShowToast("saved");
             TTUIManager.ShowToastLong("level up");
-            _host.Frame();
+            Host.Frame();
             Assert.Contains("[Toast] saved", _out.ToString());
             Assert.Contains("[Toast] level up", _out.ToString());
         }
@@ -131,7 +112,7 @@ namespace TTSDK.Tests
             Assert.Equal(FeedStatusEnum.FeedExit, last);
             TT.OffFeedStatusChange(listener);
             AppContainer.SendFeedStatus("feedEnter");
-            _host.Frame(3);
+            Host.Frame(3);
             Assert.Equal(1, seen);
         }
     }

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using Example;
 using TTSDK;
 using UnityEngine;
@@ -33,6 +35,12 @@ namespace TTSDK.Tests
             Host.Frame(frames);
         }
 
+        protected void Until(Func<bool> done)
+        {
+            for (var i = 0; i < 100 && !done(); i++) Host.Frame();
+            Assert.True(done());
+        }
+
         protected void InitSdk()
         {
             int code = int.MinValue;
@@ -40,11 +48,24 @@ namespace TTSDK.Tests
             Assert.Equal(0, code);
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             MockSetting.CloseAllMockModule();
             Host.Quit();
             try { Directory.Delete(ProjectDir, true); } catch (IOException) { }
+        }
+    }
+
+    internal static class Loopback
+    {
+        /// <summary>A port free on 127.0.0.1 for a test server.</summary>
+        internal static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
         }
     }
 

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using Example;
@@ -40,15 +39,6 @@ namespace TTSDK.Tests
                 Thread.Sleep(10);
             }
             Assert.True(done());
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
 
         [Fact]
@@ -115,7 +105,7 @@ namespace TTSDK.Tests
         [Fact]
         public void R12_Request_GetAndPost_ToLocalServer()
         {
-            var port = FreePort();
+            var port = Loopback.FreePort();
             using var server = new HttpListener();
             server.Prefixes.Add($"http://127.0.0.1:{port}/");
             server.Start();
@@ -158,7 +148,7 @@ namespace TTSDK.Tests
         {
             var host = Start(NewProject());
             TTRequest.Response failed = null;
-            TT.Request($"http://127.0.0.1:{FreePort()}/", new TTRequest.InnerOptions(), r => throw new Exception("success called"), r => failed = r);
+            TT.Request($"http://127.0.0.1:{Loopback.FreePort()}/", new TTRequest.InnerOptions(), r => throw new Exception("success called"), r => failed = r);
             RunUntil(host, () => failed != null);
             Assert.False(string.IsNullOrEmpty(failed.ErrMsg));
             host.Quit();

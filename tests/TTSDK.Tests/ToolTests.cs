@@ -5,7 +5,6 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Threading.Tasks;
 using Example;
@@ -276,10 +275,7 @@ namespace TTSDK.Tests
             Directory.CreateDirectory(_root);
             var file = Path.Combine(_root, "webgl.zip");
             File.WriteAllText(file, "zip-bytes");
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            var port = Loopback.FreePort();
             using (var http = new HttpListener())
             {
                 http.Prefixes.Add("http://127.0.0.1:" + port + "/");
