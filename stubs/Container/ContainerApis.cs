@@ -146,7 +146,7 @@ namespace ContainerStub
         {
             JsonData p = string.IsNullOrEmpty(param) ? new JsonData() : JsonMapper.ToObject(param);
             JsonData data;
-            string error;
+            string error = null;
             switch (target)
             {
                 case "showToast":
@@ -173,19 +173,9 @@ namespace ContainerStub
                     break;
                 case "storeFeedData":
                     data = StoreFeedData(p, out error);
-                    if (data == null)
-                    {
-                        Fail(callbackId, target, error);
-                        return;
-                    }
                     break;
                 case "getFeedData":
                     data = GetFeedData(p, out error);
-                    if (data == null)
-                    {
-                        Fail(callbackId, target, error);
-                        return;
-                    }
                     break;
                 default:
                     Console.WriteLine("[container] {0}:fail not supported", target);
@@ -193,7 +183,11 @@ namespace ContainerStub
                     return;
             }
 
-            if (!string.IsNullOrEmpty(callbackId))
+            if (data == null)
+            {
+                Fail(callbackId, target, error);
+            }
+            else if (!string.IsNullOrEmpty(callbackId))
             {
                 Post(new JsonData { ["type"] = "callback", ["callbackId"] = callbackId, ["code"] = 0, ["data"] = data });
             }
