@@ -45,7 +45,7 @@ namespace UnityEngine
 
         public static void Quit(int exitCode)
         {
-            EngineLoop.RequestQuit();
+            EngineLoop.ExitPlayMode();
         }
 
         internal static void RaiseQuitting() => quitting?.Invoke();

@@ -60,7 +60,7 @@ namespace UnityEngine
         {
             var co = new Coroutine(owner, routine);
             s_Running.Add(co);
-            Step(co, false);
+            Step(co);
             return co;
         }
 
@@ -88,7 +88,7 @@ namespace UnityEngine
                 if ((co.m_Wait is WaitForEndOfFrame) != endOfFrame) continue;
                 if (!endOfFrame && co.m_SteppedFrame == Time.frameCount) continue;
                 if (!Ready(co)) continue;
-                Step(co, true);
+                Step(co);
             }
         }
 
@@ -96,14 +96,13 @@ namespace UnityEngine
         {
             switch (co.m_Wait)
             {
-                case null: return true;
                 case Coroutine other: return other.m_Done;
                 case AsyncOperation op: return op.isDone;
                 default: return true;
             }
         }
 
-        private static void Step(Coroutine co, bool resumed)
+        private static void Step(Coroutine co)
         {
             co.m_SteppedFrame = Time.frameCount;
             while (!co.m_Done)
@@ -125,19 +124,17 @@ namespace UnityEngine
                 }
                 object y = top.Current;
                 co.m_Wait = y;
-                if (y is IEnumerator nested && !(y is CustomYieldInstruction))
-                {
-                    co.m_Stack.Push(nested);
-                    continue;
-                }
                 if (y is CustomYieldInstruction custom)
                 {
                     if (!custom.keepWaiting) continue;
                     co.m_Stack.Push(custom);
-                    co.m_Wait = null;
                     return;
                 }
-                if (y is AsyncOperation op && op.isDone) { co.m_Wait = null; return; }
+                if (y is IEnumerator nested)
+                {
+                    co.m_Stack.Push(nested);
+                    continue;
+                }
                 return;
             }
         }

@@ -10,10 +10,10 @@ namespace UnityEngine
 
         public static bool isDebugBuild => true;
 
-        public static void Log(object message) => Write(LogType.Log, message, null);
-        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args), null);
-        public static void LogWarning(object message) => Write(LogType.Warning, message, null);
-        public static void LogError(object message) => Write(LogType.Error, message, null);
+        public static void Log(object message) => Write(LogType.Log, message);
+        public static void LogFormat(string format, params object[] args) => Write(LogType.Log, string.Format(format, args));
+        public static void LogWarning(object message) => Write(LogType.Warning, message);
+        public static void LogError(object message) => Write(LogType.Error, message);
         public static void LogException(Exception exception) => LogException(exception, null);
 
         public static void LogException(Exception exception, Object context)
@@ -22,10 +22,10 @@ namespace UnityEngine
             Emit(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? "");
         }
 
-        public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed", null); }
-        public static void Assert(bool condition, string message) { if (!condition) Write(LogType.Assert, message, null); }
+        public static void Assert(bool condition) { if (!condition) Write(LogType.Assert, "Assertion failed"); }
+        public static void Assert(bool condition, string message) { if (!condition) Write(LogType.Assert, message); }
 
-        private static void Write(LogType type, object message, Object context)
+        private static void Write(LogType type, object message)
         {
             string text = message == null ? "Null" : message is Object o && !o ? "null" : message.ToString();
             Emit(type, text, Environment.StackTrace);

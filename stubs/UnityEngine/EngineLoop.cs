@@ -114,12 +114,6 @@ namespace UnityEngine
             }
         }
 
-        internal static void RequestQuit()
-        {
-            if (s_InFrame) s_QuitRequested = true;
-            else ExitPlayMode();
-        }
-
         /// <summary>Runs one frame. In play mode: Start, Update, coroutines, LateUpdate, the IMGUI pass
         /// (OnGUI, then EditorGUI), end-of-frame coroutines and destroys. In edit mode only the IMGUI
         /// pass of the editor windows. Both pump the main-thread SynchronizationContext.</summary>
@@ -133,13 +127,13 @@ namespace UnityEngine
                     Time.BeginFrame(IsPlaying);
                     if (IsPlaying)
                     {
-                        foreach (var mb in Scene.Behaviours().ToArray())
+                        foreach (var mb in Scene.Behaviours())
                             if (!mb.m_Started && mb) { mb.m_Started = true; mb.Message("Start"); }
-                        foreach (var mb in Scene.Behaviours().ToArray())
+                        foreach (var mb in Scene.Behaviours())
                             if (mb.m_Started && mb && mb.isActiveAndEnabled) mb.Message("Update");
                         Coroutines.Run(false);
                         s_Context.Pump();
-                        foreach (var mb in Scene.Behaviours().ToArray())
+                        foreach (var mb in Scene.Behaviours())
                             if (mb.m_Started && mb && mb.isActiveAndEnabled) mb.Message("LateUpdate");
                     }
                     else s_Context.Pump();
@@ -162,7 +156,7 @@ namespace UnityEngine
             try
             {
                 if (IsPlaying)
-                    foreach (var mb in Scene.Behaviours().ToArray())
+                    foreach (var mb in Scene.Behaviours())
                     {
                         if (!mb || !mb.isActiveAndEnabled || !mb.HasMessage("OnGUI")) continue;
                         try { mb.Message("OnGUI"); }

@@ -20,7 +20,7 @@ namespace UnityEngine
         private static string s_LastLabel;
         private static bool s_InPass;
 
-        public static IReadOnlyList<string> LastScreen => s_InPass ? s_Last : s_Last;
+        public static IReadOnlyList<string> LastScreen => s_Last;
 
         public static void QueueClick(string label) { lock (s_QueuedClicks) s_QueuedClicks.Add(label ?? ""); }
 
@@ -88,10 +88,11 @@ namespace UnityEngine
             label = label ?? "";
             int i = s_PassClicks.FindIndex(c => Matches(c, label));
             if (i >= 0) { s_PassClicks.RemoveAt(i); return true; }
+            if (s_InPass) return false;
             lock (s_QueuedClicks)
             {
                 i = s_QueuedClicks.FindIndex(c => Matches(c, label));
-                if (i >= 0 && !s_InPass) { s_QueuedClicks.RemoveAt(i); return true; }
+                if (i >= 0) { s_QueuedClicks.RemoveAt(i); return true; }
             }
             return false;
         }
@@ -259,11 +260,10 @@ namespace UnityEngine
         public GUIStyle FindStyle(string styleName) => All().FirstOrDefault(s => s != null && string.Equals(s.name, styleName, StringComparison.OrdinalIgnoreCase));
     }
 
+    /// <summary>A layout option: nothing is laid out here, so it carries no value.</summary>
     public sealed partial class GUILayoutOption
     {
-        internal readonly string m_Type;
-        internal readonly object m_Value;
-        internal GUILayoutOption(string type, object value) { m_Type = type; m_Value = value; }
+        internal GUILayoutOption() { }
     }
 
     public partial class ExitGUIException : Exception
@@ -280,14 +280,10 @@ namespace UnityEngine
 
     public partial class GUILayoutUtility
     {
-        private static Rect s_Last;
-
-        public static Rect GetRect(float width, float height, params GUILayoutOption[] options) => s_Last = new Rect(0, 0, width, height);
-        public static Rect GetRect(float width, float height, GUIStyle style, params GUILayoutOption[] options) => s_Last = new Rect(0, 0, width, height);
         public static Rect GetRect(GUIContent content, GUIStyle style, params GUILayoutOption[] options)
         {
             var size = (style ?? new GUIStyle()).CalcSize(content);
-            return s_Last = new Rect(0, 0, size.x, size.y);
+            return new Rect(0, 0, size.x, size.y);
         }
     }
 
@@ -345,10 +341,10 @@ namespace UnityEngine
 
     public partial class GUILayout
     {
-        public static GUILayoutOption Width(float width) => new GUILayoutOption("Width", width);
-        public static GUILayoutOption Height(float height) => new GUILayoutOption("Height", height);
-        public static GUILayoutOption ExpandWidth(bool expand) => new GUILayoutOption("ExpandWidth", expand);
-        public static GUILayoutOption ExpandHeight(bool expand) => new GUILayoutOption("ExpandHeight", expand);
+        public static GUILayoutOption Width(float width) => new GUILayoutOption();
+        public static GUILayoutOption Height(float height) => new GUILayoutOption();
+        public static GUILayoutOption ExpandWidth(bool expand) => new GUILayoutOption();
+        public static GUILayoutOption ExpandHeight(bool expand) => new GUILayoutOption();
 
         public static void Label(string text, params GUILayoutOption[] options) => IMGUIRecorder.Label(text);
         public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) => IMGUIRecorder.Label(text);

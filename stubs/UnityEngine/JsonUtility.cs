@@ -6,7 +6,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
-using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Text.Json;
@@ -28,12 +27,6 @@ namespace UnityEngine
                     WriteObject(w, obj, 0);
                 return Encoding.UTF8.GetString(ms.ToArray());
             }
-        }
-
-        private static JsonDocument Parse(string json)
-        {
-            try { return JsonDocument.Parse(json, new JsonDocumentOptions { AllowTrailingCommas = true }); }
-            catch (JsonException e) { throw new ArgumentException("JSON parse error: " + e.Message, e); }
         }
 
         internal static IEnumerable<FieldInfo> Fields(Type type)
@@ -110,60 +103,6 @@ namespace UnityEngine
         private static object CreateDefault(Type t)
         {
             try { return Activator.CreateInstance(t, true); } catch (Exception) { return null; }
-        }
-
-        private static object ReadInto(JsonElement e, object target, Type type)
-        {
-            if (e.ValueKind != JsonValueKind.Object) throw new ArgumentException("JSON must represent an object type.");
-            foreach (var f in Fields(type))
-            {
-                if (!e.TryGetProperty(f.Name, out var v)) continue;
-                f.SetValue(target, ReadValue(v, f.FieldType, f.GetValue(target)));
-            }
-            return target;
-        }
-
-        private static object ReadValue(JsonElement v, Type type, object existing)
-        {
-            try
-            {
-                if (type == typeof(string)) return v.ValueKind == JsonValueKind.String ? v.GetString() : v.ValueKind == JsonValueKind.Null ? existing : v.GetRawText();
-                if (type == typeof(bool)) return v.ValueKind == JsonValueKind.True || (v.ValueKind == JsonValueKind.Number && v.GetDouble() != 0);
-                if (type.IsEnum)
-                {
-                    if (v.ValueKind == JsonValueKind.Number) return Enum.ToObject(type, v.GetInt64());
-                    if (v.ValueKind == JsonValueKind.String && Enum.TryParse(type, v.GetString(), out var ev)) return ev;
-                    return existing;
-                }
-                if (type.IsPrimitive || type == typeof(decimal))
-                {
-                    if (v.ValueKind != JsonValueKind.Number) return existing;
-                    if (type == typeof(float)) return (float)v.GetDouble();
-                    if (type == typeof(double)) return v.GetDouble();
-                    if (type == typeof(decimal)) return v.GetDecimal();
-                    if (type == typeof(ulong)) return v.GetUInt64();
-                    if (type == typeof(char)) return (char)v.GetInt32();
-                    return Convert.ChangeType(v.TryGetInt64(out var l) ? l : (long)v.GetDouble(), type, CultureInfo.InvariantCulture);
-                }
-                if (type.IsArray || IsList(type))
-                {
-                    if (v.ValueKind != JsonValueKind.Array) return existing;
-                    var et = Element(type);
-                    var items = v.EnumerateArray().Select(x => ReadValue(x, et, et.IsValueType ? Activator.CreateInstance(et) : CreateDefault(et))).ToList();
-                    if (type.IsArray)
-                    {
-                        var arr = Array.CreateInstance(et, items.Count);
-                        for (int i = 0; i < items.Count; i++) arr.SetValue(items[i], i);
-                        return arr;
-                    }
-                    var list = (IList)Activator.CreateInstance(type);
-                    foreach (var it in items) list.Add(it);
-                    return list;
-                }
-                if (v.ValueKind != JsonValueKind.Object) return existing;
-                return ReadInto(v, existing ?? CreateDefault(type), type);
-            }
-            catch (Exception ex) when (!(ex is ArgumentException)) { return existing; }
         }
     }
 }

@@ -111,16 +111,16 @@ namespace UnityEngine
         private static readonly Dictionary<Type, int> s_Order = new Dictionary<Type, int>();
 
         /// <summary>The active and enabled behaviours, in script execution order ([DefaultExecutionOrder]), then creation order.</summary>
-        internal static IEnumerable<MonoBehaviour> Behaviours()
+        internal static MonoBehaviour[] Behaviours()
         {
             var list = new List<MonoBehaviour>();
-            foreach (var go in All.ToArray())
+            foreach (var go in All)
             {
                 if (!go || !go.activeInHierarchy) continue;
-                foreach (var c in go.m_Components.ToArray())
+                foreach (var c in go.m_Components)
                     if (c is MonoBehaviour mb && mb && mb.enabled) list.Add(mb);
             }
-            return list.OrderBy(mb => ExecutionOrder(mb.GetType()));
+            return list.OrderBy(mb => ExecutionOrder(mb.GetType())).ToArray();
         }
 
         private static int ExecutionOrder(Type t)
@@ -268,7 +268,7 @@ namespace UnityEngine
             foreach (var c in m_Components.ToArray())
             {
                 if (!(c is MonoBehaviour mb) || !c) continue;
-                received |= mb.InvokeMessage(methodName, value, true);
+                received |= mb.InvokeMessage(methodName, value);
             }
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
@@ -460,14 +460,9 @@ namespace UnityEngine
         internal bool HasMessage(string name) => FindMethod(GetType(), name) != null;
 
         /// <summary>Calls a message method (Awake, Update...) if the script has one; an exception is logged as Unity does.</summary>
-        internal void Message(string name)
-        {
-            var m = FindMethod(GetType(), name);
-            if (m == null) return;
-            InvokeMethod(m, null);
-        }
+        internal void Message(string name) => InvokeMessage(name, null);
 
-        internal bool InvokeMessage(string name, object arg, bool log)
+        internal bool InvokeMessage(string name, object arg)
         {
             var m = FindMethod(GetType(), name);
             if (m == null) return false;

@@ -104,18 +104,7 @@ namespace UnityEngine.EventSystems
     [RequireComponent(typeof(EventSystem))]
     public abstract partial class BaseInputModule : UIBehaviour
     {
-        private BaseInput _defaultInput;
         public BaseInput inputOverride { get; set; }
-        public BaseInput input
-        {
-            get
-            {
-                if (inputOverride != null) return inputOverride;
-                if (_defaultInput == null)
-                    _defaultInput = GetComponents<BaseInput>().FirstOrDefault(b => b != null && b.GetType() == typeof(BaseInput)) ?? gameObject.AddComponent<BaseInput>();
-                return _defaultInput;
-            }
-        }
     }
 
     public abstract partial class PointerInputModule : BaseInputModule { }
@@ -123,10 +112,6 @@ namespace UnityEngine.EventSystems
     public partial class StandaloneInputModule : PointerInputModule { }
 
     public abstract partial class BaseRaycaster : UIBehaviour { }
-}
-
-namespace UnityEngine
-{
 }
 
 namespace UnityEngine.UI

@@ -10,19 +10,8 @@ namespace UnityEngine.Networking
     {
         private byte[] _data;
 
-        public bool isDone { get; private set; }
-        public string error { get; private set; }
-
-        public byte[] data => GetData();
-        public string text => GetText();
-
-        protected virtual byte[] GetData() => _data;
-
-        protected virtual string GetText()
-        {
-            byte[] bytes = GetData();
-            return bytes == null ? null : Encoding.UTF8.GetString(bytes);
-        }
+        public byte[] data => _data;
+        public string text => _data == null ? null : Encoding.UTF8.GetString(_data);
 
         /// <summary>
         /// Takes the whole body once the transfer ended; returns an error text when the handler
@@ -33,14 +22,12 @@ namespace UnityEngine.Networking
             _data = body;
             try
             {
-                error = ReceiveContent(body, succeeded);
+                return ReceiveContent(body, succeeded);
             }
             catch (Exception e)
             {
-                error = e.Message;
+                return e.Message;
             }
-            isDone = true;
-            return error;
         }
 
         protected virtual string ReceiveContent(byte[] body, bool succeeded) => null;

@@ -112,7 +112,7 @@ namespace UnityEngine.Networking
         {
             if (_disposed) throw new ObjectDisposedException(nameof(UnityWebRequest));
             if (_operation != null) throw new InvalidOperationException("UnityWebRequest has already been sent; cannot begin sending the request again");
-            _operation = new UnityWebRequestAsyncOperation(this);
+            _operation = new UnityWebRequestAsyncOperation();
             _cts = new CancellationTokenSource();
             SynchronizationContext context = SynchronizationContext.Current;
             Task.Run(() => RunAsync(_cts.Token)).ContinueWith(t =>
@@ -241,7 +241,7 @@ namespace UnityEngine.Networking
                 }
             }
             isDone = true;
-            _operation.Finish();
+            _operation.SetDone();
         }
     }
 }

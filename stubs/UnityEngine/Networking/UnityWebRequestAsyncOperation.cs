@@ -4,17 +4,6 @@ namespace UnityEngine.Networking
 {
     public partial class UnityWebRequestAsyncOperation : AsyncOperation
     {
-        public UnityWebRequest webRequest { get; }
-
-        internal UnityWebRequestAsyncOperation(UnityWebRequest webRequest)
-        {
-            this.webRequest = webRequest;
-        }
-
-        /// <summary>Called by the request on the sender's thread once its result is set.</summary>
-        internal void Finish()
-        {
-            SetDone();
-        }
+        internal UnityWebRequestAsyncOperation() { }
     }
 }

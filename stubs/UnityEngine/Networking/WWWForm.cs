@@ -43,17 +43,15 @@ namespace UnityEngine
         {
             get
             {
-                var stream = new MemoryStream();
                 if (!_containsFiles)
                 {
                     var pairs = new List<string>();
                     foreach (var part in _parts)
                         pairs.Add(WebUtility.UrlEncode(part.name) + "=" + WebUtility.UrlEncode(Encoding.UTF8.GetString(part.data)));
-                    byte[] bytes = Encoding.UTF8.GetBytes(string.Join("&", pairs));
-                    stream.Write(bytes, 0, bytes.Length);
-                    return stream.ToArray();
+                    return Encoding.UTF8.GetBytes(string.Join("&", pairs));
                 }
 
+                var stream = new MemoryStream();
                 void Write(string s)
                 {
                     byte[] b = Encoding.UTF8.GetBytes(s);
