@@ -23,35 +23,7 @@ namespace TTSDK.Tool
         /// <summary>
         /// Which physical directory a path named when it was read.
         /// </summary>
-        internal readonly struct PhysicalDirectoryIdentity : IEquatable<PhysicalDirectoryIdentity>
-        {
-            private readonly ulong _device;
-            private readonly ulong _inode;
-            private readonly string _fallbackKey;
-
-            internal PhysicalDirectoryIdentity(ulong device, ulong inode, string fallbackKey)
-            {
-                _device = device;
-                _inode = inode;
-                _fallbackKey = fallbackKey;
-            }
-
-            public bool Equals(PhysicalDirectoryIdentity other)
-            {
-                return _device == other._device && _inode == other._inode &&
-                       string.Equals(_fallbackKey, other._fallbackKey, StringComparison.Ordinal);
-            }
-
-            public override bool Equals(object obj)
-            {
-                return obj is PhysicalDirectoryIdentity other && Equals(other);
-            }
-
-            public override int GetHashCode()
-            {
-                return HashCode.Combine(_device, _inode, _fallbackKey);
-            }
-        }
+        internal readonly record struct PhysicalDirectoryIdentity(ulong Device, ulong Inode, string FallbackKey);
 
         [DllImport("libc", EntryPoint = "stat", SetLastError = true)]
         private static extern int Stat(string path, byte[] buffer);
@@ -165,6 +137,9 @@ namespace TTSDK.Tool
         internal static DirectoryReplacementTransaction Prepare(string audioOutputDir, bool useByteAudioAPI,
             string dataPath, string[] extensions)
         {
+            // The transaction's backup and claim are siblings of the folder itself, not of a
+            // trailing separator.
+            audioOutputDir = Path.TrimEndingDirectorySeparator(audioOutputDir);
             if (Directory.Exists(audioOutputDir))
             {
                 var foreign = Directory.GetFiles(audioOutputDir, "*", SearchOption.AllDirectories)

@@ -1041,7 +1041,7 @@ public class StarkWebGLRuntimeProfiler : MonoBehaviour
                     // Package and audio folders get transactions before any packaging writes, so a
                     // failed package leaves their previous contents recoverable.
                     audioOutputTransaction = ByteAudioOutputOwnershipContract.Prepare(
-                        Path.Combine(sourceOutputDir, AudiosDir.TrimEnd('/')),
+                        Path.Combine(sourceOutputDir, AudiosDir),
                         settings.useByteAudioAPI,
                         Application.dataPath,
                         SupportedAudioExtensions);
@@ -1266,7 +1266,7 @@ public class StarkWebGLRuntimeProfiler : MonoBehaviour
                     Path.Combine(validatedOutput, "tt-minigame"));
                 if (!isManually)
                     audioOutputTransaction = ByteAudioOutputOwnershipContract.Prepare(
-                        Path.Combine(validatedOutput, AudiosDir.TrimEnd('/')),
+                        Path.Combine(validatedOutput, AudiosDir),
                         settings.useByteAudioAPI,
                         Application.dataPath,
                         SupportedAudioExtensions);
