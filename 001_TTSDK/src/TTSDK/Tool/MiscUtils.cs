@@ -34,13 +34,7 @@ namespace TTSDK.Tool
             using (var fs = File.OpenRead(path))
             {
                 head = new byte[System.Math.Min(fs.Length, 64 + expected.Length)];
-                int read = 0;
-                while (read < head.Length)
-                {
-                    int n = fs.Read(head, read, head.Length - read);
-                    if (n <= 0) break;
-                    read += n;
-                }
+                fs.ReadExactly(head);
             }
 
             int bitPos = 0;
