@@ -1,13 +1,13 @@
 // Stands in for UnityEditor.AssetDatabase. A ScriptableObject asset is a JSON file holding its type
-// and its serialized fields (public fields and [SerializeField] ones), so it survives an editor
-// restart; loading the same path again gives the same object. Every other asset is the file itself,
-// with a .meta file beside it holding its GUID (made on first import, as the engine does) and its
-// importer settings. FindAssets searches the files under Assets by type filter ("t:texture") or name.
+// and its serialized fields (those JsonUtility serializes: public fields and [SerializeField] ones),
+// so it survives an editor restart; loading the same path again gives the same object. Every other
+// asset is the file itself, with a .meta file beside it holding its GUID (made on first import, as the
+// engine does) and its importer settings. FindAssets searches the files under Assets by type filter
+// ("t:texture") or name.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 using UnityEngine;
@@ -22,7 +22,7 @@ namespace UnityEditor
         internal static readonly HashSet<Object> Dirty = new HashSet<Object>();
         private static string _loadedProject;
 
-        private static readonly string[] TextureExtensions =
+        internal static readonly string[] TextureExtensions =
             { ".png", ".jpg", ".jpeg", ".tga", ".bmp", ".psd", ".gif", ".tif", ".tiff", ".exr", ".hdr" };
 
         private static string Key(string assetPath)
@@ -129,7 +129,7 @@ namespace UnityEditor
             var fields = root["fields"] as JsonObject;
             if (fields != null)
             {
-                foreach (var field in SerializedFields(type))
+                foreach (var field in JsonUtility.Fields(type))
                 {
                     if (!fields.TryGetPropertyValue(field.Name, out var node) || node == null) continue;
                     try { field.SetValue(asset, node.Deserialize(field.FieldType)); }
@@ -150,27 +150,10 @@ namespace UnityEditor
             return null;
         }
 
-        /// <summary>
-        /// The fields the engine serializes: public or [SerializeField], not static, const,
-        /// readonly or [NonSerialized], declared on the type or its bases below ScriptableObject.
-        /// </summary>
-        private static IEnumerable<FieldInfo> SerializedFields(Type type)
-        {
-            for (var t = type; t != null && t != typeof(ScriptableObject) && t != typeof(Object); t = t.BaseType)
-            {
-                foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (field.IsInitOnly || field.GetCustomAttribute<NonSerializedAttribute>() != null) continue;
-                    if (!field.IsPublic && field.GetCustomAttribute<SerializeField>() == null) continue;
-                    yield return field;
-                }
-            }
-        }
-
         private static void WriteScriptableObject(Object asset, string key)
         {
             var fields = new JsonObject();
-            foreach (var field in SerializedFields(asset.GetType()))
+            foreach (var field in JsonUtility.Fields(asset.GetType()))
                 fields[field.Name] = JsonSerializer.SerializeToNode(field.GetValue(asset), field.FieldType);
             var root = new JsonObject { ["type"] = asset.GetType().FullName, ["fields"] = fields };
             File.WriteAllText(key, root.ToJsonString(new JsonSerializerOptions { WriteIndented = true }));

@@ -6,7 +6,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 
 namespace UnityEditor
@@ -76,39 +75,14 @@ namespace UnityEditor
             foreach (var window in OpenWindows.ToArray())
             {
                 if (!OpenWindows.Contains(window)) continue;
+                // CallMessage logs other exceptions.
                 try
                 {
-                    window.Call("OnGUI");
+                    window.CallMessage("OnGUI");
                 }
                 catch (ExitGUIException)
                 {
                 }
-                catch (Exception e)
-                {
-                    Debug.LogException(e);
-                }
-            }
-        }
-
-        /// <summary>
-        /// Calls the message method the most derived type declares, private ones too.
-        /// </summary>
-        private void Call(string message)
-        {
-            for (var type = GetType(); type != null && type != typeof(EditorWindow); type = type.BaseType)
-            {
-                var method = type.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly,
-                    null, Type.EmptyTypes, null);
-                if (method == null) continue;
-                try
-                {
-                    method.Invoke(this, null);
-                }
-                catch (TargetInvocationException e) when (e.InnerException != null)
-                {
-                    System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-                }
-                return;
             }
         }
     }

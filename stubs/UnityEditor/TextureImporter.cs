@@ -12,9 +12,6 @@ namespace UnityEditor
 {
     public partial class AssetImporter : UnityEngine.Object
     {
-        private static readonly string[] ImageExtensions =
-            { ".png", ".jpg", ".jpeg", ".tga", ".bmp", ".psd", ".gif", ".tif", ".tiff", ".exr", ".hdr" };
-
         protected string metaPath;
 
         /// <summary>
@@ -26,7 +23,7 @@ namespace UnityEditor
             var full = EditorPaths.ToFullPath(path);
             if (!File.Exists(full)) return null;
             AssetDatabase.GetOrCreateGuid(full);
-            AssetImporter importer = ImageExtensions.Contains(Path.GetExtension(full).ToLowerInvariant())
+            AssetImporter importer = AssetDatabase.TextureExtensions.Contains(Path.GetExtension(full).ToLowerInvariant())
                 ? new TextureImporter()
                 : new AssetImporter();
             importer.metaPath = full + ".meta";
@@ -48,9 +45,8 @@ namespace UnityEditor
         protected void Set<T>(string key, T value)
         {
             var meta = AssetDatabase.ReadMeta(metaPath) ?? new JsonObject();
-            var settings = meta["importer"] as JsonObject ?? new JsonObject();
+            if (!(meta["importer"] is JsonObject settings)) meta["importer"] = settings = new JsonObject();
             settings[key] = JsonSerializer.SerializeToNode(value);
-            meta["importer"] = settings.DeepClone();
             AssetDatabase.WriteMeta(metaPath, meta);
         }
     }

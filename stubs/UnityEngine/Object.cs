@@ -517,7 +517,9 @@ namespace UnityEngine
             {
                 var m = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
                 if (m == null) continue;
-                try { m.Invoke(this, null); } catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+                try { m.Invoke(this, null); }
+                catch (TargetInvocationException e) when (e.InnerException is ExitGUIException) { throw e.InnerException; }
+                catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
                 return;
             }
         }
