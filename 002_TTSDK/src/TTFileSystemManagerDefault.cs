@@ -23,23 +23,48 @@ namespace TTSDK
             return Path.IsPathRooted(path) ? path : Path.Combine(Application.persistentDataPath, path);
         }
 
-        public override bool AccessSync(string path)
+        /// <summary>
+        /// Runs one file operation; an exception is logged under the operation's name and turned
+        /// into the failure value.
+        /// </summary>
+        private static T Run<T>(string operation, Func<T> action, Func<Exception, T> onFail)
         {
             try
             {
-                var localPath = GetLocalPath(path);
-                return File.Exists(localPath) || Directory.Exists(localPath);
+                return action();
             }
             catch (Exception e)
             {
-                TTSDKLog.Error(TAG, "AccessSync failed: " + e.Message);
-                return false;
+                TTSDKLog.Error(TAG, operation + " failed: " + e.Message);
+                return onFail(e);
             }
+        }
+
+        /// <summary>
+        /// A change of the folder: empty string on success, the error message on failure.
+        /// </summary>
+        private static string Change(string operation, Action change)
+        {
+            return Run(operation, () =>
+            {
+                change();
+                TTAPIMock.ResetUserDataSize();
+                return string.Empty;
+            }, e => e.Message);
+        }
+
+        public override bool AccessSync(string path)
+        {
+            return Run(nameof(AccessSync), () =>
+            {
+                var localPath = GetLocalPath(path);
+                return File.Exists(localPath) || Directory.Exists(localPath);
+            }, _ => false);
         }
 
         public override TTStatInfo StatSync(string path, bool recursive = false)
         {
-            try
+            return Run(nameof(StatSync), () =>
             {
                 var localPath = GetLocalPath(path);
                 if (File.Exists(localPath))
@@ -62,60 +87,27 @@ namespace TTSDK
 
                 TTSDKLog.Error(TAG, "StatSync failed: no such file or directory " + path);
                 return null;
-            }
-            catch (Exception e)
-            {
-                TTSDKLog.Error(TAG, "StatSync failed: " + e.Message);
-                return null;
-            }
+            }, _ => null);
         }
 
         public override string WriteFileSync(string filePath, byte[] data)
         {
-            try
-            {
-                File.WriteAllBytes(GetLocalPath(filePath), data ?? Array.Empty<byte>());
-                TTAPIMock.ResetUserDataSize();
-                return string.Empty;
-            }
-            catch (Exception e)
-            {
-                TTSDKLog.Error(TAG, "WriteFileSync failed: " + e.Message);
-                return e.Message;
-            }
+            return Change(nameof(WriteFileSync), () => File.WriteAllBytes(GetLocalPath(filePath), data ?? Array.Empty<byte>()));
         }
 
         public override byte[] ReadFileSync(string filePath)
         {
-            try
-            {
-                return File.ReadAllBytes(GetLocalPath(filePath));
-            }
-            catch (Exception e)
-            {
-                TTSDKLog.Error(TAG, "ReadFileSync failed: " + e.Message);
-                return null;
-            }
+            return Run(nameof(ReadFileSync), () => File.ReadAllBytes(GetLocalPath(filePath)), _ => null);
         }
 
         public override string RenameFileSync(string srcPath, string destPath)
         {
-            try
-            {
-                File.Move(GetLocalPath(srcPath), GetLocalPath(destPath), true);
-                TTAPIMock.ResetUserDataSize();
-                return string.Empty;
-            }
-            catch (Exception e)
-            {
-                TTSDKLog.Error(TAG, "RenameFileSync failed: " + e.Message);
-                return e.Message;
-            }
+            return Change(nameof(RenameFileSync), () => File.Move(GetLocalPath(srcPath), GetLocalPath(destPath), true));
         }
 
         public override string UnlinkSync(string filePath)
         {
-            try
+            return Change(nameof(UnlinkSync), () =>
             {
                 var localPath = GetLocalPath(filePath);
                 if (!File.Exists(localPath))
@@ -123,19 +115,12 @@ namespace TTSDK
                     throw new FileNotFoundException("no such file " + filePath);
                 }
                 File.Delete(localPath);
-                TTAPIMock.ResetUserDataSize();
-                return string.Empty;
-            }
-            catch (Exception e)
-            {
-                TTSDKLog.Error(TAG, "UnlinkSync failed: " + e.Message);
-                return e.Message;
-            }
+            });
         }
 
         public override string MkdirSync(string dirPath, bool recursive = false)
         {
-            try
+            return Change(nameof(MkdirSync), () =>
             {
                 var localPath = GetLocalPath(dirPath);
                 if (!recursive && !Directory.Exists(Path.GetDirectoryName(localPath)))
@@ -143,19 +128,12 @@ namespace TTSDK
                     throw new DirectoryNotFoundException("no such directory " + Path.GetDirectoryName(dirPath));
                 }
                 Directory.CreateDirectory(localPath);
-                TTAPIMock.ResetUserDataSize();
-                return string.Empty;
-            }
-            catch (Exception e)
-            {
-                TTSDKLog.Error(TAG, "MkdirSync failed: " + e.Message);
-                return e.Message;
-            }
+            });
         }
 
         public override string[] ReadDirSync(string dirPath)
         {
-            try
+            return Run(nameof(ReadDirSync), () =>
             {
                 var entries = Directory.GetFileSystemEntries(GetLocalPath(dirPath));
                 for (var i = 0; i < entries.Length; i++)
@@ -163,12 +141,7 @@ namespace TTSDK
                     entries[i] = Path.GetFileName(entries[i]);
                 }
                 return entries;
-            }
-            catch (Exception e)
-            {
-                TTSDKLog.Error(TAG, "ReadDirSync failed: " + e.Message);
-                return null;
-            }
+            }, _ => null);
         }
     }
 }

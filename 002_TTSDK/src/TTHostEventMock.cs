@@ -1,9 +1,8 @@
 /*
- * Editor mock of host events: listeners are kept per event name and removed by name, as in
- * TTHostEventImpl. The editor has no host, so no host event is ever sent to them.
+ * Editor mock of host events. The editor has no host, so no host event is ever sent: adding a
+ * listener is only logged, and there is nothing to remove.
  */
 using System;
-using System.Collections.Generic;
 
 namespace TTSDK
 {
@@ -13,8 +12,6 @@ namespace TTSDK
 
         internal static readonly TTHostEventMock Instance = new TTHostEventMock();
 
-        private readonly Dictionary<string, List<Action<JsonData>>> m_Callbacks = new Dictionary<string, List<Action<JsonData>>>();
-
         public override void AddHostEventListener(string eventName, Action<JsonData> callback)
         {
             if (string.IsNullOrEmpty(eventName) || callback == null)
@@ -22,21 +19,11 @@ namespace TTSDK
                 return;
             }
 
-            if (!m_Callbacks.TryGetValue(eventName, out var callbacks))
-            {
-                callbacks = new List<Action<JsonData>>();
-                m_Callbacks[eventName] = callbacks;
-            }
-            callbacks.Add(callback);
             TTSDKLog.Debug(TAG, "AddHostEventListener: {0}", eventName);
         }
 
         public override void RemoveHostEventListener(string eventName)
         {
-            if (eventName != null)
-            {
-                m_Callbacks.Remove(eventName);
-            }
         }
     }
 }
