@@ -323,7 +323,7 @@ namespace StarkWebGL
             new Rule()
             {
                 oldStrRegex = "if\\s*\\(!Browser.mainLoop.func\\)\\s*{",
-                newStr = "if (mode == 0) { if (value == 16) { mode = 1; value = 1 }; if (value == 33) { mode = 1; value = 2};if (value == 66) { mode = 1; value = 3 };} else if (mode == 2) {mode = 1; value = 1;}if (!Browser.mainLoop.func) {",
+                newStr = "if (mode == 0) { if (value == 16) { mode = 1; value = 1 }; if (value == 33) { mode = 1; value = 2};if (value == 66) { mode = 1; value = 4 };} else if (mode == 2) {mode = 1; value = 1;}if (!Browser.mainLoop.func) {",
             },
             new Rule()
             {
