@@ -129,6 +129,8 @@ namespace TTSDK.Tool
                     "Refusing to replace filesystem root: " + normalizedTarget);
             }
 
+            normalizedTarget = normalizedTarget.TrimEnd(
+                Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
             // A parent is required because the backup and claim are created as siblings, and the
             // parent's identity anchors every later check.
             string parentPath = Path.GetDirectoryName(normalizedTarget);
