@@ -910,11 +910,11 @@ public class StarkWebGLRuntimeProfiler : MonoBehaviour
                 newStr = ""
             },
             new StarkWebGL.Rule{
-                oldStrRegex = @"if(document.body)populateHtmlBody();",
+                oldStrRegex = @"if\(document\.body\)populateHtmlBody\(\);",
                 newStr = ""
             }, 
             new StarkWebGL.Rule{
-                oldStrRegex = @"else setTimeout(populateHtmlBody, 1e3)",
+                oldStrRegex = @"else setTimeout\(populateHtmlBody, 1e3\)",
                 newStr = ""
             },
             };
