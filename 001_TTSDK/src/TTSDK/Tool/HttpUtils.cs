@@ -74,7 +74,7 @@ namespace TTSDK.Tool
                 {
                     if (i > 0)
                         builder.Append("&");
-                    builder.AppendFormat("{0}={1}", kv.Key, kv.Value);
+                    builder.AppendFormat("{0}={1}", kv.Key, System.Uri.EscapeDataString(System.Convert.ToString(kv.Value)));
                     i++;
                 }
             }
@@ -381,6 +381,11 @@ namespace TTSDK.Tool
             foreach (var key in otherParams.Keys)
             {
                 var value = otherParams[key];
+                if (value == null)
+                {
+                    continue;
+                }
+
                 var type = value.GetType();
                 if (type == typeof(int))
                 {
@@ -389,7 +394,7 @@ namespace TTSDK.Tool
                 else if (type == typeof(long))
                 {
                     var longV = (long)value;
-                    form.AddField(key, (int)longV);
+                    form.AddField(key, longV.ToString());
                 }
                 else if (type == typeof(string))
                 {
@@ -399,8 +404,9 @@ namespace TTSDK.Tool
         }
 
         /// <summary>
-        /// Writes keys and values in dictionary order; string values are wrapped in quotes and
-        /// other values use their ToString text, so {a=1, b="x"} gives {"a":1,"b":"x"}.
+        /// Writes keys and values in dictionary order; string values are escaped and wrapped in
+        /// quotes, null and bool values are written as JSON literals, and other values use their
+        /// ToString text, so {a=1, b="x"} gives {"a":1,"b":"x"}.
         /// </summary>
         private static string GetJsonString(Dictionary<string, object> dictParams)
         {
@@ -419,7 +425,15 @@ namespace TTSDK.Tool
                 if (kv.Value is string)
                 {
                     // Is String
-                    sb.Append("\"").Append(kv.Value).Append("\"");
+                    sb.Append("\"").Append(EscapeJsonString((string)kv.Value)).Append("\"");
+                }
+                else if (kv.Value == null)
+                {
+                    sb.Append("null");
+                }
+                else if (kv.Value is bool)
+                {
+                    sb.Append((bool)kv.Value ? "true" : "false");
                 }
                 else
                 {
@@ -436,6 +450,30 @@ namespace TTSDK.Tool
             }
 
             sb.Append("}");
+            return sb.ToString();
+        }
+
+        private static string EscapeJsonString(string s)
+        {
+            System.Text.StringBuilder sb = new System.Text.StringBuilder(s.Length);
+            foreach (char c in s)
+            {
+                switch (c)
+                {
+                    case '"': sb.Append("\\\""); break;
+                    case '\\': sb.Append("\\\\"); break;
+                    case '\n': sb.Append("\\n"); break;
+                    case '\r': sb.Append("\\r"); break;
+                    case '\t': sb.Append("\\t"); break;
+                    default:
+                        if (c < ' ')
+                            sb.Append("\\u").Append(((int)c).ToString("x4"));
+                        else
+                            sb.Append(c);
+                        break;
+                }
+            }
+
             return sb.ToString();
         }
     }
