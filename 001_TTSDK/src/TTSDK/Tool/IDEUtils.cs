@@ -51,8 +51,7 @@ namespace TTSDK.Tool
             // Stays -1 on editors other than Windows and macOS, so those reach the error log with
             // no output lines.
             int ret = -1;
-            var argsstr = "--args --path=" + projectPath + " --project-type=microgame " + args;
-            argsstr += " && open \"fenvadexide:?path=" + projectPath + "&project-type=microgame\"";
+            var argsstr = "--args --path=" + DoubleQuote(projectPath) + " --project-type=microgame " + args;
             // On Windows the configured executable is run directly with the argument string, after
             // checking that its path ends in .exe.
             if (Application.platform == RuntimePlatform.WindowsEditor)
