@@ -159,7 +159,7 @@ namespace TTSDK.Tool
 
         internal static bool IsAndroidUseWasm()
         {
-            return GetIOSFramework() == (int)Framework.Wasm;
+            return GetAndroidFramework() == (int)Framework.Wasm;
         }
 
         internal static int GetAndroidFramework()
@@ -174,7 +174,7 @@ namespace TTSDK.Tool
 
         internal static bool IsIOSUseWasm()
         {
-            return GetIOSFramework() == (int)Framework.Wasm && GetAndroidFramework() != (int)Framework.Wasm;
+            return GetIOSFramework() == (int)Framework.Wasm;
         }
 
     }
