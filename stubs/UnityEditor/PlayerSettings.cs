@@ -30,6 +30,11 @@ namespace UnityEditor
 
         public static void SetAdditionalIl2CppArgs(string additionalArgs) { _additionalIl2CppArgs = additionalArgs ?? ""; }
 
+        public static string GetApplicationIdentifier(BuildTargetGroup group)
+        {
+            return Identifiers.TryGetValue(group, out var value) ? value : "";
+        }
+
         public static void SetApplicationIdentifier(BuildTargetGroup group, string identifier)
         {
             Identifiers[group] = identifier;

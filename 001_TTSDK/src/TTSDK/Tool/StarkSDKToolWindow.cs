@@ -310,6 +310,10 @@ namespace TTSDK.Tool
 
                     settings.OutputDir = outputDir;
                 }
+                else
+                {
+                    outputDir = settings.OutputDir;
+                }
             }
 
             EditorGUILayout.EndHorizontal();
@@ -485,6 +489,8 @@ namespace TTSDK.Tool
 
         private string GetAppid()
         {
+            if (settings.appHost == AppHost.MoMoYu)
+                return PlayerSettings.GetApplicationIdentifier(BuildTargetGroup.Android);
             return settings.appId;
         }
 
