@@ -320,7 +320,7 @@ namespace TTSDK.Tool
                 // <Library>/textures_backup/UI/a.png becomes UI/a.png and then Assets/UI/a.png.
                 var formattedPath = path.Replace("\\", "/");
 
-                var assetPath =TextureManager.AppendAssetsPrefix(formattedPath.Replace(backupDir, "").TrimStart('/'));
+                var assetPath =TextureManager.AppendAssetsPrefix(formattedPath.Replace(backupDir.Replace("\\", "/"), "").TrimStart('/'));
 
                 var filePath = Path.Combine(Application.dataPath,"..", assetPath);
 
@@ -592,12 +592,11 @@ namespace TTSDK.Tool
         }
 
         /// <summary>
-        /// Replaces every occurrence, so a nested folder named Assets is stripped as well as the
-        /// leading prefix.
+        /// Strips only the leading prefix, so a nested folder named Assets is kept.
         /// </summary>
         private string TrimAssetsPrefix(string s)
         {
-            return s.Replace("Assets/", "");
+            return s.StartsWith("Assets/") ? s.Substring("Assets/".Length) : s;
         }
         
         /// <summary>
@@ -673,7 +672,7 @@ namespace TTSDK.Tool
         /// </summary>
         private static void ShowProgress(float progress, string msg = "请稍等...")
         {
-            EditorUtility.DisplayProgressBar("提示", msg, progress);
+            EditorUtility.DisplayProgressBar("提示", msg, progress / 100f);
         }
         
 
