@@ -95,6 +95,9 @@ namespace TTSDK.Tool
                     realFuncName += GetRealSymbol(unicode.Substring(1));
                     lineString = lineString.Substring(fourthColon + "\\XX".Length);
                     fourthColon = lineString.IndexOf('\\');
+                    if (fourthColon < 0) {
+                        realFuncName += lineString;
+                    }
                 }
                 // No escape was found, so the whole text after the colon is the name.
                 if (realFuncName.Length < 1) {
