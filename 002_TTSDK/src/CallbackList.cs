@@ -78,9 +78,9 @@ namespace TTSDK
                 return 0;
             }
 
-            // Unlike Remove, this matches by reference and removes every copy: [A, A, B] becomes
+            // Like Remove, this uses default equality, but removes every copy: [A, A, B] becomes
             // [B] and 2 is returned.
-            int removed = _callbacks.RemoveAll(item => ReferenceEquals(item, callback));
+            int removed = _callbacks.RemoveAll(item => EqualityComparer<TCallback>.Default.Equals(item, callback));
             if (removed > 0)
             {
                 RefreshSnapshot();

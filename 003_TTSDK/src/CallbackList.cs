@@ -46,8 +46,7 @@ namespace TTSDK
 
         internal bool Remove(TCallback callback)
         {
-            // Remove drops only the first equal entry. RemoveAll drops every entry that is the
-            // same reference.
+            // Remove drops only the first equal entry. RemoveAll drops every equal entry.
             if (callback == null || !_callbacks.Remove(callback))
             {
                 return false;
@@ -64,7 +63,7 @@ namespace TTSDK
                 return 0;
             }
 
-            int removedCount = _callbacks.RemoveAll(item => ReferenceEquals(item, callback));
+            int removedCount = _callbacks.RemoveAll(item => EqualityComparer<TCallback>.Default.Equals(item, callback));
             if (removedCount > 0)
             {
                 RefreshSnapshot();
