@@ -1505,7 +1505,7 @@ namespace TTSDK{
                 public static bool TruncateSync
                     {
                         get {
-                            return TTWebGLCanIUseManager.CanIUse("truncate");
+                            return TTWebGLCanIUseManager.CanIUse("truncateSync");
                         }
                     }
 
