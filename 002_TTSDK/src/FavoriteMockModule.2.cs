@@ -10,8 +10,8 @@ namespace TTSDK
     public class FavoriteMockModule : TTFavorite, IMockModule
     {
         /// <summary>
-        /// Only changed by choosing a mock success option. It is not stored, so it resets to false
-        /// on each new instance.
+        /// Changed by a successful Collect or CancelCollection. It is not stored, so it resets to
+        /// false on each new instance.
         /// </summary>
         private bool m_IsCollect;
 
@@ -42,6 +42,7 @@ namespace TTSDK
             }
             else
             {
+                m_IsCollect = false;
                 callback?.Invoke(true);
             }
         }
@@ -66,7 +67,7 @@ namespace TTSDK
             }
             else
             {
-                // Without the mock flag, success is reported but m_IsCollect is left unchanged.
+                m_IsCollect = true;
                 callback?.Invoke(true);
             }
         }

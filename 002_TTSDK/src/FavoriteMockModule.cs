@@ -36,8 +36,7 @@ namespace TTSDK
             }
             else
             {
-                // With the flag off the callback gets true, but m_IsCollect is left unchanged, so
-                // IsCollected keeps its previous value.
+                m_IsCollect = false;
                 callback?.Invoke(true);
             }
         }
@@ -60,6 +59,7 @@ namespace TTSDK
             }
             else
             {
+                m_IsCollect = true;
                 callback?.Invoke(true);
             }
         }
