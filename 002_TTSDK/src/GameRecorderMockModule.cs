@@ -223,9 +223,9 @@ namespace TTSDK
                 m_MockAction.Clear();
                 m_MockAction.Add("StartRecord-成功", () =>
                 {
-                    // A successful start marks recording as not active and stamps the last time.
-                    m_IsRecording = false;
-                    m_LastTime = Time.time;
+                    // A successful start marks recording as active and stamps the start time.
+                    m_IsRecording = true;
+                    m_StartTime = Time.time;
                     startCallback?.Invoke();
                 });
                 m_MockAction.Add("StartRecord-失败-1", () =>
@@ -241,6 +241,7 @@ namespace TTSDK
                 // timeout runs even if the start is never chosen.
                 m_OnRecordErrorCallback = errorCallback;
                 m_MaxRecordTimeSec = maxRecordTimeSec;
+                m_Timer = 0;
             }
             else
             {
@@ -256,6 +257,8 @@ namespace TTSDK
                 m_MockAction.Clear();
                 m_MockAction.Add("StopRecord-成功", () =>
                 {
+                    m_IsRecording = false;
+                    m_LastTime = Time.time;
                     completeCallback?.Invoke("Path/MockTest");
                 });
                 m_MockAction.Add("StopRecord-失败-1", () =>
@@ -279,7 +282,7 @@ namespace TTSDK
             m_Timer += Time.deltaTime;
             // Once accumulated frame time passes the limit, an automatic Stop opens the stop
             // picker with the saved error callback; the limit then resets to int.MaxValue so it
-            // fires once. The timer counts from object creation, not from Start.
+            // fires once. The timer counts from the latest Start.
             if (m_Timer > m_MaxRecordTimeSec)
             {
                 Stop(null, m_OnRecordErrorCallback, null,true);
