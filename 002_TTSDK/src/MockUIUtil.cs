@@ -124,7 +124,10 @@ namespace TTSDK
             // second passes without it.
             if (!TTSDKInner.s_IsInContainer && m_ShowBannerTipsTime > 0f && MockSetting.GetMockModule() == MockModule.None && Application.isEditor)
             {
-                m_ShowBannerTipsTime -= Time.deltaTime;
+                if (Event.current.type == EventType.Repaint)
+                {
+                    m_ShowBannerTipsTime -= Time.deltaTime;
+                }
                 if (m_ShowBannerTipsTime < 10f && m_ShowBannerTipsTime > 0f)
                 {
                     var tipsStyle = new GUIStyle(GUI.skin.button);

@@ -156,6 +156,10 @@ namespace UnityEngine
             try
             {
                 if (IsPlaying)
+                {
+                    // The one play-mode pass per frame draws what is shown, so it is the frame's Repaint
+                    // event; editor windows keep the Layout event BeginPass set.
+                    Event.current = new Event { type = EventType.Repaint };
                     foreach (var mb in Scene.Behaviours())
                     {
                         if (!mb || !mb.isActiveAndEnabled || !mb.HasMessage("OnGUI")) continue;
@@ -163,6 +167,8 @@ namespace UnityEngine
                         catch (ExitGUIException) { }
                         GUI.ResetState();
                     }
+                    Event.current = new Event { type = EventType.Layout };
+                }
                 var editor = EditorGUI;
                 if (editor != null)
                     foreach (Action d in editor.GetInvocationList())

@@ -169,7 +169,7 @@ namespace UnityEngine
         }
     }
 
-    public enum EventType { Layout = 8 }
+    public enum EventType { Repaint = 7, Layout = 8 }
 
     public sealed partial class Event
     {
