@@ -96,9 +96,8 @@ namespace TTSDK.Modules.Impl.Ad
         /// <returns>表示操作的异步任务。</returns>
         protected override Task DoShow(CancellationToken token)
         {
-            // Passes the instance Token property and not the token parameter, so cancellation of
-            // this particular call is not seen.
-            return DoOperate("show", Token);
+            // Passes the token parameter, so cancellation of this particular call is seen.
+            return DoOperate("show", token);
         }
 
         /// <summary>
