@@ -26,7 +26,7 @@ namespace TTSDK
             if (MockSetting.HasFlag(MockModule.Share))
             {
                 MockAction.Clear();
-                MockAction.Add("成功", () => { successCallback(null); });
+                MockAction.Add("成功", () => { successCallback?.Invoke(null); });
                 MockAction.Add("失败-1", () => { failedCallback?.Invoke("分享失败-1"); });
                 MockAction.Add("失败-2", () => { failedCallback?.Invoke("分享失败-2"); });
                 MockAction.Add("取消", () => { cancelledCallback?.Invoke(); });
@@ -90,7 +90,7 @@ namespace TTSDK
             if (MockSetting.HasFlag(MockModule.Share))
             {
                 MockAction.Clear();
-                MockAction.Add("成功", () => { successCallback(null); });
+                MockAction.Add("成功", () => { successCallback?.Invoke(null); });
                 MockAction.Add("失败-1", () => { failedCallback?.Invoke("分享失败-1"); });
                 MockAction.Add("失败-2", () => { failedCallback?.Invoke("分享失败-2"); });
                 MockAction.Add("取消", () => { cancelledCallback?.Invoke(); });
