@@ -757,15 +757,18 @@ namespace TTSDK
         {
             var userDataFolder = GetUserDataRoot();
 
-            DirectoryInfo folder = new DirectoryInfo(userDataFolder);
-            // 获取文件夹中的所有文件（包括子文件夹）
-            foreach (var file in folder.GetFiles("*", SearchOption.AllDirectories))
+            lock (s_SaveFileLock)
             {
-                file.Delete();
-            }
+                DirectoryInfo folder = new DirectoryInfo(userDataFolder);
+                // 获取文件夹中的所有文件（包括子文件夹）
+                foreach (var file in folder.GetFiles("*", SearchOption.AllDirectories))
+                {
+                    file.Delete();
+                }
 
-            // The cache is reset so the next size query sees the emptied folder.
-            mUserDataSize = -1;
+                // The cache is reset so the next size query sees the emptied folder.
+                mUserDataSize = -1;
+            }
         }
 
         internal override TTNavigateGame GetNavigateGameModule()

@@ -614,15 +614,18 @@ namespace TTSDK
         public override void ClearAllSavings()
         {
 #if UNITY_EDITOR
-            var rootPath = GetUserDataRoot();
-            var dir = new DirectoryInfo(rootPath);
-            var files = dir.GetFiles("*", SearchOption.TopDirectoryOnly);
-            foreach (var file in files)
+            lock (s_SaveFileLock)
             {
-                file.Delete();
-            }
+                var rootPath = GetUserDataRoot();
+                var dir = new DirectoryInfo(rootPath);
+                var files = dir.GetFiles("*", SearchOption.TopDirectoryOnly);
+                foreach (var file in files)
+                {
+                    file.Delete();
+                }
 
-            mUserDataSize = -1;
+                mUserDataSize = -1;
+            }
 #endif
         }
 
