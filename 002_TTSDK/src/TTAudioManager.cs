@@ -69,8 +69,8 @@ namespace TTSDK
 
         /// <summary>
         /// MonoBehaviour that provides an ended event for the AudioSource path. Each frame it
-        /// checks every tracked id against its source's clip position and fires the stored callback
-        /// once.
+        /// checks every tracked id against its source's clip position and playing state and fires
+        /// the stored callback once.
         /// </summary>
         private sealed class AudioEndTicker : MonoBehaviour
         {
@@ -107,9 +107,11 @@ namespace TTSDK
 
                     var clip = audio.clip;
                     // Sources without a clip are skipped and stay tracked. Example: a non-looping
-                    // 3.0 s clip counts as ended once audio.time reaches 3.0; a looping clip never
-                    // does.
-                    if (clip != null && TTAudioManager.HasPlaybackEnded(audio.loop, clip.length, audio.time))
+                    // 3.0 s clip counts as ended once audio.time reaches 3.0 or it stops playing
+                    // (Unity rewinds it to 0 at the end); Pause and Stop untrack it first. A
+                    // looping clip never ends.
+                    if (clip != null && (TTAudioManager.HasPlaybackEnded(audio.loop, clip.length, audio.time)
+                        || (!audio.loop && !audio.isPlaying)))
                     {
                         _endedAudioIds.Add(entry.Key);
                     }
@@ -373,6 +375,7 @@ namespace TTSDK
             /// </summary>
             private readonly bool _useNativeAudio;
             private bool _destroyed;
+            private bool _pendingNativeSettings;
             /// <summary>
             /// The clip downloaded for this context. Only this context unloads and destroys it, in
             /// Destroy.
@@ -522,11 +525,11 @@ namespace TTSDK
                     // owner's clip, loop and volume.
                     SetAudioSource(audio, audioClip);
                     TTAudioManager.AddAudioSourceLocked(_audioId, audio);
-                    // Tracking starts even without autoplay; the ticker fires only once the clip
-                    // position reaches the clip length.
-                    TTAudioManager.GetAudioEndTicker().Track(_audioId, OnEnded);
 
                     if (_autoPlay) {
+                        // Tracking starts with playback; a source that is not playing counts as
+                        // ended.
+                        TTAudioManager.GetAudioEndTicker().Track(_audioId, OnEnded);
                         audio.Play();
                         // The clip length is passed on so that _duration is filled. With autoplay,
                         // playback starts first and onCanPlay is raised before onPlay.
@@ -556,6 +559,12 @@ namespace TTSDK
                 // Registration lets the state-change handler route host events for this id to this
                 // context.
                 TTAudioManager._audioInstances[audioId] = this;
+                if (_pendingNativeSettings)
+                {
+                    _pendingNativeSettings = false;
+                    OperateNativeAudioContext(audioId, "loop", _loop);
+                    OperateNativeAudioContext(audioId, "volume", _volume);
+                }
                 return true;
             }
 
@@ -901,7 +910,7 @@ namespace TTSDK
                          break;
                      case "error":
                          // For error, extra is passed on as text.
-                         OnError(extra.ToString());
+                         OnError(extra?.ToString() ?? string.Empty);
                          break;
                      default:
                          TTSDKLog.Warning(TAG, "OnInnerAudioStateChanged unknown state: " + state);
@@ -981,7 +990,7 @@ namespace TTSDK
             private void OperateInnerAudioContext(string type, object value = null)
             {
                 // Used only on the native path. Operations on a destroyed or unbound context are
-                // logged and dropped instead of sent.
+                // logged and dropped instead of sent; loop and volume are sent on bind instead.
                 if (_destroyed)
                 {
                     TTSDKLog.Warning(TAG, "can not operate destroyed audio " + type);
@@ -990,6 +999,10 @@ namespace TTSDK
                 if (IsAudioReady())
                 {
                     OperateNativeAudioContext(_audioId, type, value);
+                }
+                else if (type == "loop" || type == "volume")
+                {
+                    _pendingNativeSettings = true;
                 }
                 else
                 {
@@ -1054,7 +1067,8 @@ namespace TTSDK
                 else
                 {
                     // Only a loaded source that is not already playing is started. The id is
-                    // tracked again because the ticker untracks it after each ended event.
+                    // tracked again because the ticker untracks it after each ended event, and
+                    // Pause and Stop untrack it.
                     if (TTAudioManager._audioSources.ContainsKey(_audioId) && !TTAudioManager._audioSources[_audioId].isPlaying)
                     {
                         TTAudioManager.GetAudioEndTicker().Track(_audioId, OnEnded);
@@ -1080,6 +1094,7 @@ namespace TTSDK
                     // actually changes.
                     if (TTAudioManager._audioSources.ContainsKey(_audioId) && TTAudioManager._audioSources[_audioId].isPlaying)
                     {
+                        TTAudioManager._audioEndTicker?.Untrack(_audioId);
                         TTAudioManager._audioSources[_audioId].Pause();
                         OnPause();
                     }
@@ -1102,6 +1117,7 @@ namespace TTSDK
                     // time.
                     if (TTAudioManager._audioSources.ContainsKey(_audioId))
                     {
+                        TTAudioManager._audioEndTicker?.Untrack(_audioId);
                         TTAudioManager._audioSources[_audioId].Stop();
                         OnStop();
                     }
