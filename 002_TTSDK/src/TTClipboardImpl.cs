@@ -25,11 +25,12 @@ namespace TTSDK
 		/// <param name="action">操作结果：第一个参数，是否成功。第二个参数，响应内容</param>
 		public override void SetClipboardData(string data, Action<bool, string> action = null)
 		{
-			// A null or empty value is only logged. The method returns before any bridge call, so
-			// the caller's action is never invoked, even on failure.
+			// A null or empty value is logged and reported to the caller's action as a failure.
+			// The method returns before any bridge call.
 			if (string.IsNullOrEmpty(data))
 			{
 				TTSDKLog.Error(TAG, "SetClipboard data is null or empty");
+				action?.Invoke(false, "data is null or empty");
 				return;
 			}
 

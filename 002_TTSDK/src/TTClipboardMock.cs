@@ -16,10 +16,11 @@ namespace TTSDK
 
         public override void SetClipboardData(string data, Action<bool, string> action = null)
         {
-            // As on the container, an empty value is only logged and the action is not invoked.
+            // As on the container, an empty value is logged and reported to the action as a failure.
             if (string.IsNullOrEmpty(data))
             {
                 TTSDKLog.Error(TAG, "SetClipboard data is null or empty");
+                action?.Invoke(false, "data is null or empty");
                 return;
             }
 
