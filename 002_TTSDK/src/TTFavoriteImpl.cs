@@ -3,8 +3,9 @@
  * calls locally. ShowFavoriteGuide maps the Style choice onto a type and a position field,
  * shortens long content, and hands the JSON to UNBridge with callbacks that only log. Collect,
  * CancelCollection and IsCollected never reach the host: they log a warning and report false.
- * ShowRevisitGuide sends a request without data the same way. The single instance is built through
- * a nested SingletonBase holder, and the private constructor keeps other code from creating more.
+ * ShowRevisitGuide sends a request without data and reports its outcome to the callback. The
+ * single instance is built through a nested SingletonBase holder, and the private constructor
+ * keeps other code from creating more.
  */
 using System;
 using TTSDK.UNBridgeLib;
@@ -100,9 +101,9 @@ namespace TTSDK
             TTSDKLog.Debug($"{TAG}", "showRevisitGuide called");
             UNBridge.Call("showRevisitGuide", null, new BridgeCallBack()
             {
-                OnSuccess = _ => { TTSDKLog.Info($"{TAG}", "ShowRevisitGuide success"); },
+                OnSuccess = _ => { TTSDKLog.Info($"{TAG}", "ShowRevisitGuide success"); callback?.Invoke(true); },
                 OnFail = (errorInfo) => { TTSDKLog.Error(TAG, "ShowRevisitGuide failed, errCode: {0}, errMsg: {1}",
-                    errorInfo.ErrorCode, errorInfo.ErrMsg); }
+                    errorInfo.ErrorCode, errorInfo.ErrMsg); callback?.Invoke(false); }
             }, long.MaxValue);
         }
 
