@@ -71,6 +71,11 @@ namespace TTSDK
             }
             touch.screenX = touchPosition.x;
             touch.screenY = touchPosition.y;
+            int index = _touches.FindIndex(x => x.identifier == fingerId);
+            if (index >= 0)
+            {
+                _touches[index] = touch;
+            }
             // touches shares the live list, so handlers running later see its state at dispatch
             // time, not at capture time.
             TTTouchEvent tTTouchEvent = new TTTouchEvent()
@@ -119,19 +124,19 @@ namespace TTSDK
             switch (phase)
             {
                 case TouchPhase.Began:
-                    TouchHandlers[TTInputMock.ON_TOUCH_START].ForEach(x =>
+                    new List<TTInput.TouchEventCallback>(TouchHandlers[TTInputMock.ON_TOUCH_START]).ForEach(x =>
                     {
                         x?.Invoke(touchEvent);
                     });
                     break;
                 case TouchPhase.Moved:
-                    TouchHandlers[TTInputMock.ON_TOUCH_MOVE].ForEach(x =>
+                    new List<TTInput.TouchEventCallback>(TouchHandlers[TTInputMock.ON_TOUCH_MOVE]).ForEach(x =>
                     {
                         x?.Invoke(touchEvent);
                     });
                     break;
                 case TouchPhase.Ended:
-                    TouchHandlers[TTInputMock.ON_TOUCH_END].ForEach(x =>
+                    new List<TTInput.TouchEventCallback>(TouchHandlers[TTInputMock.ON_TOUCH_END]).ForEach(x =>
                     {
                         x?.Invoke(touchEvent);
                     });
@@ -140,7 +145,7 @@ namespace TTSDK
                     RemoveTouch(fingerId);
                     break;
                 case TouchPhase.Canceled:
-                    TouchHandlers[TTInputMock.ON_TOUCH_CANCEL].ForEach(x =>
+                    new List<TTInput.TouchEventCallback>(TouchHandlers[TTInputMock.ON_TOUCH_CANCEL]).ForEach(x =>
                     {
                         x?.Invoke(touchEvent);
                     });
@@ -189,8 +194,7 @@ namespace TTSDK
                     break;
                 }
             }
-            // With no EventSystem, _handler stays null and the On/Off calls below throw a
-            // NullReferenceException.
+            // With no EventSystem, _handler stays null and the On/Off calls below do nothing.
             if (exist == null) return;
             _handler = exist.gameObject.AddComponent<TTInputMockHandler>();
         }
@@ -198,6 +202,7 @@ namespace TTSDK
         public override void OnTouchStart(TouchEventCallback callback)
         {
             InitInputMock();
+            if (_handler == null) return;
             // The same callback can be added twice and will then run twice per event.
             _handler.TouchHandlers[ON_TOUCH_START].Add(callback);
         }
@@ -205,18 +210,21 @@ namespace TTSDK
         public override void OnTouchMove(TouchEventCallback callback)
         {
             InitInputMock();
+            if (_handler == null) return;
             _handler.TouchHandlers[ON_TOUCH_MOVE].Add(callback);
         }
 
         public override void OnTouchEnd(TouchEventCallback callback)
         {
             InitInputMock();
+            if (_handler == null) return;
             _handler.TouchHandlers[ON_TOUCH_END].Add(callback);
         }
 
         public override void OnTouchCancel(TouchEventCallback callback)
         {
             InitInputMock();
+            if (_handler == null) return;
             _handler.TouchHandlers[ON_TOUCH_CANCEL].Add(callback);
         }
 
@@ -227,6 +235,7 @@ namespace TTSDK
         public override void OffTouchStart(TouchEventCallback callback = null)
         {
             InitInputMock();
+            if (_handler == null) return;
             if (callback == null)
             {
                 _handler.TouchHandlers[ON_TOUCH_START].Clear();
@@ -240,6 +249,7 @@ namespace TTSDK
         public override void OffTouchMove(TouchEventCallback callback = null)
         {
             InitInputMock();
+            if (_handler == null) return;
             if (callback == null)
             {
                 _handler.TouchHandlers[ON_TOUCH_MOVE].Clear();
@@ -253,6 +263,7 @@ namespace TTSDK
         public override void OffTouchEnd(TouchEventCallback callback = null)
         {
             InitInputMock();
+            if (_handler == null) return;
             if (callback == null)
             {
                 _handler.TouchHandlers[ON_TOUCH_END].Clear();
@@ -266,6 +277,7 @@ namespace TTSDK
         public override void OffTouchCancel(TouchEventCallback callback = null)
         {
             InitInputMock();
+            if (_handler == null) return;
             if (callback == null)
             {
 
