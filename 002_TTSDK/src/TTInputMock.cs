@@ -63,27 +63,32 @@ public class TTInputMock : TTInput
     public override void OnTouchStart(TouchEventCallback callback)
     {
         InitInputMock();
+        if (_handler == null) return;
         // Adding the same callback twice makes it run twice per event.
         _handler.TouchHandlers[ON_TOUCH_START].Add(callback);
     }
     public override void OnTouchMove(TouchEventCallback callback)
     {
         InitInputMock();
+        if (_handler == null) return;
         _handler.TouchHandlers[ON_TOUCH_MOVE].Add(callback);
     }
     public override void OnTouchEnd(TouchEventCallback callback)
     {
         InitInputMock();
+        if (_handler == null) return;
         _handler.TouchHandlers[ON_TOUCH_END].Add(callback);
     }
     public override void OnTouchCancel(TouchEventCallback callback)
     {
         InitInputMock();
+        if (_handler == null) return;
         _handler.TouchHandlers[ON_TOUCH_CANCEL].Add(callback);
     }
     public override void OffTouchStart(TouchEventCallback callback = null)
     {
         InitInputMock();
+        if (_handler == null) return;
         // A null callback clears every listener for the phase; otherwise List.Remove drops only
         // the first matching entry.
         if (callback == null) _handler.TouchHandlers[ON_TOUCH_START].Clear();
@@ -92,18 +97,21 @@ public class TTInputMock : TTInput
     public override void OffTouchMove(TouchEventCallback callback = null)
     {
         InitInputMock();
+        if (_handler == null) return;
         if (callback == null) _handler.TouchHandlers[ON_TOUCH_MOVE].Clear();
         else _handler.TouchHandlers[ON_TOUCH_MOVE].Remove(callback);
     }
     public override void OffTouchEnd(TouchEventCallback callback = null)
     {
         InitInputMock();
+        if (_handler == null) return;
         if (callback == null) _handler.TouchHandlers[ON_TOUCH_END].Clear();
         else _handler.TouchHandlers[ON_TOUCH_END].Remove(callback);
     }
     public override void OffTouchCancel(TouchEventCallback callback = null)
     {
         InitInputMock();
+        if (_handler == null) return;
         if (callback == null) _handler.TouchHandlers[ON_TOUCH_CANCEL].Clear();
         else _handler.TouchHandlers[ON_TOUCH_CANCEL].Remove(callback);
     }
