@@ -76,6 +76,8 @@ public class TTInputMockHandler : MonoBehaviour
         // Stored so the next Moved for this finger can be compared with it by the check above.
         ttTouch.screenX = touchPosition.x;
         ttTouch.screenY = touchPosition.y;
+        int index = _touches.FindIndex(x => x.identifier == fingerId);
+        if (index >= 0) _touches[index] = ttTouch;
         TTTouchEvent changedEvent = new TTTouchEvent
         {
             touches = _touches,
@@ -121,19 +123,19 @@ public class TTInputMockHandler : MonoBehaviour
         switch (phase)
         {
             case TouchPhase.Began:
-                TouchHandlers[TTInputMock.ON_TOUCH_START].ForEach(x => x.Invoke(touchEvent));
+                new List<TTInput.TouchEventCallback>(TouchHandlers[TTInputMock.ON_TOUCH_START]).ForEach(x => x.Invoke(touchEvent));
                 break;
             case TouchPhase.Moved:
-                TouchHandlers[TTInputMock.ON_TOUCH_MOVE].ForEach(x => x.Invoke(touchEvent));
+                new List<TTInput.TouchEventCallback>(TouchHandlers[TTInputMock.ON_TOUCH_MOVE]).ForEach(x => x.Invoke(touchEvent));
                 break;
             case TouchPhase.Ended:
-                TouchHandlers[TTInputMock.ON_TOUCH_END].ForEach(x => x.Invoke(touchEvent));
+                new List<TTInput.TouchEventCallback>(TouchHandlers[TTInputMock.ON_TOUCH_END]).ForEach(x => x.Invoke(touchEvent));
                 // Removal comes after the end callbacks so they still see this finger in the
                 // shared touches list.
                 RemoveTouch(fingerId);
                 break;
             case TouchPhase.Canceled:
-                TouchHandlers[TTInputMock.ON_TOUCH_CANCEL].ForEach(x => x.Invoke(touchEvent));
+                new List<TTInput.TouchEventCallback>(TouchHandlers[TTInputMock.ON_TOUCH_CANCEL]).ForEach(x => x.Invoke(touchEvent));
                 RemoveTouch(fingerId);
                 break;
         }
