@@ -108,12 +108,12 @@ namespace TTSDK
             // Handlers are registered in the InitSDK callback while the override is installed
             // right away, so until initialization finishes the module sees zero touches. The
             // result code passed to the callback is not checked.
-            TT.InitSDK((code, env) =>
-            {
-                RegisterTTTouchEvents();
-            });
             _standaloneInputModule.inputOverride = this;
             _isInputOverride = true;
+            TT.InitSDK((code, env) =>
+            {
+                if (_isInputOverride) RegisterTTTouchEvents();
+            });
             
             if (DebugTraceEnabled) TTSDKLog.Debug("TTInputOverrideBypass, enabled.");
         }
@@ -125,6 +125,7 @@ namespace TTSDK
             // Runs even if OnEnable returned early; the registration flag turns that case into a
             // no-op.
             UnregisterTTTouchEvents();
+            _activeTouches.Clear();
             // The override is cleared only when the module exists, matching the check in OnEnable.
             if (_standaloneInputModule != null)
             {
@@ -196,9 +197,9 @@ namespace TTSDK
                 if (td == null)
                 {
                     TTSDKLog.Error(TAG, $"OnTTTouchEnd: unknown identifier {t.identifier}");
-                    // Returning here stops processing of the remaining changed touches and also
-                    // skips the button invocation below.
-                    return;
+                    // Only this changed touch is skipped; the rest and the button invocation below
+                    // still run.
+                    continue;
                 }
 
                 // A second end after an end or cancel is only logged; the update below still
@@ -248,7 +249,7 @@ namespace TTSDK
                 if (td == null)
                 {
                     TTSDKLog.Error(TAG, $"OnTTTouchCancel: unknown identifier {t.identifier}");
-                    return;
+                    continue;
                 }
                 if (td.touch.phase == TouchPhase.Ended  || td.touch.phase == TouchPhase.Canceled)
                 {
