@@ -277,14 +277,15 @@ namespace TTSDK
                             try
                             {
                                 var dataStr = jsonData["data"];
-                                var retJData = JsonMapper.ToObject(dataStr.ToString());
+                                var retJData = JsonMapper.ToObject((dataStr.IsObject || dataStr.IsArray) ? dataStr.ToJson() : dataStr.ToString());
 
 
                                 rsp.Data = retJData;
                             }
                             catch (Exception ex)
                             {
-                                TTSDKLog.Debug("parse data error-->" + ex.Message);
+                                TTSDKLog.Error(TAG, "parse data error-->{0}", ex.Message);
+                                rsp.Data = jsonData["data"];
                             }
                         }
                         else
