@@ -100,6 +100,8 @@ namespace TTSDK
             while (m_Enable)
             {
                 bool isFirstReport = m_IsFirstReport;
+                int startFrame = Time.frameCount;
+                float startTime = Time.realtimeSinceStartup;
                 // First report comes after 60 real-time seconds, later ones every 180; real time
                 // keeps the interval unaffected by Time.timeScale.
                 yield return new WaitForSecondsRealtime(isFirstReport ? 60 : (3 * 60));
@@ -109,7 +111,8 @@ namespace TTSDK
                     // Gives CPU collection a short wait before the report is sent.
                     yield return new WaitForSecondsRealtime(0.36f);
                 }
-                // m_CurrnetFPS is sent as stored here; this class never updates it from 0.
+                // m_CurrnetFPS holds the average frame rate measured over this interval.
+                m_CurrnetFPS = CalculateAverageFps(startFrame, Time.frameCount, startTime, Time.realtimeSinceStartup);
                 TTUtils.PerformanceReport(m_CurrnetFPS);
                 m_IsFirstReport = IsFirstReportPendingAfterAttempt(isFirstReport, true);
             }

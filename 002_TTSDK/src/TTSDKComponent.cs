@@ -120,6 +120,8 @@ namespace TTSDK
                 // Captured before the wait so the interval and the flag update refer to the same
                 // pass: 60 seconds on the first, 180 after.
                 bool isFirstReport = m_IsFirstReport;
+                int startFrame = Time.frameCount;
+                float startTime = Time.realtimeSinceStartup;
                 //第一次上报时只等待1min
                 yield return new WaitForSecondsRealtime(isFirstReport ? 60 : 180);
                 if (TTUtils.CurrentVersionGreaterOrEqual(3, 6))
@@ -129,6 +131,7 @@ namespace TTSDK
                     // To ensure that the CPU information can be sent at the same time, wait 0.36s for 1 frame and then send
                     yield return new WaitForSecondsRealtime(0.36f);
                 }
+                m_CurrnetFPS = CalculateAverageFps(startFrame, Time.frameCount, startTime, Time.realtimeSinceStartup);
                 TTUtils.PerformanceReport(m_CurrnetFPS);
                 m_IsFirstReport = IsFirstReportPendingAfterAttempt(isFirstReport, true);
             }
