@@ -859,6 +859,7 @@ namespace TTSDK
 
                                         case "scene":
                                             s_ContainerEnv.m_LaunchOptions.Scene = value;
+                                            s_ContainerEnv.m_LaunchFromEnum = ConvertLaunchEnum(otherLaunchOption[key]);
                                             break;
 
                                         default:

@@ -794,6 +794,7 @@ namespace TTSDK
                                             break;
                                         case "scene":
                                             s_ContainerEnv.m_LaunchOptions.Scene = value;
+                                            s_ContainerEnv.m_LaunchFromEnum = ConvertLaunchEnum(otherLaunchOptionData[key]);
                                             break;
                                         default:
                                             break;
