@@ -89,8 +89,9 @@ namespace TTSDK.UNBridgeLib
 
         public static string GetString(JsonData data, string key)
         {
-            // A missing key yields an empty string. A non-string value yields its ToString form.
-            return data.ContainsKey(key) ? data[key].ToString() : "";
+            // A missing key or a null value yields an empty string. A non-string value yields its
+            // ToString form.
+            return data.ContainsKey(key) ? data[key]?.ToString() ?? "" : "";
         }
 
         public static JsonData GetData(JsonData data, string key)

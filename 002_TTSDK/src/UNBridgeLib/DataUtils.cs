@@ -30,7 +30,7 @@ namespace TTSDK.UNBridgeLib
 		{
 			if (data.ContainsKey(key)) {
 				JsonData v = data[key];
-				return v.ToString ();
+				return (object)v == null ? "" : v.ToString ();
 			} 
 			return "";
 		}
