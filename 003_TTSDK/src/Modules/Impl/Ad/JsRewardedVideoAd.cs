@@ -129,7 +129,7 @@ namespace TTSDK.Modules.Impl.Ad
         {
             try
             {
-                var result = await _native.createRewardedVideoAd(ToJsParam(), nativeApiOpt: CallBridgeOptions.OptNoCallback);
+                var result = await _native.createRewardedVideoAd(ToJsParam(), CallBridgeOptions.OptNoCallback);
                 if (result.Failed)
                 {
                     return result.FailedData;
@@ -161,7 +161,7 @@ namespace TTSDK.Modules.Impl.Ad
         {
             // Detached before the native destroy call, so it stays detached even if destroy fails.
             _native.OnRewardedVideoAdStateChanged -= OnRewardedVideoAdStateChanged;
-            (await _native.destroyRewardedVideoAd(ToJsParam(), nativeApiOpt: CallBridgeOptions.OptNoCallback))
+            (await _native.destroyRewardedVideoAd(ToJsParam(), CallBridgeOptions.OptNoCallback))
                 .ThrowIfFailed();
         }
 
@@ -171,7 +171,7 @@ namespace TTSDK.Modules.Impl.Ad
 
             await EnsureCreated(token);
 
-            var result = await _native.loadRewardedVideoAd(ToJsParam(), nativeApiOpt: CallBridgeOptions.OptNoCallback);
+            var result = await _native.loadRewardedVideoAd(ToJsParam(), CallBridgeOptions.OptNoCallback);
 
             // Checked before the result, so a cancelled load reports cancellation even when the
             // native call also failed.
@@ -186,7 +186,7 @@ namespace TTSDK.Modules.Impl.Ad
 
             await EnsureCreated(token);
 
-            var result = await _native.ShowExcitingVideoAd(ToJsParam(), nativeApiOpt: CallBridgeOptions.OptNoCallback);
+            var result = await _native.ShowExcitingVideoAd(ToJsParam(), CallBridgeOptions.OptNoCallback);
 
             token.ThrowIfCancellationRequested();
 
