@@ -2681,9 +2681,10 @@ namespace TTSDK
                     SaveFileContract.DeleteArtifacts(new TTSaveFileStore(GetTTFileSystemManager()), filePath, WarnSaveTransaction);
                 }
             }
-            catch (Exception)
+            catch (Exception e)
             {
-                // ignore
+                // Logged so a failed delete is visible.
+                TTSDKLog.Error(TAG, "Exception when Delete data {0}", e.ToString());
             }
         }
         
