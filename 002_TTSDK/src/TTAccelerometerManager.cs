@@ -76,22 +76,29 @@ namespace TTSDK
         {
             public void OnCall(UNBridgeContext context, JsonData param)
             {
-                // Each axis defaults to 0 and is read in order x, y, z; if a read throws, the axes
-                // read before it keep their values, so a payload lacking y yields (x, 0, 0), and
-                // the callback still runs.
+                // Each axis is read in order x, y, z; if a read throws, the event is logged and
+                // not passed to the callback.
                 double x = 0, y = 0, z = 0;
                 try
                 {
-                    x = (double) param["x"];
-                    y = (double) param["y"];
-                    z = (double) param["z"];
+                    x = ReadAxis(param["x"]);
+                    y = ReadAxis(param["y"]);
+                    z = ReadAxis(param["z"]);
                 }
                 catch (Exception e)
                 {
                     TTSDKLog.Warning(TAG, "parse accelerometer data failed: " + e?.Message);
+                    return;
                 }
 
                 sOnAccelerometerChangedCallback?.Invoke(x,y,z);
+            }
+
+            private static double ReadAxis(JsonData value)
+            {
+                if (value.IsInt) return (int) value;
+                if (value.IsLong) return (long) value;
+                return (double) value;
             }
         }
     }

@@ -74,20 +74,29 @@ namespace TTSDK
         {
             public void OnCall(UNBridgeContext context, JsonData param)
             {
-                // If a field is missing or not a double, the cast throws, and the callback
-                // receives zeros for that field and any later fields.
+                // If a field is missing or not numeric, the read throws, and the event
+                // is logged and not passed to the callback.
                 double x = 0, y = 0, z = 0;
                 try
                 {
-                    x = (double)param["x"];
-                    y = (double)param["y"];
-                    z = (double)param["z"];
+                    x = ReadAxis(param["x"]);
+                    y = ReadAxis(param["y"]);
+                    z = ReadAxis(param["z"]);
                 }
-                catch (System.Exception)
+                catch (System.Exception e)
                 {
+                    TTSDKLog.Error(TAG, $"OnAccelerometerChanged invalid data: {e.Message}");
+                    return;
                 }
 
                 sOnAccelerometerChangedCallback?.Invoke(x, y, z);
+            }
+
+            private static double ReadAxis(JsonData value)
+            {
+                if (value.IsInt) return (int)value;
+                if (value.IsLong) return (long)value;
+                return (double)value;
             }
         }
     }
