@@ -81,6 +81,7 @@ namespace TTSDK
             public int AudioId => _audioId;
             private readonly bool _useNativeAudio;
             private bool _destroyed;
+            private bool _pendingNativeSettings;
             private AudioClip _ownedAudioClip;
 
             public double Duration
@@ -223,12 +224,11 @@ namespace TTSDK
                     // Dictionary.Add throws on a duplicate key. GlobalAudioId only ever
                     // increments, so each id is new unless the counter wraps.
                     AddAudioSourceLocked(_audioId, audio);
-                    // Tracking must start after registering the source, because the ticker treats
-                    // an id with no source as ended on its next Update.
-                    GetAudioEndTicker().Track(_audioId, OnEnded);
-
+                    // Tracking starts with playback and after registering the source, because the
+                    // ticker treats an id with no source as ended on its next Update.
                     if (_autoPlay)
                     {
+                        GetAudioEndTicker().Track(_audioId, OnEnded);
                         audio.Play();
                         // canPlay fires after Play here, so a listener sees the clip already
                         // playing when onCanPlay runs.
@@ -258,6 +258,12 @@ namespace TTSDK
                 // This registration lets InnerAudioStateChangedHandler route host events to this
                 // instance. Destroy removes it.
                 _audioInstances[audioId] = this;
+                if (_pendingNativeSettings)
+                {
+                    _pendingNativeSettings = false;
+                    OperateNativeAudioContext(audioId, "loop", _loop);
+                    OperateNativeAudioContext(audioId, "volume", _volume);
+                }
                 return true;
             }
 
@@ -699,6 +705,10 @@ namespace TTSDK
                 {
                     OperateNativeAudioContext(_audioId, type, value);
                 }
+                else if (type == "loop" || type == "volume")
+                {
+                    _pendingNativeSettings = true;
+                }
             }
 
             static void OperateNativeAudioContext(int audioId, string type, object value = null)
@@ -797,6 +807,7 @@ namespace TTSDK
                 {
                     if (_audioSources.ContainsKey(_audioId) && _audioSources[_audioId].isPlaying)
                     {
+                        _audioEndTicker?.Untrack(_audioId);
                         _audioSources[_audioId].Pause();
                         OnPause();
                     }
@@ -819,6 +830,7 @@ namespace TTSDK
                 {
                     if (_audioSources.ContainsKey(_audioId))
                     {
+                        _audioEndTicker?.Untrack(_audioId);
                         _audioSources[_audioId].Stop();
                         OnStop();
                     }
@@ -1135,8 +1147,8 @@ namespace TTSDK
 
         /// <summary>
         /// Polls every frame and fires onEnded once per Track call for sources that are not looping
-        /// and have reached their clip length. Play re-tracks the source, so a replay fires the
-        /// event again.
+        /// and have reached their clip length or stopped playing. Play re-tracks the source, so a
+        /// replay fires the event again.
         /// </summary>
         sealed class AudioEndTicker : MonoBehaviour
         {
@@ -1169,7 +1181,8 @@ namespace TTSDK
                     }
 
                     AudioClip audioClip = audioSource.clip;
-                    if (audioClip != null && HasPlaybackEnded(audioSource.loop, audioClip.length, audioSource.time))
+                    if (audioClip != null && (HasPlaybackEnded(audioSource.loop, audioClip.length, audioSource.time)
+                        || (!audioSource.loop && !audioSource.isPlaying)))
                     {
                         _endedAudioIds.Add(item.Key);
                     }
