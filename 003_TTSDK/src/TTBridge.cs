@@ -325,8 +325,8 @@ namespace TTSDK
                 return (T)tmp;
             }
 
-            // nativeMethod may be null here, and then this line throws a NullReferenceException.
-            TTSDKLog.Error("CallSync", "Invalid nativeMethod: " + nativeMethod.Method);
+            // nativeMethod may be null here, so the method name is read with a null-conditional.
+            TTSDKLog.Error("CallSync", "Invalid nativeMethod: " + nativeMethod?.Method);
             return default;
         }
 
@@ -372,7 +372,7 @@ namespace TTSDK
                     }
                 }
             }
-            TTSDKLog.Error("CallSync", "CallSyncList failed when calling " + nativeMethod.Method);
+            TTSDKLog.Error("CallSync", "CallSyncList failed when calling " + nativeMethod?.Method);
             return null;
         }
 
@@ -420,7 +420,7 @@ namespace TTSDK
                     }
                 }
             }
-            TTSDKLog.Error("CallSync", "CallSyncMap failed when calling " + nativeMethod.Method);
+            TTSDKLog.Error("CallSync", "CallSyncMap failed when calling " + nativeMethod?.Method);
             return null;
         }
         
