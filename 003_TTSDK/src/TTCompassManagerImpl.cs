@@ -105,7 +105,9 @@ namespace TTSDK
                 {
                     // The cast throws if "direction" is missing or not numeric; the catch below
                     // logs the error and drops the event instead of dispatching it.
-                    var direction = (double)param["direction"];
+                    var directionData = param["direction"];
+                    var direction = directionData.IsInt ? (int)directionData
+                        : directionData.IsLong ? (long)directionData : (double)directionData;
                     var result = new OnCompassChangedResult
                     {
                         direction = direction
