@@ -34,21 +34,30 @@ namespace TTSDK
                 double gamma = 0;
                 if (jsonData != null)
                 {
-                    // Each axis defaults to 0 when it is missing or not a double, so an integer
-                    // value such as 0 without a decimal point is read as 0 as well.
-                    if (jsonData.ContainsKey("alpha") && jsonData["alpha"].IsDouble) {
-                        alpha = (double) (double) jsonData["alpha"];
+                    // Each axis defaults to 0 when it is missing or not a number; integer
+                    // values without a decimal point are read as their numeric value.
+                    if (jsonData.ContainsKey("alpha")) {
+                        alpha = ReadAxis(jsonData["alpha"]);
                     }
-                    if (jsonData.ContainsKey("beta") && jsonData["beta"].IsDouble) {
-                        beta = (double) (double) jsonData["beta"];
+                    if (jsonData.ContainsKey("beta")) {
+                        beta = ReadAxis(jsonData["beta"]);
                     }
-                    if (jsonData.ContainsKey("gamma") && jsonData["gamma"].IsDouble) {
-                        gamma = (double) (double) jsonData["gamma"];
+                    if (jsonData.ContainsKey("gamma")) {
+                        gamma = ReadAxis(jsonData["gamma"]);
                     }
                 }
 
                 // Forwards to OnDeviceMotionChange of the impl passed in, which is the singleton.
                 _impl.OnDeviceMotionChange?.Invoke(alpha, beta, gamma);
+            }
+
+            private static double ReadAxis(JsonData value)
+            {
+                if (value == null) return 0;
+                if (value.IsDouble) return (double) value;
+                if (value.IsInt) return (int) value;
+                if (value.IsLong) return (long) value;
+                return 0;
             }
         }
 
