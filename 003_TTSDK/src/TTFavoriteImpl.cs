@@ -101,13 +101,14 @@ namespace TTSDK
             if (!CanIUse.ShowRevisitGuide)
             {
                 ShowNotSupportMessage("TTFavorite.ShowRevisitGuide");
+                callback?.Invoke(false);
                 return;
             }
             // The timeout is effectively disabled, as in ShowFavoriteGuide.
             UNBridge.Call("showRevisitGuide", null, new BridgeCallBack
             {
-                OnSuccess = (JsonData _) => { },
-                OnFail = (ErrorInfo errorInfo) => { TTSDKLog.Error(TAG, "ShowRevisitGuide failed, errCode: {0}, errMsg: {1}", errorInfo.ErrorCode, errorInfo.ErrMsg); }
+                OnSuccess = (JsonData _) => { callback?.Invoke(true); },
+                OnFail = (ErrorInfo errorInfo) => { TTSDKLog.Error(TAG, "ShowRevisitGuide failed, errCode: {0}, errMsg: {1}", errorInfo.ErrorCode, errorInfo.ErrMsg); callback?.Invoke(false); }
             }, Int64.MaxValue);
         }
     }
