@@ -186,9 +186,9 @@ namespace TTSDK
 
         public override bool Start(bool isRecordAudio = true, int maxRecordTimeSec = 600, OnRecordStartCallback startCallback = null, OnRecordErrorCallback errorCallback = null, OnRecordCompleteCallback timeoutCallback = null)
         {
-            // A second start while already started or in the NONE state is refused. The audio flag
+            // A second start while already started or still starting is refused. The audio flag
             // is not sent.
-            if (_recordState == VideoRecordState.RECORD_NONE || _recordState == VideoRecordState.RECORD_STARTED)
+            if (_recordState == VideoRecordState.RECORD_STARTING || _recordState == VideoRecordState.RECORD_STARTED)
             {
                 return false;
             }
