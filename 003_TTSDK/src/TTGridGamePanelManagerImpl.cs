@@ -159,9 +159,10 @@ namespace TTSDK
                     // ignored
                 }
 
-                // errMsg is read outside the try, so a missing or non-string errMsg can still
-                // throw here.
-                _impl?.OnGridGamePanelStateChangeHandler?.Invoke(state, (string)param["errMsg"], appName);
+                // errMsg is read outside the try; a missing errMsg is passed as null, but a
+                // non-string errMsg can still throw here.
+                var errMsg = param.ContainsKey("errMsg") ? (string)param["errMsg"] : null;
+                _impl?.OnGridGamePanelStateChangeHandler?.Invoke(state, errMsg, appName);
             }
         }
     }
