@@ -121,7 +121,7 @@ namespace TTSDK
         /// </summary>
         public override void PreviewImage(TTPreviewImageParam param)
         {
-            if (!IsOnlinePath(param.current))
+            if (param.current == null || !IsOnlinePath(param.current))
             {
                 param.current = "";
             }
