@@ -312,16 +312,18 @@ namespace TTSDK
                     {
                         if ((string)requestOption["dataType"] == "json")
                         {
-                            // A payload that does not parse leaves Data unset and the request is
-                            // still reported through success.
+                            // A payload that does not parse is kept as received, as the editor
+                            // mock does, and the request is still reported through success.
                             try
                             {
-                                string s = jsonData["data"].ToString();
+                                string s = (jsonData["data"].IsObject || jsonData["data"].IsArray) ? jsonData["data"].ToJson() : jsonData["data"].ToString();
                                 var parsedData = JsonMapper.ToObject(s);
                                 response.Data = parsedData;
                             }
-                            catch (Exception)
+                            catch (Exception e)
                             {
+                                TTSDKLog.Error(TAG, "Parse response data failed: {0}", e.Message);
+                                response.Data = jsonData["data"];
                             }
                         }
                         else
