@@ -126,7 +126,7 @@ namespace TTSDK
                     // The host reports both a completed share and a cancel through OnSuccess, so
                     // "state" tells them apart. Any value other than "success", including a
                     // missing one, counts as cancelled.
-                    if ((string)jsonData["state"] == "success")  // 分享成功也走OnSuccess，需要区分出来
+                    if (jsonData.OptGetString("state") == "success")  // 分享成功也走OnSuccess，需要区分出来
                     {
                         // Each result key is copied into a dictionary whose values stay JsonData
                         // objects.
