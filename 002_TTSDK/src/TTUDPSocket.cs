@@ -13,6 +13,9 @@ namespace TTSDK
 		private readonly string _instanceId;
 		private bool _closeRequested;
 		private bool _released;
+		// The finalizer posts the release here, so the static maps are only touched on the thread
+		// that created the socket.
+		private readonly System.Threading.SynchronizationContext _context = System.Threading.SynchronizationContext.Current;
 
 		public TTUDPSocket(string instanceId)
 		{
@@ -375,7 +378,14 @@ namespace TTSDK
 		{
 			try
 			{
-				Release(true);
+				if (_context != null)
+				{
+					_context.Post(_ => Release(true), null);
+				}
+				else
+				{
+					Release(true);
+				}
 			}
 			catch
 			{

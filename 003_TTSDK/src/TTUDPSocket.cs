@@ -26,6 +26,9 @@ namespace TTSDK
 		private readonly string _instanceId;
 		private bool _released;
 		private bool _closeRequested;
+		// The finalizer posts the release here, so the static maps are only touched on the thread
+		// that created the socket.
+		private readonly System.Threading.SynchronizationContext _context = System.Threading.SynchronizationContext.Current;
 
 		public TTUDPSocket(string instanceId)
 		{
@@ -329,12 +332,13 @@ namespace TTSDK
 		}
 
 		/// <summary>
-		/// The finalizer releases a socket that was never closed and logs any listeners still
-		/// attached; exceptions are swallowed because they cannot escape a finalizer.
+		/// The finalizer releases a socket that was never closed, through the creating thread's
+		/// context when there is one, and logs any listeners still attached; exceptions are
+		/// swallowed because they cannot escape a finalizer.
 		/// </summary>
 		~TTUDPSocket()
 		{
-			try { Release(true); } catch { }
+			try { if (_context != null) _context.Post(_ => Release(true), null); else Release(true); } catch { }
 		}
 
 		/// <summary>
