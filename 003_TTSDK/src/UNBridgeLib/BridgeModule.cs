@@ -70,7 +70,8 @@ namespace TTSDK.UNBridgeLib {
             // A missing key gives an empty string, not null. Non-string values are turned into
             // text by ToString.
             if (data.ContainsKey(key)) {
-                return data[key].ToString();
+                var value = data[key];
+                return (object)value == null ? "" : value.ToString();
             }
             return "";
         }
