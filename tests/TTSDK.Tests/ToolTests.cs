@@ -116,6 +116,18 @@ namespace TTSDK.Tests
         }
 
         [Fact]
+        public void E2_CancelledFolderPanelKeepsOutputDir()
+        {
+            var host = OpenWindow();
+            host.Type("WebGL Output:", Output);
+            host.Frame();
+            host.Click("Folder Icon");
+            host.Frame();
+
+            Assert.Equal(Output, StarkBuilderSettings.Instance.OutputDir);
+        }
+
+        [Fact]
         public void E3_HelpButtonOpensTheDocument()
         {
             var host = OpenWindow();
@@ -170,6 +182,17 @@ namespace TTSDK.Tests
             Assert.Equal(gameJs, File.ReadAllText(Path.Combine(mini, "game.js")));
             Assert.True(File.Exists(code));
             Assert.Empty(Directory.GetDirectories(Output, ".ttsdk-*"));
+        }
+
+        [Fact]
+        public void E4_OutputPathWithTrailingSlashIsReplaced()
+        {
+            Directory.CreateDirectory(Path.Combine(Output, "old"));
+
+            DirectoryReplacementTransaction.Prepare(Output + "/").Commit();
+
+            Assert.True(Directory.Exists(Output));
+            Assert.False(Directory.Exists(Path.Combine(Output, "old")));
         }
 
         [Fact]
@@ -248,6 +271,25 @@ namespace TTSDK.Tests
         }
 
         [Fact]
+        public void E7_TextureInNestedAssetsFolderIsRestoredInPlace()
+        {
+            Start();
+            var dir = Path.Combine(Project, "Assets/Art/Assets");
+            Directory.CreateDirectory(dir);
+            var texture = new Texture2D(8, 8);
+            texture.LoadRawTextureData(Enumerable.Range(0, 256).Select(i => (byte)(i % 4 == 3 ? 255 : i)).ToArray());
+            texture.Apply();
+            var original = texture.EncodeToPNG();
+            File.WriteAllBytes(Path.Combine(dir, "a.png"), original);
+
+            TextureConverter.ConvertTexture();
+            TextureConverter.RestoreTexture();
+
+            Assert.Equal(original, File.ReadAllBytes(Path.Combine(dir, "a.png")));
+            Assert.False(File.Exists(Path.Combine(Project, "Assets/Art/a.png")));
+        }
+
+        [Fact]
         public void E8_ZipRoundTripRefusesEscapingEntry()
         {
             var src = Path.Combine(_root, "src");
@@ -300,6 +342,31 @@ namespace TTSDK.Tests
                 Assert.Equal("{\"ok\":true}", result.Text);
                 Assert.Contains("zip-bytes", received);
                 }
+        }
+
+        [Fact]
+        public async Task E8_PostJsonSendsValidJson()
+        {
+            var port = Loopback.FreePort();
+            using (var http = new HttpListener())
+            {
+                http.Prefixes.Add("http://127.0.0.1:" + port + "/");
+                http.Start();
+                var served = Task.Run(async () =>
+                {
+                    var ctx = await http.GetContextAsync();
+                    var body = await new StreamReader(ctx.Request.InputStream).ReadToEndAsync();
+                    ctx.Response.Close();
+                    return body;
+                });
+
+                await HttpUtils.PostJson("http://127.0.0.1:" + port + "/",
+                    new Dictionary<string, object> { { "name", "say \"hi\"" }, { "debug", true } });
+
+                var json = System.Text.Json.JsonDocument.Parse(await served).RootElement;
+                Assert.Equal("say \"hi\"", json.GetProperty("name").GetString());
+                Assert.True(json.GetProperty("debug").GetBoolean());
+            }
         }
     }
 }
