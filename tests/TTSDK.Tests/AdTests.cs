@@ -5,7 +5,7 @@ using TTSDK;
 namespace TTSDK.Tests
 {
     /// <summary>
-    /// R17 rewarded video ad, R18 interstitial ad: TT.Create*Ad → AdManagerNew → the mock ad
+    /// Rewarded video and interstitial ads: TT.Create*Ad → AdManagerNew → the mock ad
     /// modules' menus and MockAdView, clicked through the host.
     /// </summary>
     public class AdTests : PlayModeTest
@@ -46,7 +46,7 @@ namespace TTSDK.Tests
         }
 
         [Fact]
-        public void R17_RewardedAd_LoadsShowsAndClosesWatched()
+        public void RewardedAd_LoadsShowsAndClosesWatched()
         {
             MockSetting.SwithMockModule(MockModule.Ad, true);
             var ad = Rewarded("r17-watched");
@@ -65,7 +65,7 @@ namespace TTSDK.Tests
         }
 
         [Fact]
-        public void R17_RewardedAd_PlayFailure()
+        public void RewardedAd_PlayFailure()
         {
             MockSetting.SwithMockModule(MockModule.Ad, true);
             var ad = Rewarded("r17-fail");
@@ -75,7 +75,7 @@ namespace TTSDK.Tests
         }
 
         [Fact]
-        public void R18_InterstitialAd_LoadsShowsAndCloses()
+        public void InterstitialAd_LoadsShowsAndCloses()
         {
             MockSetting.SwithMockModule(MockModule.Ad, true);
             var ad = Interstitial("r18-shown");
@@ -90,7 +90,7 @@ namespace TTSDK.Tests
         }
 
         [Fact]
-        public void R18_InterstitialAd_LoadAndShowFailures()
+        public void InterstitialAd_LoadAndShowFailures()
         {
             var ad = Interstitial("r18-fail");
             ad.Load();

@@ -11,7 +11,7 @@ using UnityEngine;
 namespace TTSDK.Tests
 {
     /// <summary>
-    /// R23 audio: TTAudioManager.CreateInnerAudioContext downloads src from a loopback server
+    /// Audio: TTAudioManager.CreateInnerAudioContext downloads src from a loopback server
     /// (UnityWebRequestMultimedia → HttpClient), decodes the MP3's length and plays it on the
     /// AudioSource stand-in on the frame clock.
     /// </summary>
@@ -104,7 +104,7 @@ namespace TTSDK.Tests
         }
 
         [Fact]
-        public void R23_AutoplayPlaysToTheEndPausesStopsAndReusesTheCache()
+        public void AutoplayPlaysToTheEndPausesStopsAndReusesTheCache()
         {
             var ctx = Create("sfx/click.mp3", autoPlay: true);
             FrameUntil("play");
@@ -136,7 +136,7 @@ namespace TTSDK.Tests
         }
 
         [Fact]
-        public void R23_MissingSrcGivesOnError()
+        public void MissingSrcGivesOnError()
         {
             Create("sfx/missing.mp3", autoPlay: true);
             FrameUntil("error HTTP/1.1 404 Not Found");

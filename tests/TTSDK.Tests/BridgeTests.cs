@@ -8,7 +8,7 @@ using UnityEngine;
 namespace TTSDK.Tests
 {
     /// <summary>
-    /// R2 system info, R15 feed, R22 vibrate, R25 toast: TT / TTUIManager → UNBridge →
+    /// System info, feed, vibrate and toast: TT / TTUIManager → UNBridge →
     /// WebGLCallBridge → WebGlUtils → the container stand-in, answers back through
     /// UNBridge.HandleMsgFromNative.
     /// </summary>

@@ -22,7 +22,7 @@ namespace TTSDK.Tests
         }
 
         [Fact]
-        public void R3_ReportEventAndSceneAnswer()
+        public void ReportEventAndSceneAnswer()
         {
             var got = new List<string>();
             InFrame(() =>
@@ -34,7 +34,7 @@ namespace TTSDK.Tests
         }
 
         [Fact]
-        public void R9_RequestSubscribeMessageIsAccepted()
+        public void RequestSubscribeMessageIsAccepted()
         {
             TTRequestSubscribeMessageResult result = null;
             InFrame(() => TT.RequestSubscribeMessage(new TTRequestSubscribeMessageParam { success = r => result = r }));
@@ -42,14 +42,14 @@ namespace TTSDK.Tests
         }
 
         [Fact]
-        public void R21_SetPreferredFramesPerSecondSetsTargetFrameRate()
+        public void SetPreferredFramesPerSecondSetsTargetFrameRate()
         {
             InFrame(() => TT.SetPreferredFramesPerSecond(24));
             Assert.Equal(24, Application.targetFrameRate);
         }
 
         [Fact]
-        public void R4_PayWithSwitchOffSucceedsAtOnce()
+        public void PayWithSwitchOffSucceedsAtOnce()
         {
             var got = new List<string>();
             InFrame(() =>
@@ -65,7 +65,7 @@ namespace TTSDK.Tests
         [InlineData("支付失败", "fail -1")]
         [InlineData("用户取消", "fail -2")]
         [InlineData("×", "fail -2")]
-        public void R4_PayWindowButtonsGiveTheirResult(string button, string expected)
+        public void PayWindowButtonsGiveTheirResult(string button, string expected)
         {
             MockSetting.SwithMockModule(MockModule.Pay, true);
             string got = null;
@@ -82,7 +82,7 @@ namespace TTSDK.Tests
         }
 
         [Fact]
-        public void R4_CheckBalanceWindowAndCloseCancelsSilently()
+        public void CheckBalanceWindowAndCloseCancelsSilently()
         {
             MockSetting.SwithMockModule(MockModule.Pay, true);
             var got = new List<string>();
@@ -94,7 +94,7 @@ namespace TTSDK.Tests
         }
 
         [Fact]
-        public void R5_MissionsAnswerByDefaultAndThroughTheMenu()
+        public void MissionsAnswerByDefaultAndThroughTheMenu()
         {
             var got = new List<string>();
             InFrame(() =>
@@ -111,7 +111,7 @@ namespace TTSDK.Tests
         }
 
         [Fact]
-        public void R6_AddShortcutMenuWhenSwitchedOn()
+        public void AddShortcutMenuWhenSwitchedOn()
         {
             var got = new List<bool>();
             InFrame(() => TT.AddShortcut(ok => got.Add(ok)));
@@ -122,7 +122,7 @@ namespace TTSDK.Tests
         }
 
         [Fact]
-        public void R7_LoginGivesACodeOrTheChosenFailure()
+        public void LoginGivesACodeOrTheChosenFailure()
         {
             var got = new List<string>();
             InFrame(() => TT.Login(code => got.Add(code), err => got.Add("failed: " + err)));
@@ -134,7 +134,7 @@ namespace TTSDK.Tests
         }
 
         [Fact]
-        public void R16_PlayerPrefsSurviveANewHostRun()
+        public void PlayerPrefsSurviveANewHostRun()
         {
             InFrame(() =>
             {
@@ -152,7 +152,7 @@ namespace TTSDK.Tests
         }
 
         [Fact]
-        public void R19_ShareAppMessageByDefaultAndThroughTheMenu()
+        public void ShareAppMessageByDefaultAndThroughTheMenu()
         {
             var got = new List<string>();
             InFrame(() => TT.ShareAppMessage(new ShareAppMessageParam { Success = () => got.Add("shared") }));
@@ -163,7 +163,7 @@ namespace TTSDK.Tests
         }
 
         [Fact]
-        public void R20_KeyboardIsNotSupportedInTheMock()
+        public void KeyboardIsNotSupportedInTheMock()
         {
             var got = new List<string>();
             InFrame(() =>
@@ -176,7 +176,7 @@ namespace TTSDK.Tests
         }
 
         [Fact]
-        public void R24_MockSwitches()
+        public void MockSwitches()
         {
             MockSetting.OpenAllMockModule();
             Assert.True(MockSetting.HasFlag(MockModule.Pay | MockModule.Share));
@@ -190,7 +190,7 @@ namespace TTSDK.Tests
         }
 
         [Fact]
-        public void R26_EnvironmentChecksInTheEditor()
+        public void EnvironmentChecksInTheEditor()
         {
             Assert.False(TTPlatform.IsWebGL());
             Assert.False(TTPlatform.IsAndroid());

@@ -84,7 +84,7 @@ namespace TTSDK.Tests
     public class StartTests : PlayModeTest
     {
         [Fact]
-        public void R1_InitSdkCallsBackWithContainerEnvAndSharesTheAttempt()
+        public void InitSdkCallsBackWithContainerEnvAndSharesTheAttempt()
         {
             var script = new GameObject("Game").AddComponent<InitTwiceScript>();
             Host.Frame(3);

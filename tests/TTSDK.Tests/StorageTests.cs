@@ -8,7 +8,7 @@ using TTSDK;
 
 namespace TTSDK.Tests
 {
-    /// <summary>R10–R14: file system, HTTP request, save files, network status, app life cycle.</summary>
+    /// <summary>File system, HTTP request, save files, network status, app life cycle.</summary>
     public class StorageTests
     {
         public class SaveData
@@ -42,7 +42,7 @@ namespace TTSDK.Tests
         }
 
         [Fact]
-        public void R11_FileSystem_WriteReadStatRenameUnlink()
+        public void FileSystem_WriteReadStatRenameUnlink()
         {
             var host = Start(NewProject());
             var fs = TT.GetFileSystemManager();
@@ -64,7 +64,7 @@ namespace TTSDK.Tests
         }
 
         [Fact]
-        public void R13_Save_LoadsBackInNewRun_DeleteAndDiskSize()
+        public void Save_LoadsBackInNewRun_DeleteAndDiskSize()
         {
             var project = NewProject();
             var host = Start(project);
@@ -89,7 +89,7 @@ namespace TTSDK.Tests
         }
 
         [Fact]
-        public void R13_BadSaveName_Refused_LegacySave_Rewritten()
+        public void BadSaveName_Refused_LegacySave_Rewritten()
         {
             var host = Start(NewProject());
             Assert.False(TT.Save(new SaveData(), "../x"));
@@ -103,7 +103,7 @@ namespace TTSDK.Tests
         }
 
         [Fact]
-        public void R12_Request_GetAndPost_ToLocalServer()
+        public void Request_GetAndPost_ToLocalServer()
         {
             var port = Loopback.FreePort();
             using var server = new HttpListener();
@@ -144,7 +144,7 @@ namespace TTSDK.Tests
         }
 
         [Fact]
-        public void R12_Request_UnreachableUrl_CallsFail()
+        public void Request_UnreachableUrl_CallsFail()
         {
             var host = Start(NewProject());
             TTRequest.Response failed = null;
@@ -155,7 +155,7 @@ namespace TTSDK.Tests
         }
 
         [Fact]
-        public void R14_NetworkType_Reported_ListenerAddedAndRemoved()
+        public void NetworkType_Reported_ListenerAddedAndRemoved()
         {
             var host = Start(NewProject());
             GetNetworkSuccessResult type = null;
@@ -173,7 +173,7 @@ namespace TTSDK.Tests
         }
 
         [Fact]
-        public void R10_BeforeExitListener_RunsOnQuit()
+        public void BeforeExitListener_RunsOnQuit()
         {
             var host = Start(NewProject());
             var called = false;

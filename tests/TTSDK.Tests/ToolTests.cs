@@ -15,7 +15,7 @@ using UnityEngine;
 namespace TTSDK.Tests
 {
     /// <summary>
-    /// E1–E8, the editor tool: its menu and build window through the host, and its public calls.
+    /// The editor tool: its menu and build window through the host, and its public calls.
     /// </summary>
     public class ToolTests : IDisposable
     {
@@ -82,7 +82,7 @@ namespace TTSDK.Tests
         }
 
         [Fact]
-        public void E1_MenuOpensBuildWindowAndWritesIdeFiles()
+        public void MenuOpensBuildWindowAndWritesIdeFiles()
         {
             var screen = string.Join("\n", OpenWindow().Screen());
 
@@ -96,7 +96,7 @@ namespace TTSDK.Tests
         }
 
         [Fact]
-        public void E2_TypedSettingsAreSavedAndShownAfterRestart()
+        public void TypedSettingsAreSavedAndShownAfterRestart()
         {
             var host = OpenWindow();
             host.Type("Game AppId:", "not-an-id");
@@ -116,7 +116,7 @@ namespace TTSDK.Tests
         }
 
         [Fact]
-        public void E2_CancelledFolderPanelKeepsOutputDir()
+        public void CancelledFolderPanelKeepsOutputDir()
         {
             var host = OpenWindow();
             host.Type("WebGL Output:", Output);
@@ -128,7 +128,7 @@ namespace TTSDK.Tests
         }
 
         [Fact]
-        public void E3_HelpButtonOpensTheDocument()
+        public void HelpButtonOpensTheDocument()
         {
             var host = OpenWindow();
             var console = Console.Out;
@@ -148,7 +148,7 @@ namespace TTSDK.Tests
         }
 
         [Fact]
-        public void E4_ReleaseBuildPackagesMiniGameAndFailedBuildKeepsOutput()
+        public void ReleaseBuildPackagesMiniGameAndFailedBuildKeepsOutput()
         {
             MakeGameProject();
             var host = OpenWindow();
@@ -185,7 +185,7 @@ namespace TTSDK.Tests
         }
 
         [Fact]
-        public void E4_OutputPathWithTrailingSlashIsReplaced()
+        public void OutputPathWithTrailingSlashIsReplaced()
         {
             Directory.CreateDirectory(Path.Combine(Output, "old"));
 
@@ -196,7 +196,7 @@ namespace TTSDK.Tests
         }
 
         [Fact]
-        public void E5_RepackagesAWebGLBuildTheUserMade()
+        public void RepackagesAWebGLBuildTheUserMade()
         {
             MakeGameProject();
             Start();
@@ -219,7 +219,7 @@ namespace TTSDK.Tests
         }
 
         [Fact]
-        public void E6_BrotliCompressWritesMarkedStreamThatBrotliRestores()
+        public void BrotliCompressWritesMarkedStreamThatBrotliRestores()
         {
             Start();
             Directory.CreateDirectory(_root);
@@ -237,7 +237,7 @@ namespace TTSDK.Tests
         }
 
         [Fact]
-        public void E7_TexturesAreCompressedToAstcAndRestored()
+        public void TexturesAreCompressedToAstcAndRestored()
         {
             Start();
             var dir = Path.Combine(Project, "Assets/Textures");
@@ -271,7 +271,7 @@ namespace TTSDK.Tests
         }
 
         [Fact]
-        public void E7_TextureInNestedAssetsFolderIsRestoredInPlace()
+        public void TextureInNestedAssetsFolderIsRestoredInPlace()
         {
             Start();
             var dir = Path.Combine(Project, "Assets/Art/Assets");
@@ -290,7 +290,7 @@ namespace TTSDK.Tests
         }
 
         [Fact]
-        public void E8_ZipRoundTripRefusesEscapingEntry()
+        public void ZipRoundTripRefusesEscapingEntry()
         {
             var src = Path.Combine(_root, "src");
             Directory.CreateDirectory(Path.Combine(src, "js"));
@@ -312,7 +312,7 @@ namespace TTSDK.Tests
         }
 
         [Fact]
-        public async Task E8_PostFilesUploadsAndReturnsLogId()
+        public async Task PostFilesUploadsAndReturnsLogId()
         {
             Directory.CreateDirectory(_root);
             var file = Path.Combine(_root, "webgl.zip");
@@ -345,7 +345,7 @@ namespace TTSDK.Tests
         }
 
         [Fact]
-        public async Task E8_PostJsonSendsValidJson()
+        public async Task PostJsonSendsValidJson()
         {
             var port = Loopback.FreePort();
             using (var http = new HttpListener())
