@@ -111,9 +111,9 @@ namespace TTSDK.Tool
             SetPathString(PrefLastIl2cppPath, filePath);
         }
 
-        internal static void SetLastIGConfigPath(string apkPath)
+        internal static void SetLastIGConfigPath(string configPath)
         {
-            SetPathString(IGConfigPath, apkPath);
+            SetPathString(IGConfigPath, configPath);
         }
 
         internal static string GetLastIGConfigPath()

@@ -760,9 +760,9 @@ namespace TTSDK.Tool
         private void DrawBulkMemoryOption()
         {
             EditorGUILayout.BeginHorizontal();
-            GUIContent unityHeapLabel = new GUIContent("Bulk Memory(beta):",
+            GUIContent bulkMemoryLabel = new GUIContent("Bulk Memory(beta):",
                 "Enable the WebAssembly Bulk Memory feature and optimize the performance of memcpy/memset by using the native WASM memory.copy/memory.fill instructions.");
-            GUILayout.Label(unityHeapLabel, GUILayout.Width(200));
+            GUILayout.Label(bulkMemoryLabel, GUILayout.Width(200));
             var value = EditorGUILayout.Toggle(settings.enableBulkMemory);
             // Same pattern as the other toggles: save only when the value flips.
             if (value != settings.enableBulkMemory)
@@ -777,9 +777,9 @@ namespace TTSDK.Tool
         private void DrawStripEngineCodeOption()
         {
             EditorGUILayout.BeginHorizontal();
-            GUIContent unityHeapLabel = new GUIContent("Strip Engine Code:",
+            GUIContent stripEngineCodeLabel = new GUIContent("Strip Engine Code:",
                 "Remove unused Unity engine modules to reduce wasm size by 20%~40%.");
-            GUILayout.Label(unityHeapLabel, GUILayout.Width(200));
+            GUILayout.Label(stripEngineCodeLabel, GUILayout.Width(200));
             var value = EditorGUILayout.Toggle(settings.enableStripEngineCode);
             if (value != settings.enableStripEngineCode)
             {
@@ -863,8 +863,8 @@ namespace TTSDK.Tool
         private void DrawClearStreamAssets()
         {
             EditorGUILayout.BeginHorizontal();
-            GUIContent profilingLabel = new GUIContent("ClearStreamingAssets:", "构建时是否移除StreamingAssets");
-            GUILayout.Label(profilingLabel, GUILayout.Width(200));
+            GUIContent clearStreamingAssetsLabel = new GUIContent("ClearStreamingAssets:", "构建时是否移除StreamingAssets");
+            GUILayout.Label(clearStreamingAssetsLabel, GUILayout.Width(200));
             var value = EditorGUILayout.Toggle(settings.clearStreamingAssets);
             if (value != settings.clearStreamingAssets)
             {

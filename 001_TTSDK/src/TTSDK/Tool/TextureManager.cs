@@ -455,14 +455,14 @@ namespace TTSDK.Tool
                 // the high byte wraps on the unchecked byte cast.
                 var key = textureMetas.Count + 1;
                 var keyMod = key % 256;
-                var keyMod256 = key / 256;
+                var keyDiv256 = key / 256;
                 
                 // A 4x4 RGB565 texture without mipmaps has 32 raw bytes, all zero except the two
                 // key bytes.
                 var tex = new Texture2D(4, 4, TextureFormat.RGB565, false);
                 var texData = new byte[tex.GetRawTextureData().Length];
                 texData[0] = (byte) keyMod;
-                texData[1] = (byte) keyMod256;
+                texData[1] = (byte) keyDiv256;
                 
                 tex.LoadRawTextureData(texData);
                 tex.Apply();

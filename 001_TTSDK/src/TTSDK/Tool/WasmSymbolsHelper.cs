@@ -64,18 +64,18 @@ namespace TTSDK.Tool
                     continue;
                 }
                 // 原来的symbol表冒号左边是数字, 表示第几个symbol, 冒号右边是symbol, 这个symbol可能含有转义的字符
-                int fourthColon = lineString.IndexOf(':');
-                if (fourthColon < 0)
+                int index = lineString.IndexOf(':');
+                if (index < 0)
                 {
                     continue;
                 }
-                string funcIdStr = lineString.Substring(0, fourthColon);
+                string funcIdStr = lineString.Substring(0, index);
                 int funcId = GetFuncIdFromString(funcIdStr);
                 if (funcId < 0)
                 {
                     continue;
                 }
-                lineString = lineString.Substring(fourthColon + 1).Trim();
+                lineString = lineString.Substring(index + 1).Trim();
                 if (string.IsNullOrEmpty(lineString))
                 {
                     continue;
@@ -83,19 +83,19 @@ namespace TTSDK.Tool
                 // Decodes escapes made of a backslash plus two hex digits, so \41 becomes 'A'. An
                 // invalid hex pair becomes '_', and a backslash with fewer than two characters
                 // after it is copied along with the rest of the text as is.
-                fourthColon = lineString.IndexOf('\\');
+                index = lineString.IndexOf('\\');
                 string realFuncName = "";
-                while (fourthColon >= 0) {
-                    if (fourthColon + "\\XX".Length > lineString.Length) {
+                while (index >= 0) {
+                    if (index + "\\XX".Length > lineString.Length) {
                         realFuncName += lineString;
                         break;
                     }
-                    string unicode = lineString.Substring(fourthColon, "\\XX".Length);
-                    realFuncName += lineString.Substring(0, fourthColon);
+                    string unicode = lineString.Substring(index, "\\XX".Length);
+                    realFuncName += lineString.Substring(0, index);
                     realFuncName += GetRealSymbol(unicode.Substring(1));
-                    lineString = lineString.Substring(fourthColon + "\\XX".Length);
-                    fourthColon = lineString.IndexOf('\\');
-                    if (fourthColon < 0) {
+                    lineString = lineString.Substring(index + "\\XX".Length);
+                    index = lineString.IndexOf('\\');
+                    if (index < 0) {
                         realFuncName += lineString;
                     }
                 }
