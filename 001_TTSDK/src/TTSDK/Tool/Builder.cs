@@ -1230,14 +1230,14 @@ public class StarkWebGLRuntimeProfiler : MonoBehaviour
 
             var backgroundImageFilename =
                 Path.Combine(StarkWebGL.PathHelper.GetDefaultTemplatePath(), orientation);
-            var source = Path.Combine(backgroundPnggDir, "background.png");
+            var target = Path.Combine(backgroundPnggDir, "background.png");
             // Creates the images folder from the target file path so the later File.Copy has a
             // parent folder.
-            StarkWebGL.PathHelper.CreateDirectoryFromPathIfNeed(source);
+            StarkWebGL.PathHelper.CreateDirectoryFromPathIfNeed(target);
 
             StarkWebGL.PathHelper.CopyFilesRecursively(
                 imageTemplateDir, Path.Combine(outputdir, "images"), ignoreIfAlreadyExist: true);
-            File.Copy(backgroundImageFilename, source, true);
+            File.Copy(backgroundImageFilename, target, true);
         }
         
         /// <summary>
@@ -1635,8 +1635,7 @@ public class StarkWebGLRuntimeProfiler : MonoBehaviour
         /// </summary>
         private static string GetBrotliPythonFile()
         {
-            var pyPath = Path.Combine(StarkWebGL.EmscriptenPaths.buildToolsDir, "Brotli", "python", "bro.py");
-            return pyPath;
+            return Path.Combine(StarkWebGL.EmscriptenPaths.buildToolsDir, "Brotli", "python", "bro.py");
         }
 
         /// <summary>
@@ -1647,20 +1646,17 @@ public class StarkWebGLRuntimeProfiler : MonoBehaviour
         {
             if (Application.platform == RuntimePlatform.WindowsEditor)
             {
-                var pyPath = Path.Combine(StarkWebGL.EmscriptenPaths.buildToolsDir, "Brotli", "win_x86_64", "brotli.exe");
-                return pyPath;
+                return Path.Combine(StarkWebGL.EmscriptenPaths.buildToolsDir, "Brotli", "win_x86_64", "brotli.exe");
             }
 
             if (Application.platform == RuntimePlatform.OSXEditor)
             {
-                var pyPath = Path.Combine(StarkWebGL.EmscriptenPaths.buildToolsDir, "Brotli", "macos", "brotli");
-                return pyPath;
+                return Path.Combine(StarkWebGL.EmscriptenPaths.buildToolsDir, "Brotli", "macos", "brotli");
             }
 
             if (Application.platform == RuntimePlatform.LinuxEditor)
             {
-                var pyPath = Path.Combine(StarkWebGL.EmscriptenPaths.buildToolsDir, "Brotli", "linux_x86_64", "brotli");
-                return pyPath;
+                return Path.Combine(StarkWebGL.EmscriptenPaths.buildToolsDir, "Brotli", "linux_x86_64", "brotli");
             }
 
             return "";
@@ -1702,9 +1698,8 @@ public class StarkWebGLRuntimeProfiler : MonoBehaviour
         /// </summary>
         private static string GetOriginalWasmPath()
         {
-            var wasmFileOrigin = Path.Combine(Path.GetFullPath(Path.Combine(GetProjectOutputDir(), "../", WebGLPackageDirName)),
+            return Path.Combine(Path.GetFullPath(Path.Combine(GetProjectOutputDir(), "../", WebGLPackageDirName)),
                 GetProjectName() + WasmCodeExtension);
-            return wasmFileOrigin;
         }
 
         /// <summary>
@@ -1739,14 +1734,14 @@ public class StarkWebGLRuntimeProfiler : MonoBehaviour
             // the Python tool.
             if (GetUnityVersion().Major > 2020)
             {
-                var pyFile = GetBrotliBinaryFileForUnity2021();
-                if (!File.Exists(pyFile))
+                var binaryFile = GetBrotliBinaryFileForUnity2021();
+                if (!File.Exists(binaryFile))
                 {
-                    Debug.LogError($"{pyFile} not exists, files will not be compressed");
+                    Debug.LogError($"{binaryFile} not exists, files will not be compressed");
                     return false;
                 }
 
-                return BrotliCompressWithUnityMarkerForNewerUnity(path, outPath, pyFile);
+                return BrotliCompressWithUnityMarkerForNewerUnity(path, outPath, binaryFile);
             }
 
 
@@ -2100,8 +2095,7 @@ public class StarkWebGLRuntimeProfiler : MonoBehaviour
             {
                 return "";
             }
-            var wasmMd5 = StarkWebGL.FileUtils.CalculateMD5(GetOriginalWasmPath(), false);
-            return wasmMd5;
+            return StarkWebGL.FileUtils.CalculateMD5(GetOriginalWasmPath(), false);
         }
 
         /// <summary>
@@ -2907,8 +2901,7 @@ module.exports = unityNamespace;";
                 Debug.LogWarning("[可选]生成Boot info 失败！错误：" + e.Message);
             }
 
-            var bootInfo = bootInfoSb.ToString();
-            return bootInfo;
+            return bootInfoSb.ToString();
         }
 
 

@@ -393,8 +393,7 @@ namespace TTSDK.Tool
                 }
                 else if (type == typeof(long))
                 {
-                    var longV = (long)value;
-                    form.AddField(key, longV.ToString());
+                    form.AddField(key, value.ToString());
                 }
                 else if (type == typeof(string))
                 {

@@ -188,9 +188,8 @@ namespace TTSDK.Tool
         private static string GetProjectPath()
         {
             // The project root is the parent of the Assets folder given by Application.dataPath.
-            var parentDirInfo = new DirectoryInfo(Application.dataPath);
-            var dirInfo = parentDirInfo.Parent;
-            return dirInfo.FullName;
+            var assetsDirInfo = new DirectoryInfo(Application.dataPath);
+            return assetsDirInfo.Parent.FullName;
         }
 
         internal static string DoubleQuote(string str)
