@@ -49,7 +49,7 @@ namespace TTSDK
 
             if (enable)
             {
-                s_MockModule |= (MockModule)module;
+                s_MockModule |= module;
                 switch (module)
                 {
                     case MockModule.Host:

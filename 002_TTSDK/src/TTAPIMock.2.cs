@@ -745,8 +745,7 @@ namespace TTSDK
 
         public override long GetSavingDiskSize()
         {
-            var size = GetUserDataDirSize();
-            return size;
+            return GetUserDataDirSize();
         }
 
         /// <summary>

@@ -688,7 +688,7 @@ namespace TTSDK
                     TTNetwork.AudioResult result = await TTNetwork.HttpGetAudioClip(url, needCache, cacheDownloadedBytes);
                     // Success requires both a zero error code and a clip; a zero code with no clip
                     // is treated as a failure.
-                    if ((int)result.errCode == 0 && result.audioClip != null)
+                    if (result.errCode == TTNetwork.ErrorCode.OK && result.audioClip != null)
                     {
                         TTSDKLog.Debug(TAG, "download " + _src + " success, data length: " + string.Format("{0}", result.data?.Length ?? 0));
                         if (cacheDownloadedBytes && result.data != null)

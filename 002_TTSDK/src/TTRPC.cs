@@ -42,7 +42,7 @@ namespace TTSDK
                 request.SetRequestHeader("Content-Type", "application/json;charset=utf-8");
                 // Replaces the body built by PostWwwForm with the raw UTF-8 bytes of data, and a
                 // null data becomes an empty body.
-                request.uploadHandler = (UploadHandler)new UploadHandlerRaw(System.Text.Encoding.UTF8.GetBytes(data ?? string.Empty));
+                request.uploadHandler = new UploadHandlerRaw(System.Text.Encoding.UTF8.GetBytes(data ?? string.Empty));
 
                 await request.SendWebRequest();
 

@@ -438,7 +438,7 @@ namespace TTSDK
         /// </summary>
         private static int DoInit()
         {
-            TTSDKLog.LogLevel = 2;
+            TTSDKLog.LogLevel = (int)TTSDKLog.LogType.WARNING;
             s_TTTea.Init(0, SystemInfo.deviceUniqueIdentifier, "StarkSDK", TTVersions.UnityVersion);
             // enable UNBridge power log
             UNBridgeLib.LogUtils.DEBUG = true;

@@ -24,7 +24,7 @@ namespace TTSDK
             {
                 // Bridge debug output stays on only while the level is ERROR (3) or lower, so
                 // setting 4 also silences the bridge.
-                TTSDK.UNBridgeLib.LogUtils.DEBUG = value <= 3;
+                TTSDK.UNBridgeLib.LogUtils.DEBUG = value <= (int)LogType.ERROR;
                 m_Level = value;
             }
             get => m_Level;

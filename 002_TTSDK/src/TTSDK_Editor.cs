@@ -303,8 +303,7 @@ namespace TTSDK
         {
             // Returns whatever host environment TTSDKInner has already stored; this method does
             // not initialise anything.
-            var hostEnum = TTSDKInner.s_ContainerEnv.m_HostEnum;
-            return hostEnum;
+            return TTSDKInner.s_ContainerEnv.m_HostEnum;
         }
  
         /// <summary>

@@ -22,8 +22,7 @@ namespace TTSDK
         {
             // The event goes on to WebGlUtils only when BridgeCore.SendEvent returns true; on
             // false nothing is forwarded.
-            bool b = BridgeCore.SendEvent(target, data);
-            if (b)
+            if (BridgeCore.SendEvent(target, data))
             {
                 WebGlUtils.SendEventNative(target, data);
             }

@@ -52,8 +52,8 @@ namespace TTSDK.Mock.Ad
             _type = type;
             RequiresBackground = type != MockAdType.Banner;
 
-            float a = 50;
-            float a2 = 100;
+            float insetX = 50;
+            float insetY = 100;
             // The full-screen rect is inset per type. At 1080x1920 and 300 dpi, a banner spans x
             // 50-1030 and y 1344-1820, an interstitial x 100-980 and y 200-1720, and a rewarded ad
             // x 50-1030 and y 100-1820.
@@ -61,24 +61,24 @@ namespace TTSDK.Mock.Ad
             {
                 case MockAdType.Banner:
                     _tips = $"这是Banner广告\nid:{id}";
-                    _showRect.xMin += AdjustPix(a);
-                    _showRect.xMax -= AdjustPix(a);
+                    _showRect.xMin += AdjustPix(insetX);
+                    _showRect.xMax -= AdjustPix(insetX);
                     _showRect.yMin = UnityEngine.Screen.height * 0.7f;
-                    _showRect.yMax -= AdjustPix(a2);
+                    _showRect.yMax -= AdjustPix(insetY);
                     break;
                 case MockAdType.Interstitial:
                     _tips = $"这是插屏广告\nid:{id}";
-                    _showRect.xMin += AdjustPix(a) * 2;
-                    _showRect.xMax -= AdjustPix(a) * 2;
-                    _showRect.yMin += AdjustPix(a2) * 2;
-                    _showRect.yMax -= AdjustPix(a2) * 2;
+                    _showRect.xMin += AdjustPix(insetX) * 2;
+                    _showRect.xMax -= AdjustPix(insetX) * 2;
+                    _showRect.yMin += AdjustPix(insetY) * 2;
+                    _showRect.yMax -= AdjustPix(insetY) * 2;
                     break;
                 case MockAdType.Rewarded:
                     _tips = $"这是激励广告\nid:{id}";
-                    _showRect.xMin += AdjustPix(a);
-                    _showRect.xMax -= AdjustPix(a);
-                    _showRect.yMin += AdjustPix(a2);
-                    _showRect.yMax -= AdjustPix(a2);
+                    _showRect.xMin += AdjustPix(insetX);
+                    _showRect.xMax -= AdjustPix(insetX);
+                    _showRect.yMin += AdjustPix(insetY);
+                    _showRect.yMax -= AdjustPix(insetY);
                     break;
             }
         }

@@ -69,8 +69,7 @@ namespace TTSDK.Modules.Impl.Ad
             }
             // This name must match the host-side method and the name hooked in
             // TestFixture.Hook_loadInterstitialAd, or mocks will not intercept the call.
-            var _r = await _callBridge.Call("loadInterstitialAd", _param, options);
-            return _r;
+            return await _callBridge.Call("loadInterstitialAd", _param, options);
         }
         
         public async Task<CallResult> createInterstitialAd(JsCreateInterstitialAdParam param, CallBridgeOptions options)
@@ -84,8 +83,7 @@ namespace TTSDK.Modules.Impl.Ad
             {
                 return CallResult.CreateFailed(e);
             }
-            var _r = await _callBridge.Call("createInterstitialAd", _param, options);
-            return _r;
+            return await _callBridge.Call("createInterstitialAd", _param, options);
         }
         
         public async Task<CallResult> showInterstitialAd(JsCreateInterstitialAdParam param, CallBridgeOptions options)
@@ -99,8 +97,7 @@ namespace TTSDK.Modules.Impl.Ad
             {
                 return CallResult.CreateFailed(e);
             }
-            var _r = await _callBridge.Call("showInterstitialAd", _param, options);
-            return _r;
+            return await _callBridge.Call("showInterstitialAd", _param, options);
         }
         
         public async Task<CallResult> destroyInterstitialAd(JsCreateInterstitialAdParam param, CallBridgeOptions options)
@@ -114,8 +111,7 @@ namespace TTSDK.Modules.Impl.Ad
             {
                 return CallResult.CreateFailed(e);
             }
-            var _r = await _callBridge.Call("destroyInterstitialAd", _param, options);
-            return _r;
+            return await _callBridge.Call("destroyInterstitialAd", _param, options);
         }
         
         internal TestFixture CreateFixture(INativeModuleTestFixtureHelper helper)
