@@ -55,7 +55,7 @@ namespace TTSDK
                     // 1. icon.IsInt  == true, then (int)  icon would be ok
                     // 2. icon.IsLong == true, then (int) (long) icon would be ok
                     if (value.IsInt) {
-                        tmp = (int) (int) value;
+                        tmp = (int) value;
                     } else if (value.IsLong) {
                         tmp = (int) (long) value;
                     }else{
@@ -69,7 +69,7 @@ namespace TTSDK
                     // 1. icon.IsDouble == true, then (double)value would be ok
                     // 2. icon.IsInt    == true, then (double)((int) value) would be ok
                     if (value.IsDouble) {
-                        tmp = (double) (double) value;
+                        tmp = (double) value;
                     } else if (value.IsInt) {
                         tmp = (double) (int) value;
                     }

@@ -112,7 +112,7 @@ namespace TTSDK
                     param.complete?.Invoke();
                 }
             },
-            0x7fffffffffffffff);
+            long.MaxValue);
         }
 
         /// <summary>
