@@ -783,12 +783,12 @@ namespace TTSDK
 
         public override void CallHostMethod(string methodName, JsonData extra, Action<bool, JsonData> statusCallback = null)
         {
-            JsonData callback = new JsonData
+            JsonData param = new JsonData
             {
                 ["params"] = extra,
                 ["method"] = methodName
             };
-            UNBridge.Call("callHostMethod", callback, new BridgeCallBack()
+            UNBridge.Call("callHostMethod", param, new BridgeCallBack()
             {
                 OnSuccess = (data) =>
                 {
@@ -1108,7 +1108,7 @@ namespace TTSDK
 
         public override void CleanAllFileCache(Action<bool> callback)
         {
-            UNBridge.Call("cleanAllFileCache", (JsonData)null, new BridgeCallBack()
+            UNBridge.Call("cleanAllFileCache", null, new BridgeCallBack()
             {
                 OnSuccess = (data) =>
                     {
@@ -2550,16 +2550,16 @@ namespace TTSDK
                     // A missing file counts as 0 existing bytes. This value is passed along with
                     // the directory total so the old copy of this file can be accounted for in the
                     // projection.
-                    long totalSize = store.Exists(filePath) ? store.GetLength(filePath) : 0;
+                    long existingSize = store.Exists(filePath) ? store.GetLength(filePath) : 0;
                     long dirSize = GetUserDataDirSize(fsMgr, dataRoot);
                     long sizeLimit = GetUserDataSizeLimit();
                     // This fails both when the projection is over the limit and when it cannot be
                     // computed. With the default limit, a 52,428,800-byte cap is compared against
                     // the projected total.
-                    if (!SaveFileContract.TryComputeProjectedSize(dirSize, totalSize, payload.Length, sizeLimit, out long projectedSize))
+                    if (!SaveFileContract.TryComputeProjectedSize(dirSize, existingSize, payload.Length, sizeLimit, out long projectedSize))
                     {
                         TTSDKLog.Error(TAG,
-                            $"Saving data would exceed the user-data limit or the current size could not be verified. Current={dirSize}, existing={totalSize}, incoming={payload.Length}, projected={projectedSize}, limit={sizeLimit}.");
+                            $"Saving data would exceed the user-data limit or the current size could not be verified. Current={dirSize}, existing={existingSize}, incoming={payload.Length}, projected={projectedSize}, limit={sizeLimit}.");
                         return false;
                     }
 

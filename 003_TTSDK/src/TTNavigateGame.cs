@@ -255,9 +255,9 @@ namespace TTSDK
                 m_ItemsState = GetItemsState.Downloading;
                 //向服务器发送请求
                 string navigateGameInterface = TTSDKInner.s_ContainerEnv.m_NavigateGameHost;
-                string jtg = PostExtraData();
+                string postData = PostExtraData();
                 TTRPC.Post_NoAuth(navigateGameInterface,
-                    "game_trans", jtg,
+                    "game_trans", postData,
                         (resultStr) =>
                         {
                             m_ItemsState = GetItemsState.Wait;

@@ -489,10 +489,10 @@ namespace TTSDK
             string key = Marshal.PtrToStringAnsi(keyPart, keyLength);
 
             // 读取 code
-            IntPtr codeLength = keyPart + keyLength;
+            IntPtr codeLengthPart = keyPart + keyLength;
             // This Int32 can sit at an unaligned address, because the offset depends on keyLength.
-            int codeLengthValue = Marshal.ReadInt32(codeLength);
-            IntPtr codePart = codeLength + sizeof(int);
+            int codeLengthValue = Marshal.ReadInt32(codeLengthPart);
+            IntPtr codePart = codeLengthPart + sizeof(int);
             string code = Marshal.PtrToStringAnsi(codePart, codeLengthValue);
 
             // 读取 timeStamp

@@ -136,7 +136,7 @@ namespace TTSDK
                 if (((string)jsonData["state"] == "success"))
                 {
                     Response response = new();
-                    Dictionary<string, string> h = new();
+                    Dictionary<string, string> headers = new();
                     if (jsonData.ContainsKey("header"))
                     {
                         var headerData = jsonData["header"];
@@ -148,16 +148,16 @@ namespace TTSDK
                             {
                                 if (headerData[key] is not null)
                                 {
-                                    h.Add(key, headerData[key].ToString());
+                                    headers.Add(key, headerData[key].ToString());
                                 }
                                 else
                                 {
-                                    h.Add(key, null);
+                                    headers.Add(key, null);
                                 }
                             }
                         }
                     }
-                    response.Header = h;
+                    response.Header = headers;
                     
                     if (jsonData.ContainsKey("data") && jsonData["data"] != null)
                     {
@@ -287,7 +287,7 @@ namespace TTSDK
                 if (((string)jsonData["state"] == "success"))
                 {
                     ResponseJobj response = new();
-                    Dictionary<string, string> h = new();
+                    Dictionary<string, string> headers = new();
                     if (jsonData.ContainsKey("header"))
                     {
                         var headerData = jsonData["header"];
@@ -297,16 +297,16 @@ namespace TTSDK
                             {
                                 if (headerData[key] is not null)
                                 {
-                                    h.Add(key, headerData[key].ToString());
+                                    headers.Add(key, headerData[key].ToString());
                                 }
                                 else
                                 {
-                                    h.Add(key, null);
+                                    headers.Add(key, null);
                                 }
                             }
                         }
                     }
-                    response.Header = h;
+                    response.Header = headers;
                     
                     if (jsonData.ContainsKey("data") && jsonData["data"] != null)
                     {
@@ -317,8 +317,7 @@ namespace TTSDK
                             try
                             {
                                 string s = (jsonData["data"].IsObject || jsonData["data"].IsArray) ? jsonData["data"].ToJson() : jsonData["data"].ToString();
-                                var parsedData = JsonMapper.ToObject(s);
-                                response.Data = parsedData;
+                                response.Data = JsonMapper.ToObject(s);
                             }
                             catch (Exception e)
                             {

@@ -248,9 +248,9 @@ namespace TTSDK
 
                 // The host gets its acknowledgement before the developer callback runs, so later
                 // failures do not change the reply.
-                JsonData jsonData1 = new JsonData();
-                jsonData1["msg"] = "success";
-                context.CallBackResult(jsonData1);
+                JsonData result = new JsonData();
+                result["msg"] = "success";
+                context.CallBackResult(result);
 
                 // Stays empty when the host sends no "channel".
                 string channel = "";

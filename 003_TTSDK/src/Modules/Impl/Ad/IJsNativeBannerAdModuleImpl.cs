@@ -52,8 +52,8 @@ namespace TTSDK.Modules.Impl.Ad
         {
             // The payload is converted once and the same object is passed to every subscribed
             // handler.
-            var jsType = (JsBannerAdStateChange)jsonData.ToJObject<JsBannerAdStateChange>();
-            _OnBannerAdStateChanged?.Invoke(jsType);
+            var result = jsonData.ToJObject<JsBannerAdStateChange>();
+            _OnBannerAdStateChanged?.Invoke(result);
         }
         #endregion
 
