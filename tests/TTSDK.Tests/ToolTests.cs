@@ -311,6 +311,16 @@ namespace TTSDK.Tests
             Assert.False(File.Exists(Path.Combine(_root, "escaped.txt")));
         }
 
+        /// <summary>Answers one request with <paramref name="answer"/>; the task gives the request body.</summary>
+        private static async Task<string> ServeOnce(HttpListener http, Action<HttpListenerResponse> answer)
+        {
+            var ctx = await http.GetContextAsync();
+            var body = await new StreamReader(ctx.Request.InputStream).ReadToEndAsync();
+            answer(ctx.Response);
+            ctx.Response.Close();
+            return body;
+        }
+
         [Fact]
         public async Task PostFilesUploadsAndReturnsLogId()
         {
@@ -322,15 +332,11 @@ namespace TTSDK.Tests
             {
                 http.Prefixes.Add("http://127.0.0.1:" + port + "/");
                 http.Start();
-                var served = Task.Run(async () =>
+                var served = ServeOnce(http, response =>
                 {
-                    var ctx = await http.GetContextAsync();
-                    var body = await new StreamReader(ctx.Request.InputStream).ReadToEndAsync();
-                    ctx.Response.AddHeader("X-Tt-Logid", "log-42");
+                    response.AddHeader("X-Tt-Logid", "log-42");
                     var reply = System.Text.Encoding.UTF8.GetBytes("{\"ok\":true}");
-                    ctx.Response.OutputStream.Write(reply, 0, reply.Length);
-                    ctx.Response.Close();
-                    return body;
+                    response.OutputStream.Write(reply, 0, reply.Length);
                 });
 
                 var result = await HttpUtils.PostFiles("http://127.0.0.1:" + port + "/upload",
@@ -352,13 +358,7 @@ namespace TTSDK.Tests
             {
                 http.Prefixes.Add("http://127.0.0.1:" + port + "/");
                 http.Start();
-                var served = Task.Run(async () =>
-                {
-                    var ctx = await http.GetContextAsync();
-                    var body = await new StreamReader(ctx.Request.InputStream).ReadToEndAsync();
-                    ctx.Response.Close();
-                    return body;
-                });
+                var served = ServeOnce(http, response => { });
 
                 await HttpUtils.PostJson("http://127.0.0.1:" + port + "/",
                     new Dictionary<string, object> { { "name", "say \"hi\"" }, { "debug", true } });
