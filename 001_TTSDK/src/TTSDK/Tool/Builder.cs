@@ -2277,7 +2277,7 @@ public class StarkWebGLRuntimeProfiler : MonoBehaviour
         /// LitJson and stripping the brackets; null becomes an empty string. Example: a"b becomes
         /// "a\"b" with the outer quotes. Output of any other shape throws.
         /// </summary>
-        private static string QuoteJsonString(string value)
+        internal static string QuoteJsonString(string value)
         {
             var json = JsonMapper.ToJson(new[] { value ?? string.Empty });
             if (json.Length < 2 || json[0] != '[' || json[json.Length - 1] != ']')

@@ -424,7 +424,7 @@ namespace TTSDK.Tool
                 if (kv.Value is string)
                 {
                     // Is String
-                    sb.Append("\"").Append(EscapeJsonString((string)kv.Value)).Append("\"");
+                    sb.Append(Builder.QuoteJsonString((string)kv.Value));
                 }
                 else if (kv.Value == null)
                 {
@@ -449,30 +449,6 @@ namespace TTSDK.Tool
             }
 
             sb.Append("}");
-            return sb.ToString();
-        }
-
-        private static string EscapeJsonString(string s)
-        {
-            System.Text.StringBuilder sb = new System.Text.StringBuilder(s.Length);
-            foreach (char c in s)
-            {
-                switch (c)
-                {
-                    case '"': sb.Append("\\\""); break;
-                    case '\\': sb.Append("\\\\"); break;
-                    case '\n': sb.Append("\\n"); break;
-                    case '\r': sb.Append("\\r"); break;
-                    case '\t': sb.Append("\\t"); break;
-                    default:
-                        if (c < ' ')
-                            sb.Append("\\u").Append(((int)c).ToString("x4"));
-                        else
-                            sb.Append(c);
-                        break;
-                }
-            }
-
             return sb.ToString();
         }
     }
