@@ -1,7 +1,7 @@
 /*
  * Connects the host's app lifecycle messages to the game. The singleton's constructor registers
  * three bridge handlers. The exit handler asks the game's optional before-exit callback whether to
- * stay, and otherwise calls ExitApp. The show handler turns the host's JSON into a scene, query
+ * exit, and if so calls ExitApp. The show handler turns the host's JSON into a scene, query
  * and referrer dictionary, and the hide handler forwards a bare hide notice. The before-exit
  * callback lives on the singleton and is kept only if the host confirms the registration
  * synchronously.
@@ -29,8 +29,8 @@ namespace TTSDK
         public static readonly TTAppLifeCycleImpl Instance = new TTAppLifeCycleImpl();
         
         /// <summary>
-        /// Shared with the exit handler: returning true keeps the game running and false lets it
-        /// exit. Null means exit without asking.
+        /// Shared with the exit handler: returning true lets the game exit and false keeps it
+        /// running. Null means exit without asking.
         /// </summary>
         internal Func<bool> _onBeforeExitApp;
         
@@ -86,9 +86,8 @@ namespace TTSDK
 
             if (_impl._onBeforeExitApp != null)
             {
-                // The callback answers whether to block exit, so its result is negated: a true
-                // result gives allowExit false and ExitApp is skipped.
-                allowExit = !_impl._onBeforeExitApp.Invoke();
+                // The callback answers whether to go on with the exit: false skips ExitApp.
+                allowExit = _impl._onBeforeExitApp.Invoke();
             }
 
             if (allowExit == true)

@@ -183,5 +183,20 @@ namespace TTSDK.Tests
             Assert.True(called);
             TT.SetOnBeforeExitAppListener(null);
         }
+
+        [Fact]
+        public void BeforeExitFromTheContainer_ExitsOnlyWhenTheListenerSaysTrue()
+        {
+            Start(NewProject());
+            const string exit = "{\"type\":\"call\",\"target\":\"OnBeforeExitMiniProgram\",\"data\":{}}";
+            var lifeCycle = TTAppLifeCycleImpl.Instance;
+            lifeCycle._onBeforeExitApp = () => false;
+            TTSDK.UNBridgeLib.BridgeCore.HandleMsgFromNative(exit);
+            Assert.True(UnityEngine.Application.isPlaying);
+            lifeCycle._onBeforeExitApp = () => true;
+            TTSDK.UNBridgeLib.BridgeCore.HandleMsgFromNative(exit);
+            Assert.False(UnityEngine.Application.isPlaying);
+            lifeCycle._onBeforeExitApp = null;
+        }
     }
 }
