@@ -1,5 +1,5 @@
 /*
- * Holds the launch parameters (path, query map and scene). Setters are internal, so only the SDK
+ * Holds the launch parameters (path, query map, scene and referer map). Setters are internal, so only the SDK
  * fills them in.
  */
 using System;
@@ -15,9 +15,10 @@ namespace TTSDK
         public string Path { get; internal set; }
         public Dictionary<string, string> Query { get; internal set; }
         public string Scene { get; internal set; }
+        public Dictionary<string, string> RefererInfo { get; internal set; }
 
         /// <summary>
-        /// Defaults are empty strings and an empty dictionary, so a new instance never has null
+        /// Defaults are empty strings and empty dictionaries, so a new instance never has null
         /// members.
         /// </summary>
         public LaunchOption()
@@ -25,18 +26,20 @@ namespace TTSDK
             Path = "";
             Query = new Dictionary<string, string>();
             Scene = "";
+            RefererInfo = new Dictionary<string, string>();
         }
 
         /// <summary>
-        /// The query dictionary is copied into a new instance, so a caller who changes the clone's
-        /// Query leaves the stored one unchanged; the two strings are shared, which is harmless
+        /// The dictionaries are copied into new instances, so a caller who changes the clone's
+        /// Query or RefererInfo leaves the stored one unchanged; the two strings are shared, which is harmless
         /// since strings are immutable.
         /// </summary>
         internal LaunchOption GetClone() => new LaunchOption
         {
             Path = Path,
             Scene = Scene,
-            Query = Query == null ? null : new Dictionary<string, string>(Query)
+            Query = Query == null ? null : new Dictionary<string, string>(Query),
+            RefererInfo = RefererInfo == null ? null : new Dictionary<string, string>(RefererInfo)
         };
     }
 }

@@ -835,6 +835,7 @@ namespace TTSDK
                             }
                         }
                     }
+                    s_ContainerEnv.m_LaunchOptions.RefererInfo = dictRefererInfo;
 
                     // Only the path and scene keys are read; other keys, and keys with null
                     // values, are ignored.

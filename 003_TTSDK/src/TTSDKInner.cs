@@ -753,7 +753,7 @@ namespace TTSDK
                     }
                     s_ContainerEnv.m_LaunchOptions.Query = query;
 
-                    // Built the same way as the query but not stored anywhere in this method.
+                    // Built the same way as the query.
                     var refererInfo = new Dictionary<string, string>();
                     if (data.ContainsKey("refererInfo"))
                     {
@@ -773,6 +773,7 @@ namespace TTSDK
                             }
                         }
                     }
+                    s_ContainerEnv.m_LaunchOptions.RefererInfo = refererInfo;
 
                     // Only path and scene are taken from otherLaunchOption; other keys and null
                     // values are ignored.
