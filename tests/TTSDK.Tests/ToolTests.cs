@@ -116,6 +116,19 @@ namespace TTSDK.Tests
         }
 
         [Fact]
+        public void ResourceUrlTypedKeyByKeyKeepsItsScheme()
+        {
+            var host = OpenWindow();
+            foreach (var key in "https://cdn.test")
+            {
+                host.Type("Audio resources url:", StarkBuilderSettings.Instance.wasmResourceUrl + key);
+                host.Frame();
+            }
+
+            Assert.Equal("https://cdn.test", StarkBuilderSettings.Instance.wasmResourceUrl);
+        }
+
+        [Fact]
         public void CancelledFolderPanelKeepsOutputDir()
         {
             var host = OpenWindow();

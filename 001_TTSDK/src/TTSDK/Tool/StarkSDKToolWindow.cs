@@ -681,10 +681,12 @@ namespace TTSDK.Tool
             string wegGLResourceUrl = settings.wasmResourceUrl;
             string inputWebGLResourceUrl = EditorGUILayout.TextField(wegGLResourceUrl);
             // Surrounding whitespace is removed first, so a blank entry becomes empty and gets no
-            // scheme added.
+            // scheme added; nor does a scheme still being typed, such as "https:".
             inputWebGLResourceUrl = inputWebGLResourceUrl.Trim();
             if (!inputWebGLResourceUrl.StartsWith("http://") &&
                 !inputWebGLResourceUrl.StartsWith("https://") &&
+                !"http://".StartsWith(inputWebGLResourceUrl) &&
+                !"https://".StartsWith(inputWebGLResourceUrl) &&
                 !string.IsNullOrEmpty(inputWebGLResourceUrl))
             {
                 inputWebGLResourceUrl = "http://" + inputWebGLResourceUrl;
