@@ -2,8 +2,8 @@
 // and its serialized fields (those JsonUtility serializes: public fields and [SerializeField] ones),
 // so it survives an editor restart; loading the same path again gives the same object. Every other
 // asset is the file itself, with a .meta file beside it holding its GUID (made on first import, as the
-// engine does) and its importer settings. FindAssets searches the files under Assets by type filter
-// ("t:texture") or name.
+// engine does) and its importer settings; a texture loads at its size within the importer's
+// maximum. FindAssets searches the files under Assets by type filter ("t:texture") or name.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -115,6 +115,13 @@ namespace UnityEditor
             {
                 var texture = new Texture2D(2, 2);
                 if (!texture.LoadImage(File.ReadAllBytes(key))) return null;
+                // Imported no larger than the importer's maximum size, halved until it fits.
+                var maxSize = ((TextureImporter)AssetImporter.GetAtPath(key)).maxTextureSize;
+                while (texture.width > maxSize || texture.height > maxSize)
+                {
+                    texture.width /= 2;
+                    texture.height /= 2;
+                }
                 texture.name = Path.GetFileNameWithoutExtension(key);
                 return texture;
             }

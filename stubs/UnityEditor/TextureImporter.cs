@@ -77,6 +77,21 @@ namespace UnityEditor
             set { Set("mipmapEnabled", value); }
         }
 
+        public int maxTextureSize
+        {
+            get { return Get("maxTextureSize", 2048); }
+            set { Set("maxTextureSize", value); }
+        }
+
+        /// <summary>The image file's own size, before the maximum size applies.</summary>
+        public void GetSourceTextureWidthAndHeight(out int width, out int height)
+        {
+            var texture = new UnityEngine.Texture2D(2, 2);
+            texture.LoadImage(File.ReadAllBytes(metaPath.Substring(0, metaPath.Length - ".meta".Length)));
+            width = texture.width;
+            height = texture.height;
+        }
+
         public bool isReadable
         {
             get { return Get("isReadable", false); }

@@ -264,6 +264,8 @@ namespace TTSDK.Tests
                 originals[name] = texture.EncodeToPNG();
                 File.WriteAllBytes(Path.Combine(dir, name), originals[name]);
             }
+            // Imported at 4x4, while the ASTC is encoded from the 8x8 source.
+            ((UnityEditor.TextureImporter)UnityEditor.AssetImporter.GetAtPath("Assets/Textures/a.png")).maxTextureSize = 4;
 
             TextureConverter.ConvertTexture();
 
@@ -274,7 +276,8 @@ namespace TTSDK.Tests
                 Assert.True(File.Exists(Path.Combine(Project, "Library/textures_backup/Textures", name + ".png")));
                 Assert.NotEqual(originals[name + ".png"], File.ReadAllBytes(Path.Combine(dir, name + ".png")));
             }
-            Assert.Contains("\"url\":\"http://203.0.113.10:3292/Textures/a.astc\"", File.ReadAllText(Path.Combine(Project, "Build/textures.json")));
+            var metas = File.ReadAllText(Path.Combine(Project, "Build/textures.json"));
+            Assert.Contains("{\"width\":8,\"height\":8,\"url\":\"http://203.0.113.10:3292/Textures/a.astc\"}", metas);
 
             TextureConverter.RestoreTexture();
 

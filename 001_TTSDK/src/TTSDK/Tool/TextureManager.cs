@@ -467,12 +467,15 @@ namespace TTSDK.Tool
                 tex.LoadRawTextureData(texData);
                 tex.Apply();
                 
-                // url is the compressed file's path relative to the output folder, joined to the
-                // prefix; e.g. Build/textures/UI/a.astc yields prefix/UI/a.astc.
+                // The size is the source image's, which the ASTC was encoded from, not the size
+                // capped by the importer's maximum. url is the compressed file's path relative to
+                // the output folder, joined to the prefix; e.g. Build/textures/UI/a.astc yields
+                // prefix/UI/a.astc.
+                importer.GetSourceTextureWidthAndHeight(out var sourceWidth, out var sourceHeight);
                 textureMetas.Add(key, new TextureMeta
                 {
-                    width = textureObject.width,
-                    height = textureObject.height,
+                    width = sourceWidth,
+                    height = sourceHeight,
                     url = ConcatPathToUrl(compressedPath.Replace(GetCompressedTextureOutputDir(), ""))
                 });
                 // Importing first applies the new importer settings; the bytes are replaced
