@@ -229,12 +229,13 @@ namespace TTSDK
                     int count = btnUI.onClick.GetPersistentEventCount();
                     if (count > 0)
                     {
-                        // Persistent listener 0 is turned on for this call and left Off
-                        // afterwards, so later onClick invocations skip it. Invoke also runs any
-                        // listeners added from code.
+                        // Persistent listener 0 is turned on for this call and put back in its
+                        // earlier state afterwards. Invoke also runs any listeners added from
+                        // code.
+                        UnityEventCallState state = btnUI.onClick.GetPersistentListenerState(0);
                         btnUI.onClick.SetPersistentListenerState(0, UnityEventCallState.RuntimeOnly);
                         btnUI.onClick.Invoke();
-                        btnUI.onClick.SetPersistentListenerState(0, UnityEventCallState.Off);
+                        btnUI.onClick.SetPersistentListenerState(0, state);
                     }
                 }
             }

@@ -21,6 +21,7 @@ namespace UnityEngine.Events
         internal readonly List<Delegate> m_Runtime = new List<Delegate>();
 
         public int GetPersistentEventCount() => m_Persistent.Count;
+        public UnityEventCallState GetPersistentListenerState(int index) => m_Persistent[index].State;
         public void SetPersistentListenerState(int index, UnityEventCallState state) { if (index >= 0 && index < m_Persistent.Count) m_Persistent[index].State = state; }
         public void RemoveAllListeners() => m_Runtime.Clear();
 
