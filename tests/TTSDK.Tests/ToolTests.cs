@@ -297,8 +297,13 @@ namespace TTSDK.Tests
             texture.Apply();
             var original = texture.EncodeToPNG();
             File.WriteAllBytes(Path.Combine(dir, "a.png"), original);
+            Directory.CreateDirectory(Path.Combine(Project, "Assets/Assets"));
+            File.WriteAllBytes(Path.Combine(Project, "Assets/Assets/b.png"), original);
 
             TextureConverter.ConvertTexture();
+            // A top-level folder named Assets stays in the url, as in the compressed file's path.
+            Assert.True(File.Exists(Path.Combine(Project, "Build/textures/Assets/b.astc")));
+            Assert.Contains(":3292/Assets/b.astc\"", File.ReadAllText(Path.Combine(Project, "Build/textures.json")));
             TextureConverter.RestoreTexture();
 
             Assert.Equal(original, File.ReadAllBytes(Path.Combine(dir, "a.png")));

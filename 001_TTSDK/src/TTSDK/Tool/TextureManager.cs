@@ -489,12 +489,13 @@ namespace TTSDK.Tool
         }
 
         /// <summary>
-        /// Trims slashes on both sides of the join, so exactly one separator sits between prefix
-        /// and path.
+        /// Turns backslashes into slashes and trims slashes on both sides of the join, so exactly
+        /// one separator sits between prefix and path. The path is already relative to the output
+        /// folder, so a folder named Assets in it stays, as in the compressed file's path.
         /// </summary>
         private string ConcatPathToUrl(string path)
         {
-            return TextureUrlPrefix.TrimEnd('/') + "/" + TrimAssetsPrefix(path.TrimStart('/'));
+            return TextureUrlPrefix.TrimEnd('/') + "/" + path.Replace("\\", "/").TrimStart('/');
         }
 
         /// <summary>
