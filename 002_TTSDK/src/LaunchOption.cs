@@ -1,6 +1,6 @@
 /*
- * Holds the launch parameters (path, query map, scene and referer map). Setters are internal, so only the SDK
- * fills them in.
+ * Holds the launch parameters (path, query map, scene and referer map). Setters are internal, so
+ * only the SDK fills them in.
  */
 using System;
 using System.Collections.Generic;
@@ -31,8 +31,8 @@ namespace TTSDK
 
         /// <summary>
         /// The dictionaries are copied into new instances, so a caller who changes the clone's
-        /// Query or RefererInfo leaves the stored one unchanged; the two strings are shared, which is harmless
-        /// since strings are immutable.
+        /// Query or RefererInfo leaves the stored one unchanged; the two strings are shared, which is
+        /// harmless since strings are immutable.
         /// </summary>
         internal LaunchOption GetClone() => new LaunchOption
         {
